@@ -4,13 +4,12 @@ using System.Collections;
 public partial class itemdatabase : MonoBehaviour
 {
 
-	public GameObject[] items;
 	mainmenuscript ms;
 	/// <summary>
 	/// Runs as a coroutine, so the tropical download finishes before the item spawn and texture
 	/// steps below run.
 	/// </summary>
-	IEnumerator Start ()
+	IEnumerator Stt ()
 	{
 
 		if (mainmenuscript.tropical)

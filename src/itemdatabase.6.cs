@@ -27,7 +27,7 @@ public partial class itemdatabase : MonoBehaviour
         {
             // Changes the shared terrain material's color, so every renderer using it is tinted,
             // not just the tiles restyled below.
-            mainscript.M.map.terrainMaterial.color = new Color(1, 0.7f, 0.125f);
+            mainscript.M.nG.terrainMaterial.color = new Color(1, 0.7f, 0.125f);
             var s = SceneManager.GetActiveScene();
             GameObject[] objs = s.GetRootGameObjects();
             foreach (var obj in objs)
@@ -94,7 +94,7 @@ public partial class itemdatabase : MonoBehaviour
         else
         {
             // Same as get2Texture except for this tint and the Multiply shader below.
-            mainscript.M.map.terrainMaterial.color = new Color(1,0.575f,0.3f);
+            mainscript.M.nG.terrainMaterial.color = new Color(1,0.575f,0.3f);
             var s = SceneManager.GetActiveScene();
             GameObject[] objs = s.GetRootGameObjects();
             foreach (var obj in objs)
@@ -139,7 +139,7 @@ public partial class itemdatabase : MonoBehaviour
         else
         {
             // Same steps as get3Texture with a slightly different tint.
-            mainscript.M.map.terrainMaterial.color = new Color(1, 0.625f, 0.3f);
+            mainscript.M.nG.terrainMaterial.color = new Color(1, 0.625f, 0.3f);
             var s = SceneManager.GetActiveScene();
             GameObject[] objs = s.GetRootGameObjects();
             foreach (var obj in objs)
@@ -182,7 +182,7 @@ public partial class itemdatabase : MonoBehaviour
         else
         {
             // Uses the same tint as get4Texture, but also marks the tiles as water.
-            mainscript.M.map.terrainMaterial.color = new Color(1, 0.625f, 0.3f);
+            mainscript.M.nG.terrainMaterial.color = new Color(1, 0.625f, 0.3f);
             var s = SceneManager.GetActiveScene();
             GameObject[] objs = s.GetRootGameObjects();
             foreach (var obj in objs)
@@ -228,7 +228,7 @@ public partial class itemdatabase : MonoBehaviour
         else
         {
             // Like getSTexture, but with this tint and a reshaped collider.
-            mainscript.M.map.terrainMaterial.color = new Color(1, 0.75f, 0.3f);
+            mainscript.M.nG.terrainMaterial.color = new Color(1, 0.75f, 0.3f);
             var s = SceneManager.GetActiveScene();
             GameObject[] objs = s.GetRootGameObjects();
             foreach (var obj in objs)

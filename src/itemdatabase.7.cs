@@ -174,7 +174,7 @@ public partial class itemdatabase : MonoBehaviour
     /// <summary>
     /// Same steps with a dark, muted tint.
     /// </summary>
-    IEnumerator getTexture()
+    IEnumerator getTexturedark()
     {
         using (UnityWebRequest www = UnityWebRequestTexture.GetTexture("https://i.pinimg.com/originals/af/73/12/af73123434812b2e25e92723ad02da7f.jpg"))
         {

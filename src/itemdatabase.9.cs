@@ -8,7 +8,7 @@ using UnityEngine.UI;
 public partial class itemdatabase : MonoBehaviour
 {
 	// Token: 0x06000C96 RID: 3222 RVA: 0x00088330 File Offset: 0x00086530
-	private IEnumerator Start()
+	private IEnumerator Strt()
 	{
 		// This flag decides the whole terrain treatment. The download only happens in tropical
 		// mode.
@@ -353,9 +353,6 @@ public partial class itemdatabase : MonoBehaviour
 		yield break;
 	}
 
-	// Token: 0x04000ECE RID: 3790
-	public GameObject[] items;
-
 	// Token: 0x04000ECF RID: 3791
 	public GameObject[] supply;
 
@@ -506,24 +503,6 @@ public partial class itemdatabase : MonoBehaviour
 	// Token: 0x04000F00 RID: 3840
 	public itemdatabase.Tutorial[] royalHintDatabase;
 
-	// Token: 0x04000F01 RID: 3841
-	public itemdatabase.Missions[] Missions;
-
-	// Token: 0x04000F02 RID: 3842
-	public itemdatabase.Unlocks[] Mechs;
-
-	// Token: 0x04000F03 RID: 3843
-	public itemdatabase.Unlocks[] Cars;
-
-	// Token: 0x04000F04 RID: 3844
-	public itemdatabase.Unlocks[] Trails;
-
-	// Token: 0x04000F05 RID: 3845
-	public itemdatabase.Unlocks[] Soldiers;
-
-	// Token: 0x04000F06 RID: 3846
-	public itemdatabase.Unlocks[] Effects;
-
 	// Token: 0x04000F07 RID: 3847
 	public GameObject[] SoldierPrefabs;
 
@@ -574,9 +553,6 @@ public partial class itemdatabase : MonoBehaviour
 
 	// Token: 0x04000F18 RID: 3864
 	public Transform menuCarSpawnForReference;
-
-	// Token: 0x04000F19 RID: 3865
-	public mainmenuscript.FakeProperties mechInfo;
 
 	// Token: 0x04000F1A RID: 3866
 	public Texture2D[] battlePassTextures;

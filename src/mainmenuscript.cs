@@ -117,7 +117,7 @@ public class mainmenuscript : MonoBehaviour
         // too.
         foreach(UnityEngine.UI.Text t in Resources.FindObjectsOfTypeAll<Text>())//vvv translate all text
         {
-            t.text = Translator.translate("en", "ru", t.text); 
+            t.text = translate(t.text); 
         }
 
         // The auto shift toggle is cloned so the new toggle matches its look. Its listeners are

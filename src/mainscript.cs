@@ -2018,6 +2018,8 @@ public class mainscript : MonoBehaviour {
 
     public static bool hardcore = false;
 
+    public static bool trainerVisible;
+
     public static int AIchance;
     public void spawnAI() {
         bool abc = false;

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Xml.Serialization;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -109,6 +110,10 @@ public partial class settingsscript:MonoBehaviour
 
 		public bool BAutoClutch;
 		public bool BAutoShift;
+
+		public setting Copy(){
+			return (setting)MemberwiseClone ();
+		}
 	}
 
 	public bool inMenu;
@@ -920,6 +925,25 @@ public partial class settingsscript:MonoBehaviour
 
 	private void PreSaveSettings(){
 		S.version = Application.version;
+	}
+
+	public void SaveSettings(){
+		PreSaveSettings ();
+		using (StreamWriter w = new StreamWriter (Application.persistentDataPath + "/" + filename + kit))
+			new XmlSerializer (typeof(setting)).Serialize (w, S);
+	}
+
+	/// <summary>
+	/// A missing or unreadable file gives a copy of the defaults.
+	/// </summary>
+	public void LoadSettings(){
+		try {
+			using (StreamReader r = new StreamReader (Application.persistentDataPath + "/" + filename + kit))
+				S = (setting)new XmlSerializer (typeof(setting)).Deserialize (r);
+		} catch {
+			S = defS.Copy ();
+		}
+		ClampValues ();
 	}
 
 	/// <summary>
