@@ -1083,7 +1083,7 @@ public partial class settingsscript:MonoBehaviour
 
 		// Guards against adding the slider twice. FStart runs on every Open, so an existing label
 		// containing "ai car" ends the method early.
-		foreach (Text T in SKeyLookSens.transform.parent.gameObject.GetComponentsInChildren<Text> ()) {
+		foreach (Text T in SKeyLookSens.transform.parent.gameObject.GetComponentsInChildren<Text> (true)) {
 			if (T.text.ToLower ().Contains ("ai car"))
 				return;
 		}
@@ -1093,19 +1093,19 @@ public partial class settingsscript:MonoBehaviour
 		Transform ts = (Instantiate (SKeyLookSens.gameObject, SKeyLookSens.transform.parent, true)).transform;
 		ts.localPosition = new Vector3 (50, -2355.7f, 0);
 		ts.localScale = new Vector3 (1f, 0.5f, 1f);
-		ts.GetComponentInChildren<Text> ().text = "AI Car Spawn Rate";
-		ts.GetComponentInChildren<Slider> ().maxValue = 420;
+		ts.GetComponentInChildren<Text> (true).text = "AI Car Spawn Rate";
+		ts.GetComponentInChildren<Slider> (true).maxValue = 420;
 		// The chance is reset to 420 before the slider's value is set to 10. The slider's original
 		// listeners are removed only after that value is set.
 		mainscript.AIchance = 420;
-		ts.GetComponentInChildren<Slider> ().value = 10;
+		ts.GetComponentInChildren<Slider> (true).value = 10;
 
 		// Removes the listeners copied from the key-look slider, so moving this slider no longer
 		// calls CSKeyLookSens.
-		ts.GetComponentInChildren<Slider> ().onValueChanged.RemoveAllListeners ();
-		ts.GetComponentInChildren<Slider> ().onValueChanged.AddListener (delegate {
-			SetAICARrate (ts.GetComponentInChildren<Slider> ().value);
-			ts.Find ("TextValue").GetComponent<Text> ().text = Mathf.RoundToInt (ts.GetComponentInChildren<Slider> ().value).ToString () + "%";
+		ts.GetComponentInChildren<Slider> (true).onValueChanged.RemoveAllListeners ();
+		ts.GetComponentInChildren<Slider> (true).onValueChanged.AddListener (delegate {
+			SetAICARrate (ts.GetComponentInChildren<Slider> (true).value);
+			ts.Find ("TextValue").GetComponent<Text> ().text = Mathf.RoundToInt (ts.GetComponentInChildren<Slider> (true).value).ToString () + "%";
 		});
 	}
 

@@ -31,7 +31,7 @@ namespace UnityEngine
         /// <summary>Exceptions thrown by scripts: logged and swallowed, as the player does.</summary>
         public static readonly List<Exception> Exceptions = new List<Exception>();
         /// <summary>Set by Application.Quit.</summary>
-        public static bool QuitRequested { get; internal set; }
+        public static bool QuitRequested { get; set; }
         /// <summary>The time one frame advances (seconds, before Time.timeScale).</summary>
         public static float FrameStep = 0.02f;
 
@@ -103,7 +103,7 @@ namespace UnityEngine
             {
                 if (mb.destroyed || mb.started || !mb.awoken || !mb.isActiveAndEnabled) continue;
                 mb.started = true;
-                object r = Call(mb, "Start", null);
+                object r = Send(mb, "Start", null);
                 if (r is IEnumerator e) StartCoroutine(mb, e, "Start");
             }
         }
