@@ -1,0 +1,45 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test starts a fresh stand-in player with the repository's Data folder and an empty
+/// persistent data folder of its own.
+/// </summary>
+public abstract class EngineTest : IDisposable
+{
+    protected readonly string Persistent = Path.Combine(Path.GetTempPath(), "runden-test-" + Guid.NewGuid().ToString("N"));
+
+    protected EngineTest()
+    {
+        Engine.Reset();
+        Directory.CreateDirectory(Persistent);
+        Application.persistentDataPath = Persistent;
+        Application.dataPath = Program.FindData();
+        Time.timeScale = 1f;
+    }
+
+    /// <summary>Starts the program as the start does: the menu scene is loaded.</summary>
+    protected static void StartGame() { Program.Start(Application.dataPath); }
+
+    protected static T Find<T>(string name) where T : Component
+    {
+        foreach (T c in Resources.FindObjectsOfTypeAll<T>()) if (c.name == name) return c;
+        return null;
+    }
+
+    /// <summary>A new object with one component, awake as if it had been in the scene.</summary>
+    protected static T Make<T>(string name = null) where T : Component
+    {
+        return new GameObject(name ?? typeof(T).Name).AddComponent<T>();
+    }
+
+    public virtual void Dispose()
+    {
+        Engine.Reset();
+        try { Directory.Delete(Persistent, true); } catch (IOException) { }
+    }
+}
