@@ -42,7 +42,7 @@ public static class Program
         if (UnityWebRequest.WebRoot == null) UnityWebRequest.WebRoot = Path.Combine(dataPath, "web");
         Engine.RegisterScene("SceneMenu", Scenes.BuildMenu);
         Engine.RegisterScene("SceneNewRandom", Scenes.BuildGame);
-        UnityEngine.SceneManagement.SceneManager.LoadScene("SceneMenu");
+        Engine.LoadSceneNow("SceneMenu");
     }
 
     /// <summary>Ends every object (the scripts stop their worker threads in OnDestroy) and the run.</summary>
@@ -62,10 +62,11 @@ public static class Program
             case "": break;
             case "frames": Engine.Frames(int.Parse(rest)); break;
             case "key": Input.Press(rest); Engine.Frame(); break;
-            case "click": Click(rest); break;
+            case "click": Click(rest); Engine.Frame(); break;
             case "type":
                 int i = rest.LastIndexOf(' ');
                 Find<InputField>(rest.Substring(0, i)).Type(rest.Substring(i + 1));
+                Engine.Frame();
                 break;
             case "show": foreach (string t in Show()) Console.WriteLine(t); break;
             case "quit": Engine.QuitRequested = true; break;
@@ -80,16 +81,19 @@ public static class Program
         return c;
     }
 
+    /// <summary>Clicks the Button or Toggle on the object of that name, or else the one whose label reads so.</summary>
     public static void Click(string name)
     {
-        Button b = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(x => x.name == name);
-        if (b != null) b.Click();
-        else Find<Toggle>(name).Click();
+        Selectable s = UnityEngine.Object.FindObjectsOfType<Selectable>().Where(x => x is Button || x is Toggle)
+            .OrderBy(x => x.name == name ? 0 : 1).FirstOrDefault(x => x.name == name || x.GetComponentInChildren<Text>()?.text == name);
+        if (s == null) throw new ArgumentException("no active Button or Toggle named " + name);
+        if (s is Button b) b.Click(); else ((Toggle)s).Click();
     }
 
-    /// <summary>The texts on screen: every active Text, in the order of the scene.</summary>
+    /// <summary>The texts on screen: every active Text and InputField, in the order of the scene.</summary>
     public static string[] Show()
     {
-        return UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.text.Trim().Length > 0).Select(t => t.text).ToArray();
+        return UnityEngine.Object.FindObjectsOfType<Component>().Select(c => c is Text t ? t.text : c is InputField f ? "[" + f.text + "]" : "")
+            .Where(t => t.Trim().Length > 0).ToArray();
     }
 }

@@ -156,7 +156,8 @@ public static partial class Scenes
         mm.SeedObj = Obj("SeedPanel", canvas);
         mm.IFseed = mm.IF_Seed = Add<InputField>("SeedField", mm.SeedObj.transform);
         mm.IFseed.onEndEdit.AddListener(v => mm.chSeed());
-        foreach (string biome in new[] { "Desert", "Snow" })
+        mm.SeedObj.SetActive(false);
+        foreach (string biome in new[] { "desert", "grass" })
             Btn(biome, mm.SeedObj.transform, () => mm.chBiome(biome));
         for (int car = 1; car <= 3; car++) { int c = car; Btn("Car " + c, mm.SeedObj.transform, () => mm.chCar(c)); }
         mm.cheatButton = Obj("Cheat", canvas);

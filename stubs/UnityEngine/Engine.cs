@@ -332,14 +332,17 @@ namespace UnityEngine
         }
 
         // ---- scenes ----
+        /// <summary>As SceneManager.LoadScene, the scene is loaded at the end of the (next) frame.</summary>
         internal static void LoadScene(string name)
         {
             if (!builders.ContainsKey(name)) throw new ArgumentException("Scene '" + name + "' couldn't be loaded: no builder registered");
-            if (inFrame) pendingScene = name; else LoadSceneNow(name);
+            pendingScene = name;
         }
 
-        static void LoadSceneNow(string name)
+        /// <summary>Host side: loads a scene now, as the player does with the first scene.</summary>
+        public static void LoadSceneNow(string name)
         {
+            StartPending();
             foreach (GameObject go in live.ToArray())
                 if (!go.destroyed && go.transform.parent == null && go.scene_.handle != DontDestroyScene.handle) DestroyNow(go);
             coroutines.RemoveAll(c => c.owner.destroyed);
@@ -473,7 +476,7 @@ namespace UnityEngine
             return copy;
         }
 
-        /// <summary>As the serializer does: null list, array and [Serializable] class fields are filled.</summary>
+        /// <summary>As the serializer does: null string, list, array and [Serializable] class fields are filled.</summary>
         internal static void FillSerialized(object c) { Fill(c, 0); }
 
         static void Fill(object c, int depth)
@@ -484,7 +487,8 @@ namespace UnityEngine
                 if (f.GetValue(c) != null) continue;
                 Type t = f.FieldType;
                 object v = null;
-                if (t.IsArray && t.GetArrayRank() == 1) v = Array.CreateInstance(t.GetElementType(), 0);
+                if (t == typeof(string)) v = "";
+                else if (t.IsArray && t.GetArrayRank() == 1) v = Array.CreateInstance(t.GetElementType(), 0);
                 else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(t);
                 else if (t.IsClass && !t.IsAbstract && !typeof(Object).IsAssignableFrom(t) && t.IsDefined(typeof(SerializableAttribute), false)
                     && !typeof(Delegate).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null && t != c.GetType())
