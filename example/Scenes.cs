@@ -60,10 +60,18 @@ public static partial class Scenes
             if (!IsUi(t) || (f.GetValue(mb) as UnityEngine.Object) != null) continue;
             Component c = Obj(f.Name, parent).AddComponent(t);
             f.SetValue(mb, c);
-            MethodInfo m = mb.GetType().GetMethod("C" + f.Name, Type.EmptyTypes);
+            MethodInfo m = Handler(mb.GetType(), f.Name);
             if (m != null && c is Toggle tg) tg.onValueChanged.AddListener(v => m.Invoke(mb, null));
             if (m != null && c is Slider sl) sl.onValueChanged.AddListener(v => m.Invoke(mb, null));
         }
+    }
+
+    /// <summary>The change handler of a control named X: "C" + X, or the settings screen's CSet/CIS/CEnable names.</summary>
+    static MethodInfo Handler(Type type, string x)
+    {
+        string[] names = { "C" + x, "CSet" + x.Substring(1), "CIS" + x.Replace("TInvert", "").Replace("Tinvert", ""),
+            "CEnable" + x.Replace("Tenable", ""), x == "TEnableFPSLimit" ? "CTEnableFps" : "" };
+        return type.GetMethods().FirstOrDefault(m => m.GetParameters().Length == 0 && names.Any(n => string.Equals(n, m.Name, StringComparison.OrdinalIgnoreCase)));
     }
 
     static bool IsUi(Type t)
@@ -123,6 +131,7 @@ public static partial class Scenes
         s.TOnlyFromMainMenu = new[] { Obj("OnlyInGame", screen.transform) };
         Btn("Back", screen.transform, () => s.PBack());
         Btn("Reset All", screen.transform, () => s.PResetAll());
+        Btn("Bind Steer", screen.transform, () => s.SetSteer());
         return s;
     }
 

@@ -1,0 +1,82 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class SettingsTests : EngineTest
+{
+    static settingsscript OpenSettings()
+    {
+        Program.Command("click Settings");
+        return Object.FindObjectOfType<settingsscript>();
+    }
+
+    [Fact]
+    public void ChangedSettingSurvivesLeavingTheScreenAndANewStart()
+    {
+        StartGame();
+        Engine.Frames(1);
+        settingsscript s = OpenSettings();
+        s.SDrawDistance.value = 1500f;
+        Program.Command("click TFog");
+        Program.Command("click Back");
+        Assert.False(s.gameObject.activeSelf);
+
+        StartGame();
+        Engine.Frames(1);
+        s = OpenSettings();
+        Assert.Equal(1500f, s.S.FDrawDistance);
+        Assert.Equal(1500f, s.SDrawDistance.value);
+        Assert.False(s.TFog.isOn);
+        Program.Command("click Reset All");
+        Assert.Equal(600f, s.S.FDrawDistance);
+        Assert.True(s.TFog.isOn);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void LoadedValuesAreClampedAndAnOldVersionGetsTheDefaultSnow()
+    {
+        StartGame();
+        Engine.Frames(1);
+        settingsscript s = OpenSettings();
+        s.S.FDrawDistance = 99999f;
+        s.S.FTerrainSize = 1f;
+        s.S.BSnow = true;
+        s.S.BHighRate = true;
+        s.SaveSettings();
+        s.LoadSettings();
+        Assert.Equal((3000f, 200f, true, false), (s.S.FDrawDistance, s.S.FTerrainSize, s.S.BSnow, s.S.BHighRate));
+
+        string file = Path.Combine(Persistent, "settings.tldc");
+        File.WriteAllText(file, File.ReadAllText(file).Replace("<version>1.0</version>", "<version>0.9</version>"));
+        s.LoadSettings();
+        Assert.False(s.S.BSnow);
+
+        File.WriteAllText(file, "not a settings file");
+        s.LoadSettings();
+        Assert.Equal(600f, s.S.FDrawDistance);
+    }
+
+    [Fact]
+    public void WheelAxisBindingAndCalibration()
+    {
+        StartGame();
+        Engine.Frames(1);
+        settingsscript s = OpenSettings();
+        Program.Command("click Bind Steer");
+        Engine.Frames(1);
+        Assert.True(s.GSettingWheel.activeSelf);
+        Input.SetAxis("Joy7", 0.5f);
+        Engine.Frames(1);
+        Assert.Equal("Joy7", s.S.CSSteer);
+        Assert.False(s.GSettingWheel.activeSelf);
+
+        s.SSteerDead.value = 0.2f;
+        Input.SetAxis("Joy7", 0.6f);
+        Engine.Frames(1);
+        Assert.Equal(0.5f, s.DSSteer.value, 3);
+        Input.SetAxis("Joy7", 0.1f);
+        Engine.Frames(1);
+        Assert.Equal(0f, s.DSSteer.value, 3);
+    }
+}
