@@ -529,10 +529,11 @@ public partial class saveloadmanagerscript : MonoBehaviour
     /// </summary>
     public GameObject SpawnItem(itemclass i, Vector3 v)
     {
+        G0 = null;
         try
         {
-            // An unknown Id makes FindPrefabGameObject return null, so Instantiate throws. G0 then
-            // keeps its previous value.
+            // An unknown Id makes FindPrefabGameObject return null, so Instantiate throws and G0
+            // stays null.
             G0 = Instantiate(FindPrefabGameObject(i.Id), mainscript.M.nG.transform.TransformPoint(v), Quaternion.Euler(i.t.rot[0], i.t.rot[1], i.t.rot[2]));
         }
         catch
