@@ -1,10 +1,156 @@
 // The start's builder of "SceneNewRandom": the game scene.
+using System;
+using System.Reflection;
 using UnityEngine;
+using UnityEngine.Audio;
 using UnityEngine.UI;
 
 public static partial class Scenes
 {
+    /// <summary>
+    /// Gives each empty engine-typed field of a script (GameObject, Transform, Material, AudioClip,
+    /// AudioMixer, engine components) a blank object of its own under parent, named after the field;
+    /// fields of the given script types get that script.
+    /// </summary>
+    public static T Fill<T>(T mb, Transform parent, params Type[] scripts) where T : MonoBehaviour
+    {
+        Wire(mb, parent);
+        foreach (FieldInfo f in mb.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+        {
+            Type t = f.FieldType;
+            if (!typeof(UnityEngine.Object).IsAssignableFrom(t) || (f.GetValue(mb) as UnityEngine.Object) != null) continue;
+            object v = null;
+            if (t == typeof(GameObject)) v = Obj(f.Name, parent);
+            else if (t == typeof(Transform)) v = Obj(f.Name, parent).transform;
+            else if (t == typeof(Material)) v = new Material(Shader.Find("Standard"));
+            else if (t == typeof(AudioClip)) v = AudioClip.Create(f.Name, 1f);
+            else if (t == typeof(AudioMixer) || t == typeof(AudioMixerGroup)) v = Activator.CreateInstance(t);
+            else if (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && (t.Namespace ?? "").StartsWith("UnityEngine") || Array.IndexOf(scripts, t) >= 0)
+                v = Obj(f.Name, parent).AddComponent(t);
+            if (v != null) f.SetValue(mb, v);
+        }
+        return mb;
+    }
+
+    static GameObject Tile(string name)
+    {
+        return Prefab(name, typeof(MeshFilter), typeof(MeshRenderer), typeof(MeshCollider));
+    }
+
     public static void BuildGame()
     {
+        AirPlaneSpawnScript planes = Obj("AirPlanes").AddComponent<AirPlaneSpawnScript>();
+        planes.AirPlanePrefab = new[] { Prefab("AirPlane1"), Prefab("AirPlane2") };
+        planes.minSpawnTime = 60; planes.maxSpawnTime = 120; planes.destroyDistance = 3000; planes.spawnDistance = 2000;
+        itemdatabase db = Add<itemdatabase>("itemdatabase", planes.transform);
+        RenderSettings.skybox = new Material(Shader.Find("Standard"));
+        GameObject aiCar = Prefab("AICar", typeof(tosaveitemscript), typeof(partconditionscript), typeof(tankscript));
+        db.gcar01full = db.gcar03full = aiCar;
+        db.gerror = Prefab("error", typeof(tosaveitemscript));
+        foreach (FieldInfo f in typeof(itemdatabase).GetFields())
+            if (f.FieldType == typeof(GameObject) && f.GetValue(db) == null && f.Name != "gcar02full") f.SetValue(db, Prefab(f.Name));
+
+        // the pause menu and the HUD
+        Transform canvas = Obj("Canvas").transform;
+        canvas.gameObject.AddComponent<Canvas>();
+        menuhandler mh = Obj("MenuHandler").AddComponent<menuhandler>();
+        mh.Menu = Obj("Menu", canvas);
+        Transform menu = mh.Menu.transform;
+        Btn("Continue", menu, () => mh.PressedContinue());
+        Btn("Settings", menu, () => mh.PressedSettings());
+        mh.ButtonMainMenu = Btn("Main Menu", menu, () => mh.PressedMainMenu()).gameObject;
+        mh.SureMainMenu = Obj("SureMainMenu", menu);
+        Btn("Yes", mh.SureMainMenu.transform, () => mh.PressedMainMenuYes());
+        Btn("No", mh.SureMainMenu.transform, () => mh.PressedMainMenuNo());
+        mh.ButtonExit = Btn("Exit", menu, () => mh.PressedExit()).gameObject;
+        mh.SureExit = Obj("SureExit", menu);
+        Btn("Yes", mh.SureExit.transform, () => mh.PressedExitYes());
+        Btn("No", mh.SureExit.transform, () => mh.PressedExitNo());
+        mh.Settings = Settings(canvas, mh);
+        mh.SaveLoad = SaveScreen(canvas, null, mh);
+        Btn("Save Game", menu, () => mh.SaveLoad.PressedOpen());
+        Transform hud = Obj("HUD", canvas).transform;
+        Fill(mh, hud);
+
+        // the player
+        GameObject pl = Obj("Player");
+        fpscontroller fp = pl.AddComponent<fpscontroller>();
+        fp.RB = pl.AddComponent<Rigidbody>();
+        fp.mind = true;
+        fp.Cam = Add<Camera>("Cam", pl.transform);
+        fp.Cam.tag = "MainCamera";
+        Fill(fp, pl.transform, typeof(sens), typeof(sens2), typeof(screenshotscript), typeof(camscript), typeof(tankcapscript), typeof(postprocessingscript), typeof(postprocesscontrol));
+        var profile = ScriptableObject.CreateInstance<UnityEngine.Rendering.PostProcessing.PostProcessProfile>();
+        profile.AddSettings<UnityEngine.Rendering.PostProcessing.DepthOfField>();
+        profile.AddSettings<UnityEngine.Rendering.PostProcessing.MotionBlur>();
+        fp.ppc.PMain = fp.ppc.PC64 = profile;
+        tankscript body = Fill(pl.AddComponent<tankscript>(), pl.transform);
+        foreach (tankcapscript cap in pl.GetComponentsInChildren<tankcapscript>()) Fill(cap, cap.transform).Tank = body;
+        fp.secCam = null;
+
+        // the world generator
+        newGenScript ng = Obj("newGenScript").AddComponent<newGenScript>();
+        ng.enabled = false;
+        ng.nwgh = ng.gameObject.AddComponent<newgenhelperscript>();
+        ng.nwgh.stuffGenerateEnabled = ng.nwgh.destroyEnabled = true;
+        ng.terrainMaterial = new Material(Shader.Find("Standard"));
+        ng.genTerrainPrefab = ng.grassTerrainPrefab = ng.desertTerrainPrefab = Tile("Terrain");
+        ng.farTerrainPrefab = ng.grassFarTerrainPrefab = ng.desertFarTerrainPrefab = Tile("FarTerrain");
+        ng.roadStart = Obj("RoadStart", ng.transform).transform;
+        string[] roads = { "Up", "Left", "Straight", "Right", "Down" };
+        Vector3[] turns = { new Vector3(-5, 0, 0), new Vector3(0, -15, 0), Vector3.zero, new Vector3(0, 15, 0), new Vector3(5, 0, 0) };
+        for (int i = 0; i < roads.Length; i++)
+        {
+            GameObject p = Prefab("Road" + roads[i], typeof(roadscript));
+            p.GetComponent<roadscript>().helperObjs.Add(Obj("Help", p.transform).transform);
+            ng.RoadTypes.Add(new newGenScript.RoadType { prefab = p, next = new newGenScript.customTransform(new Vector3(0, 0, 100), turns[i]), helpPos = new System.Collections.Generic.List<Vector3>() });
+        }
+        foreach (string b in new[] { "House", "Shop" })
+        {
+            GameObject house = Prefab(b, typeof(buildingscript));
+            house.GetComponent<buildingscript>().helpPos.Add(Obj("Help", house.transform).transform);
+            ng.NearRoadBuildingTypes.Add(new newGenScript.nearRoadBuildingType { g = house, chance = 1, mind = 300, maxd = 800, s = b, helpPos = new System.Collections.Generic.List<Vector3>() });
+        }
+        ng.spawnAbles.Add(new newGenScript.spawnAble { prefab = Prefab("Tree"), chance = 1 });
+        ng.Biomes.Add(new newGenScript.Biome { BMinHeight = 0, BXScale = 1, BYScale = 1, Noises = new System.Collections.Generic.List<newGenScript.Noise> { new newGenScript.Noise { NHeight = 50, NXScale = 500, NYScale = 500 } } });
+        ng.MHeight = ng.MXScale = ng.MYScale = 1;
+        ng.roadDist = 50; ng.straightChance = 0.6f; ng.turnElevationChance = 0.5f; ng.maxLeft = -3; ng.maxRight = 3;
+        ng.NRDist = 10; ng.NRFarDist = 40; ng.chance = 2;
+        ng.farRes = 10; ng.farTerrainDistance = 6000; ng.farTerrainRefreshTime = 10;
+        ng.startbuilding = Add<buildingscript>("StartBuilding", ng.transform);
+        ng.startbuilding.startHouse = true;
+        ng.startbuilding.helpPos.Add(Obj("Help", ng.startbuilding.transform).transform);
+        ng.startSpawnItems = Obj("StartSpawnItems").transform;
+        ng.startSpawnItems.gameObject.SetActive(false);
+        ng.Car01Start = Obj("Car01Start");
+        ng.Car02Start = Obj("Car02Start");
+        ng.Car03Start = Obj("Car03Start");
+        ng.Car01Start.SetActive(false);
+        ng.Car03Start.SetActive(false);
+        carscript car2 = Add<carscript>("Car02", ng.Car02Start.transform);
+        car2.enabled = false;
+        ng.TerrainParent = Obj("Terrains").transform;
+        ng.FarTerrainParent = Obj("FarTerrains").transform;
+
+        // the main script
+        mainscript m = Obj("mainscript").AddComponent<mainscript>();
+        m.gameObject.AddComponent<UnityEngine.Rendering.PostProcessing.PostProcessVolume>();
+        m.menu = mh;
+        m.nG = ng;
+        m.player = fp;
+        typeof(carscript).GetField("m", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(car2, m);
+        m.napszak = Obj("napszak").AddComponent<napszakvaltakozas>();
+        Fill(m.napszak, m.napszak.transform);
+        m.Audio = Prefab("Audio", typeof(AudioSource));
+        m.Sorry = Prefab("Sorry");
+        Material mat = new Material(Shader.Find("Standard"));
+        m.conditionmaterials.Add(new mainscript.conditionmaterial { tipus = "", New = mat, Used = mat, Middle = mat, Old = mat, Rusty = mat, colors = new System.Collections.Generic.List<Color> { Color.white } });
+        m.autoSaveInterval = 300; m.canAutosaveTime = 5; m.InventoryTime = 2;
+        Fill(m, m.transform);
+        Obj("CustomSpace");
+
+        saveloadmanagerscript sl = Obj("saveloadmanager").AddComponent<saveloadmanagerscript>();
+        sl.M = m;
+        sl.startHouse = ng.startbuilding;
     }
 }

@@ -154,6 +154,7 @@ public static partial class Scenes
         Btn("Copy", mm.Gdiscord.transform, () => mm.PressedCopy());
         Btn("Seed", canvas, () => mm.PressedSeed());
         mm.SeedObj = Obj("SeedPanel", canvas);
+        mm.SeedObj.SetActive(false);
         mm.IFseed = mm.IF_Seed = Add<InputField>("SeedField", mm.SeedObj.transform);
         mm.IFseed.onEndEdit.AddListener(v => mm.chSeed());
         foreach (string biome in new[] { "Desert", "Snow" })

@@ -473,7 +473,7 @@ namespace UnityEngine
             return copy;
         }
 
-        /// <summary>As the serializer does: null list, array and [Serializable] class fields are filled.</summary>
+        /// <summary>As the serializer does: null string, list, array and [Serializable] class fields are filled.</summary>
         internal static void FillSerialized(object c) { Fill(c, 0); }
 
         static void Fill(object c, int depth)
@@ -485,6 +485,7 @@ namespace UnityEngine
                 Type t = f.FieldType;
                 object v = null;
                 if (t.IsArray && t.GetArrayRank() == 1) v = Array.CreateInstance(t.GetElementType(), 0);
+                else if (t == typeof(string)) v = "";
                 else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(t);
                 else if (t.IsClass && !t.IsAbstract && !typeof(Object).IsAssignableFrom(t) && t.IsDefined(typeof(SerializableAttribute), false)
                     && !typeof(Delegate).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null && t != c.GetType())
