@@ -67,9 +67,14 @@ public static partial class Scenes
         Btn("Yes", mh.SureExit.transform, () => mh.PressedExitYes());
         Btn("No", mh.SureExit.transform, () => mh.PressedExitNo());
         mh.Settings = Settings(canvas, mh);
+        mh.SureMainMenu.SetActive(false);
+        mh.SureExit.SetActive(false);
         mh.SaveLoad = SaveScreen(canvas, null, mh);
         Btn("Save Game", menu, () => mh.SaveLoad.PressedOpen());
         Transform hud = Obj("HUD", canvas).transform;
+        mh.GSteerValues = Obj("SteerValues", hud);
+        foreach (string n in new[] { "TSteer", "TThrottle", "TBrake", "TClutch", "THandBrake" })
+            typeof(menuhandler).GetField(n).SetValue(mh, Label(n, mh.GSteerValues.transform, ""));
         Fill(mh, hud);
 
         // the player
@@ -77,6 +82,7 @@ public static partial class Scenes
         fpscontroller fp = pl.AddComponent<fpscontroller>();
         fp.RB = pl.AddComponent<Rigidbody>();
         fp.mind = true;
+        pl.AddComponent<visszarako>().rb = true;
         fp.Cam = Add<Camera>("Cam", pl.transform);
         fp.Cam.tag = "MainCamera";
         Fill(fp, pl.transform, typeof(sens), typeof(sens2), typeof(screenshotscript), typeof(camscript), typeof(tankcapscript), typeof(postprocessingscript), typeof(postprocesscontrol));
@@ -91,6 +97,7 @@ public static partial class Scenes
         // the world generator
         newGenScript ng = Obj("newGenScript").AddComponent<newGenScript>();
         ng.enabled = false;
+        ng.gameObject.AddComponent<visszarako>();
         ng.nwgh = ng.gameObject.AddComponent<newgenhelperscript>();
         ng.nwgh.stuffGenerateEnabled = ng.nwgh.destroyEnabled = true;
         ng.terrainMaterial = new Material(Shader.Find("Standard"));

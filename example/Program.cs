@@ -40,6 +40,7 @@ public static class Program
         Engine.Reset();
         Application.dataPath = dataPath;
         if (UnityWebRequest.WebRoot == null) UnityWebRequest.WebRoot = Path.Combine(dataPath, "web");
+        Input.Bind("Cancel", "Escape");
         Engine.RegisterScene("SceneMenu", Scenes.BuildMenu);
         Engine.RegisterScene("SceneNewRandom", Scenes.BuildGame);
         UnityEngine.SceneManagement.SceneManager.LoadScene("SceneMenu");

@@ -77,9 +77,13 @@ namespace UnityEngine
         public static bool GetKeyDown(string name) { return down.Contains(Norm(name)); }
         public static bool GetKeyUp(KeyCode key) { return up.Contains(Norm(key)); }
         public static bool GetKeyUp(string name) { return up.Contains(Norm(name)); }
-        public static bool GetButton(string name) { return held.Contains(Norm(name)); }
-        public static bool GetButtonDown(string name) { return down.Contains(Norm(name)); }
-        public static bool GetButtonUp(string name) { return up.Contains(Norm(name)); }
+        static readonly Dictionary<string, string> bound = new Dictionary<string, string>();
+        /// <summary>Host side: as the game's input settings bind it, a button also reads this key.</summary>
+        public static void Bind(string button, string key) { bound[Norm(button)] = Norm(key); }
+        static bool Has(HashSet<string> set, string name) { name = Norm(name); return set.Contains(name) || bound.TryGetValue(name, out string k) && set.Contains(k); }
+        public static bool GetButton(string name) { return Has(held, name); }
+        public static bool GetButtonDown(string name) { return Has(down, name); }
+        public static bool GetButtonUp(string name) { return Has(up, name); }
         public static bool GetMouseButton(int b) { return GetKey("mouse" + b); }
         public static bool GetMouseButtonDown(int b) { return GetKeyDown("mouse" + b); }
         public static bool GetMouseButtonUp(int b) { return GetKeyUp("mouse" + b); }

@@ -1,0 +1,126 @@
+using System;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class GameTests : EngineTest
+{
+    static void Run(params string[] lines) { foreach (string l in lines) Program.Command(l); }
+
+    /// <summary>Runs frames (the generator works on its threads meanwhile) until done holds.</summary>
+    static void Until(Func<bool> done, int frames = 300)
+    {
+        for (int i = 0; i < frames && !done(); i++) { Engine.Frame(); Thread.Sleep(5); }
+        Assert.True(done());
+    }
+
+    static newGenScript NewGame(int seed)
+    {
+        StartGame();
+        Run("frames 1", "click Seed", "type SeedField " + seed, "click New Game");
+        newGenScript ng = mainscript.M.nG;
+        Until(() => ng.PlacedGenTerrains.Count >= 4 && ng.roads.Count(r => r.g != null) >= 3);
+        return ng;
+    }
+
+    [Fact]
+    public void NewGameWithSeedGeneratesTheSameWorldAgain()
+    {
+        newGenScript ng = NewGame(12345);
+        Assert.Equal("SceneNewRandom", SceneManager.GetActiveScene().name);
+        Assert.Equal(12345, ng.iSeed);
+        Assert.Equal(12345, UnityEngine.Object.FindObjectOfType<DataFromMenuScript>().seed);
+        Transform tile = ng.PlacedGenTerrains.First(t => t.position == ng.transform.position);
+        float[] heights = tile.GetComponent<MeshFilter>().mesh.vertices.Select(v => v.y).ToArray();
+        Vector3[] roads = ng.roads.Take(3).Select(r => r.ct.pos).ToArray();
+        Assert.Contains(heights, h => h != heights[0]);
+        Assert.Empty(Engine.Exceptions);
+
+        ng = NewGame(12345);
+        tile = ng.PlacedGenTerrains.First(t => t.position == ng.transform.position);
+        Assert.Equal(heights, tile.GetComponent<MeshFilter>().mesh.vertices.Select(v => v.y).ToArray());
+        Assert.Equal(roads, ng.roads.Take(3).Select(r => r.ct.pos).ToArray());
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void WithoutMenuDataTheSeedIsRandomAndTheWorldMovesBackToTheOrigin()
+    {
+        StartGame();
+        SceneManager.LoadScene("SceneNewRandom");
+        int seed = mainscript.M.seed;
+        Assert.Equal(seed, mainscript.M.nG.iSeed);
+        Assert.Equal("" + seed, mainscript.M.menu.IF_Seed.text);
+        SceneManager.LoadScene("SceneNewRandom");
+        Assert.NotEqual(seed, mainscript.M.seed);
+
+        // a player 1000 out is shifted past the origin, the generator with him
+        Engine.Frame();
+        mainscript m = mainscript.M;
+        m.player.transform.position = new Vector3(1000, 0, 0);
+        Vector3 local = m.nG.transform.InverseTransformPoint(m.player.transform.position);
+        Engine.Frame();
+        Assert.Equal(-900f, m.player.transform.position.x, 2);
+        Assert.Equal(local, m.nG.transform.InverseTransformPoint(m.player.transform.position));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void F11SpawnsAnAICarOnALoadedRoad()
+    {
+        newGenScript ng = NewGame(777);
+        Until(() => ng.roads.Count == ng.roadDist);
+        // only the last roads of the list loaded: their run reaches the end of the list
+        ng.roadDrawDist = 0;
+        Until(() => ng.roads.All(r => r.g == null));
+        foreach (newGenScript.road r in ng.roads.Skip(ng.roads.Count - 3)) r.g = new GameObject("Road");
+        for (int i = 0; i < 30 && UnityEngine.Object.FindObjectOfType<roadscript>() == null; i++) Run("key F11");
+        Assert.Empty(Engine.Exceptions);
+        roadscript ai = UnityEngine.Object.FindObjectOfType<roadscript>();
+        Assert.Equal("AICar(Clone)", ai.name);
+        Assert.Contains(ng.roads, r => r.g != null && r.g.transform.position + Vector3.up * 3 == ai.transform.position);
+        Assert.True(ai.GetComponent<tosaveitemscript>().removeFromMemory);
+    }
+
+    [Fact]
+    public void FarTerrainDepthDistanceFollowsTheDrawDistance()
+    {
+        newGenScript ng = NewGame(5);
+        ng.RefReshDist(600, 20, 200);
+        Assert.Equal(1200f, ng.farTerrainDepthDistance);
+        ng.RefReshDist(2000, 20, 200);
+        Assert.Equal(4000f, ng.farTerrainDepthDistance);
+        ng.RefReshDist(300, 20, 200);
+        Assert.Equal(1000f, ng.farTerrainDepthDistance);
+    }
+
+    [Fact]
+    public void PauseMenuPausesAndItsButtonsDoWhatTheySay()
+    {
+        NewGame(1);
+        menuhandler mh = mainscript.M.menu;
+        Run("key Escape");
+        Assert.True(mh.Menu.activeSelf);
+        Assert.Equal(0f, Time.timeScale);
+        Run("click Continue", "frames 1");
+        Assert.False(mh.Menu.activeSelf);
+        Assert.Equal(1f, Time.timeScale);
+
+        Run("key Escape", "click Settings");
+        Assert.True(mh.Settings.gameObject.activeSelf);
+        Run("click Main Menu", "click No");
+        Assert.False(mh.SureMainMenu.activeSelf);
+        Assert.False(mh.CheatMenu.activeSelf);
+        mainscript.M.cheatmode = true;
+        Run("frames 1");
+        Assert.True(mh.CheatMenu.activeSelf);
+        Run("click Exit", "click Yes");
+        Assert.True(Engine.QuitRequested);
+        Engine.QuitRequested = false;
+        Run("click Main Menu", "click Yes");
+        Assert.Equal("SceneMenu", SceneManager.GetActiveScene().name);
+        Assert.Empty(Engine.Exceptions);
+    }
+}
