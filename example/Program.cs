@@ -58,6 +58,7 @@ public static class Program
     {
         string[] p = line.Split(new[] { ' ' }, 2);
         string rest = p.Length > 1 ? p[1] : "";
+        Engine.StartPending();
         switch (p[0])
         {
             case "": break;

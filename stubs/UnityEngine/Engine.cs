@@ -97,7 +97,8 @@ namespace UnityEngine
                 if (!mb.destroyed && mb.started && mb.isActiveAndEnabled) Send(mb, message, null);
         }
 
-        static void StartPending()
+        /// <summary>Host side: sends Start to the scripts that have not had it, as the next frame does first.</summary>
+        public static void StartPending()
         {
             foreach (MonoBehaviour mb in behaviours.ToArray())
             {
