@@ -214,27 +214,68 @@ public class vultureAI : MonoBehaviour
 
     public void AISearchPlace()
     {
-
+        if (selectedPos == Vector3.zero)
+        {
+            selectedPos = down;
+            AIScan(false);
+        }
+        if (AIGoTo(selectedPos) && grounded)
+        {
+            stateSearchPlace = false;
+            selectedPos = Vector3.zero;
+            stateSleep = nap.este;
+        }
     }
 
     public void AISearchFood()
     {
-
+        if (selectedSmell == null)
+        {
+            AIScan(true);
+        }
+        if (selectedSmell == null)
+        {
+            AIGoTo(transform.position + transform.forward * flyDist * 2f);
+        }
+        else if (AIGoTo(selectedSmell.transform.position))
+        {
+            stateEat = true;
+        }
     }
 
     public void AIEat()
     {
-
+        AIStay();
+        stateEat = selectedSmell != null;
     }
 
     public void AISleep()
     {
-
+        AIStay();
+        stateSleep = !(nap.nappal || nap.reggeledik);
     }
 
     public void AISit()
     {
+        AIStay();
+        stateSit = true;
+        stateSleep = nap.este;
+    }
 
+    // Flies at flyHeight above a target farther than flyDist, lands on it inside, and tells when it is within minDist.
+    bool AIGoTo(Vector3 p)
+    {
+        T.position = p + (Vector3.ProjectOnPlane(p - transform.position, Vector3.up).magnitude > flyDist ? Vector3.up * flyHeight : Vector3.zero);
+        go = turn = (p - transform.position).magnitude > minDist;
+        stateSit = false;
+        fly = go && (!grounded || T.position.y > transform.position.y);
+        return !go;
+    }
+
+    void AIStay()
+    {
+        T.position = transform.position;
+        go = turn = fly = false;
     }
 
     public void AIScan(bool food)
@@ -263,6 +304,11 @@ public class vultureAI : MonoBehaviour
                 RaycastHit hit;
                 Physics.Raycast(item.transform.position + Vector3.up * 100, Vector3.down, out hit);
                 float d = Vector3.Distance(transform.position, hit.point);
+                if (d < smallest)
+                {
+                    smallest = d;
+                    selectedPos = hit.point;
+                }
             }
         }
     }
