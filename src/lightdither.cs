@@ -33,9 +33,7 @@ public class lightdither : MonoBehaviour {
 	float f;
 	private void Update() {
 		foreach (dither d in dithers) {
-			// Time.deltaTime is the frame duration, not elapsed time, so the sample point moves
-			// little and changes with frame rate.
-			f = Mathf.PerlinNoise(d.offsetX + Time.deltaTime * d.speed * d.speed2, d.offsetY);
+			f = Mathf.PerlinNoise(d.offsetX + Time.time * d.speed * d.speed2, d.offsetY);
 			if (f< d.minThershold) {
 				d.value = d.minValue;
 			} else if (f > d.maxThershold) {

@@ -22,6 +22,10 @@ public class WorldTests : EngineTest
         m.player.Th = p.transform;
         m.napszak = m.gameObject.AddComponent<napszakvaltakozas>();
         m.napszak.enabled = false;
+        m.Audio = new GameObject("OneShot");
+        m.Audio.AddComponent<AudioSource>();
+        m.Audio.AsPrefab();
+        typeof(mainscript).GetField("OneShotAudios", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, new List<AudioSource>());
         return m;
     }
 
@@ -95,6 +99,171 @@ public class WorldTests : EngineTest
         Engine.Frames(100);
         Assert.True(n.nappal);
         Assert.False(k.LIGHT.activeSelf);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void EffectsFollowTheSettings()
+    {
+        mainscript m = Main();
+        m.Settings.BReflection = true;
+        m.Settings.BFog = true;
+        grassscript grass = Make<grassscript>("Grass");
+        ReflectionProbe rp = Make<ReflectionProbe>("Probe");
+        reflectionsscript refl = On<reflectionsscript>(rp.gameObject);
+        postprocessingscript haze = Make<postprocessingscript>("HazeCam");
+        Camera hc = On<Camera>(haze.gameObject);
+        haze.depthText = true;
+        snowfollowplayer snow = Make<snowfollowplayer>("Snow");
+        snow.snow = new GameObject("Flakes");
+        snow.localSpace = new GameObject("Local").transform;
+        snow.systems = new[] { On<ParticleSystem>(snow.snow) };
+        ParticleSystem.EmissionModule em = snow.systems[0].emission;
+        em.rateOverTimeMultiplier = 50;
+        snow.minSnowTimeMinutes = 2; snow.maxSnowTimeMinutes = 4; snow.forward = 2; snow.visszarakas = 100; snow.minSnowing = 0; snow.maxSnowing = 0.0001f;
+        Engine.Frames(1);
+        Assert.False(grass.gameObject.activeSelf);
+        Assert.Contains(grass.gameObject, m.Grasss);
+        Assert.True(rp.enabled);
+        Assert.Equal(UnityEngine.Rendering.ReflectionProbeTimeSlicingMode.IndividualFaces, rp.timeSlicingMode);
+        Assert.Contains(refl, m.reflections);
+        Assert.Equal(DepthTextureMode.None, hc.depthTextureMode);
+        m.Settings.BHeatHaze = true;
+        haze.FStart();
+        Assert.Equal(DepthTextureMode.Depth, hc.depthTextureMode);
+        Assert.False(snow.snow.activeSelf);
+
+        disablefogoncamera nofog = Make<disablefogoncamera>("SkyCam");
+        Engine.Send(nofog, "OnPreRender", null);
+        Assert.False(RenderSettings.fog);
+        Engine.Send(nofog, "OnPostRender", null);
+        Assert.True(RenderSettings.fog);
+
+        m.Settings.BSnow = true;
+        snow.localSpace.position = new Vector3(0, 0, 500);
+        m.player.transform.position = new Vector3(3, 0, 0);
+        Engine.Frames(1);
+        Assert.True(snow.snow.activeSelf);
+        Assert.Equal(new Vector3(9, 0, 0), snow.snow.transform.position);
+        Assert.Equal(Vector3.zero, snow.localSpace.position);
+        Assert.Equal(50f, snow.systems[0].emission.rateOverTimeMultiplier);
+
+        Object.Destroy(grass.gameObject);
+        Object.Destroy(rp.gameObject);
+        Engine.Frames(1);
+        Assert.Empty(m.Grasss);
+        Assert.Empty(m.reflections);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void ScopeCameraStaysOnWhileLookedThrough()
+    {
+        mainscript m = Main();
+        tavcsoscript scope = Make<tavcsoscript>("Scope");
+        scope.Cam = Make<Camera>("ScopeCam");
+        scope.CamS = scope.Cam.gameObject;
+        scope.CamR = new GameObject("Lens");
+        scope.defM = Mat();
+        scope.defRt = new RenderTexture(64, 64, 16);
+        scope.R = new Renderer[] { On<MeshRenderer>(scope.CamR) };
+        scope.heathaze = Make<postprocessingscript>("Haze");
+        m.Settings.BHeatHaze = true;
+        scope.V = 2;
+        Engine.Frames(2);
+        Assert.True(scope.CamS.activeSelf);
+        Assert.False(scope.CamR.activeSelf);
+        Assert.Same(scope.rt, scope.Cam.targetTexture);
+        Assert.Same(scope.M, scope.R[0].material);
+        Engine.Frames(1);
+        Assert.False(scope.CamS.activeSelf);
+        Assert.True(scope.CamR.activeSelf);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void LightsFlickerAndPropsPickTheirLooks()
+    {
+        lightdither dither = Make<lightdither>("Candle");
+        Light l = On<Light>(dither.gameObject);
+        dither.dithers.Add(new lightdither.dither { speed = 1, speed2 = 1, minThershold = 0, maxThershold = 1, minValue = 0, maxValue = 2 });
+        dither.dithers.Add(new lightdither.dither { speed = 1, speed2 = 1, minThershold = 2, maxThershold = 3, minValue = 5, maxValue = 6 });
+        Engine.Frames(1);
+        Assert.Equal(dither.dithers[0].value + 5f, l.intensity, 4);
+        HashSet<float> seen = new HashSet<float>();
+        for (int i = 0; i < 20; i++) { Engine.Frames(5); seen.Add(l.intensity); }
+        Assert.True(seen.Count > 5, "the flame flickers as time goes on");
+        dither.max = true;
+        Engine.Frames(1);
+        Assert.Equal(5f, l.intensity);
+        dither.max = false; dither.min = true;
+        Engine.Frames(1);
+        Assert.Equal(dither.dithers[0].value, l.intensity);
+
+        keepcandlelight candle = Make<keepcandlelight>("Stick");
+        candle.Fire = new GameObject("Fire").transform;
+        candle.Fire.position = new Vector3(0, 0, 2);
+        followrot fr = Make<followrot>("Follow");
+        fr.TR1 = new GameObject("a").transform; fr.TR2 = new GameObject("b").transform;
+        fr.TT1 = new GameObject("c").transform; fr.TT2 = new GameObject("d").transform;
+        fr.TT1.rotation = Quaternion.Euler(0, 90, 0);
+        turdscript turd = Make<turdscript>("Turd");
+        turd.M = new[] { Mat() };
+        turd.R = new Renderer[] { On<MeshRenderer>(turd.gameObject) };
+        turd.G = new[] { new GameObject("g1"), new GameObject("g2"), new GameObject("g3") };
+        cigiscript cigi = Make<cigiscript>("Cigi");
+        cigi.R.AddRange(new Renderer[] { On<MeshRenderer>(new GameObject("c1")), On<MeshRenderer>(new GameObject("c2")) });
+        Engine.Frames(1);
+        candle.transform.position = new Vector3(5, 1, 0);
+        Engine.Frames(1);
+        Assert.Equal(new Vector3(5, 3, 0), candle.Fire.position);
+        Assert.Equal(90f, fr.TR1.eulerAngles.y, 3);
+        Assert.Same(turd.M[0], turd.R[0].material);
+        Assert.Single(turd.G, g => g.activeSelf);
+        Assert.Single(cigi.R, r => r.enabled);
+        Assert.True(cigi.R[cigi.tipus].enabled);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void SwitchLightsLampsAndKeepsItsStateInTheBuilding()
+    {
+        Main();
+        buildingscript b = Make<buildingscript>("House");
+        flashlightscript sw = Make<flashlightscript>("Switch");
+        sw.building = b;
+        b.buttons.Add(sw);
+        sw.mON = Mat(); sw.mOFF = Mat();
+        sw.sound = AudioClip.Create("click", 0.2f);
+        flashlightscript.Lamp lamp = new flashlightscript.Lamp
+        {
+            Lights = new[] { new GameObject("Lit") }, nLights = new[] { new GameObject("Unlit") },
+            R = new Renderer[] { On<MeshRenderer>(new GameObject("Bulb")) }, Sources = new AudioSource[0],
+            Working = new[] { new GameObject("Whole") }, nWorking = new[] { new GameObject("Shards") },
+            breaktrigger = new[] { Make<breakablescript>("Glass") }
+        };
+        sw.Lamps.Add(lamp);
+        Engine.Frames(1);
+        Assert.Same(sw, lamp.breaktrigger[0].lamp);
+        Assert.False(lamp.Lights[0].activeSelf);
+        Assert.Single(b.memory.buttons);
+
+        sw.TURN();
+        Assert.True(lamp.Lights[0].activeSelf);
+        Assert.False(lamp.nLights[0].activeSelf);
+        Assert.Same(sw.mON, lamp.R[0].material);
+        Assert.True(b.memory.buttons[0].value);
+
+        sw.Break(lamp.breaktrigger[0]);
+        Assert.False(lamp.Lights[0].activeSelf);
+        Assert.False(lamp.nLights[0].activeSelf);
+        Assert.True(lamp.nWorking[0].activeSelf);
+        Assert.Equal(new[] { true }, b.memory.buttons[0].broken);
+
+        sw.SET(false, new List<bool> { false });
+        Assert.False(lamp.broken);
+        Assert.True(lamp.nLights[0].activeSelf);
+        Assert.False(b.memory.buttons[0].value);
         Assert.Empty(Engine.Exceptions);
     }
 }
