@@ -266,4 +266,184 @@ public class WorldTests : EngineTest
         Assert.False(b.memory.buttons[0].value);
         Assert.Empty(Engine.Exceptions);
     }
+
+    // Flat ground at y = 0: rays pointing down from above it hit it; nothing else is hit.
+    static void Ground()
+    {
+        Physics.RaycastHost = (ray, max, mask) => ray.direction.y < -0.9f && ray.origin.y >= 0 && ray.origin.y <= max
+            ? new RaycastHit { point = new Vector3(ray.origin.x, 0, ray.origin.z), distance = ray.origin.y } : (RaycastHit?)null;
+    }
+
+    static vultureAI Vulture()
+    {
+        new GameObject("CustomSpace");
+        GameObject g = new GameObject("Vulture");
+        g.SetActive(false);
+        vultureAI v = g.AddComponent<vultureAI>();
+        v.RB = g.AddComponent<Rigidbody>();
+        v.anim = g.AddComponent<Animator>();
+        GameObject feet = new GameObject("Feet");
+        feet.SetActive(false);
+        v.groundedsens = feet.AddComponent<sens>();
+        v.groundedsens.sensed = true;
+        v.AION = v.alive = true;
+        v.maxFood = 10; v.foodlimitM = 0.5f; v.food = 2; v.foodDrain = 0.1f; v.foodGain = 5;
+        v.scanDistance = 100; v.flyDist = 10; v.flyHeight = 15; v.minDist = 1; v.maxSpeed = 10; v.FdefWalkSpeed = 100;
+        g.SetActive(true);
+        return v;
+    }
+
+    [Fact]
+    public void VultureSmellsCarrionFliesThereEatsThenSitsAndSleepsAtNight()
+    {
+        mainscript m = Main();
+        m.napszak.nappal = true;
+        Ground();
+        GameObject carrion = new GameObject("Carrion");
+        carrion.transform.position = new Vector3(40, 0, 0);
+        On<smellsourcescript>(carrion);
+        Collider[] near = { On<BoxCollider>(carrion) };
+        Physics.OverlapSphereHost = (p, r, mask) => near.Where(c => (c.transform.position - p).magnitude <= r).ToArray();
+        vultureAI v = Vulture();
+
+        Engine.Frames(2);
+        Assert.True(v.stateSearchFood);
+        Assert.Same(carrion, v.selectedSmell.gameObject);
+        Assert.Equal(new Vector3(40, 15, 0), v.T.position);
+        Assert.True(v.go && v.fly);
+        Assert.True(v.RB.velocity.x > 0);
+
+        v.transform.position = new Vector3(40.5f, 0, 0);
+        Engine.Frames(2);
+        Assert.True(v.stateEat);
+        Assert.False(v.go || v.fly);
+        Engine.Frames(100);
+        Assert.False(v.stateEat);
+        Assert.Equal(10f, v.food, 0);
+        Assert.True(v.stateSit);
+        Assert.False(v.stateSearchPlace || v.stateSleep);
+
+        m.napszak.nappal = false; m.napszak.este = true;
+        Engine.Frames(1);
+        Assert.True(v.stateSleep);
+        float fed = v.food;
+        Engine.Frames(10);
+        Assert.Equal(fed, v.food);
+        m.napszak.este = false; m.napszak.reggeledik = true;
+        Engine.Frames(2);
+        Assert.False(v.stateSleep);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void HungryVultureRoostsAtDuskAndSearchesWhenNothingSmells()
+    {
+        mainscript m = Main();
+        Ground();
+        GameObject tree = new GameObject("Tree");
+        tree.transform.position = new Vector3(0, 0, 30);
+        Collider[] near = { On<BoxCollider>(tree) };
+        Physics.OverlapSphereHost = (p, r, mask) => near;
+        m.napszak.esteledik = true;
+        vultureAI v = Vulture();
+        Engine.Frames(2);
+        Assert.True(v.stateSearchPlace);
+        Assert.Equal(new Vector3(0, 0, 30), v.selectedPos);
+        Assert.Equal(new Vector3(0, 15, 30), v.T.position);
+        v.transform.position = new Vector3(0, 0, 29.5f);
+        m.napszak.esteledik = false; m.napszak.este = true;
+        Engine.Frames(2);
+        Assert.True(v.stateSleep);
+
+        m.napszak.este = false; m.napszak.nappal = true;
+        near = new Collider[0];
+        Engine.Frames(2);
+        Assert.True(v.stateSearchFood);
+        Assert.Null(v.selectedSmell);
+        Assert.Equal(v.transform.position + v.transform.forward * 20 + Vector3.up * 15, v.T.position);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    static nightterrorscript Terror(Vector3 at)
+    {
+        GameObject g = new GameObject("NightTerror");
+        g.SetActive(false);
+        g.transform.position = at;
+        nightterrorscript t = g.AddComponent<nightterrorscript>();
+        t.R = g.AddComponent<MeshRenderer>();
+        t.Source = g.AddComponent<AudioSource>();
+        t.Source.clip = AudioClip.Create("steps", 2);
+        t.sounds = new[] { t.Source.clip };
+        t.def = new GameObject("def"); t.angry = new GameObject("angry"); t.angry2 = new GameObject("angry2"); t.angryhead = new GameObject("head");
+        t.breakable = g.AddComponent<breakablescript>();
+        t.defgib = new GameObject("gib"); t.angrygib = new GameObject("agib"); t.angrygib2 = new GameObject("agib2");
+        t.minchasedist1 = t.maxchasedist1 = 2; t.minchasedist2 = t.maxchasedist2 = 10;
+        t.minsearchspeed = t.maxsearchspeed = 1; t.minchasespeed = t.maxchasespeed = 1;
+        t.minchasevolume = t.maxchasevolume = 1; t.minchasepitch = t.maxchasepitch = 1;
+        t.raydist = 5; t.radius = 1.5f; t.height = 4;
+        g.SetActive(true);
+        return t;
+    }
+
+    [Fact]
+    public void NightTerrorCreepsUpOnlyUnseenAtNight()
+    {
+        mainscript m = Main();
+        m.crsrLocked = true;
+        m.napszak.este = true;
+        Ground();
+        nightterrorscript t = Terror(new Vector3(0, 0, -20));
+        Engine.Frames(1);
+        Assert.Contains(t, m.nightTerrors);
+        Assert.True(t.def.activeSelf && !t.angry.activeSelf);
+        Assert.Same(t.defgib, t.breakable.Gib);
+
+        Assert.True(t.upd());
+        Assert.True(t.transform.position.z > -20 && t.transform.position.y == 0);
+        Assert.True(t.Source.isPlaying);
+        Vector3 was = t.transform.position;
+        m.player.Th.rotation = Quaternion.Euler(0, 180, 0);
+        Engine.Frames(1);
+        Assert.False(t.upd());
+        Assert.Equal(was, t.transform.position);
+        m.player.Th.rotation = Quaternion.identity;
+        m.napszak.este = false;
+        Assert.False(t.upd());
+        m.napszak.este = true;
+        m.player.Bsitting = true;
+        Engine.Frames(1);
+        Assert.True(t.upd());
+        Assert.Equal(was, t.transform.position);
+        m.player.Bsitting = false;
+
+        Physics.RaycastHost = null;
+        t.upd();
+        Engine.Frames(1);
+        Assert.True(t == null);
+        Assert.Empty(m.nightTerrors);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void HardcoreTerrorChasesByDayAndKills()
+    {
+        mainscript m = Main();
+        mainscript.hardcore = true;
+        m.crsrLocked = true;
+        m.Audio.name = "bell";
+        m.player.SwindSource = On<AudioSource>(m.player.gameObject);
+        m.player.DeadV = On<PostProcessVolume>(m.player.gameObject);
+        Ground();
+        nightterrorscript t = Terror(new Vector3(0, 0, 12));
+        Engine.Frames(1);
+        Assert.True(t.evil);
+        Assert.True(t.angry.activeSelf && !t.def.activeSelf);
+        Assert.DoesNotContain(t, m.nightTerrors);
+        Engine.Frames(100);
+        Assert.Equal(3, m.player.vterror);
+        Assert.True(m.died);
+        Assert.True(m.player.died);
+        mainscript.hardcore = false;
+        Assert.Empty(Engine.Exceptions);
+    }
 }
