@@ -361,9 +361,7 @@ public class newRandomStuffSpawnScript : MonoBehaviour
 
             for (int i = 0; i < chances2.Length; i++)
             {
-                // r3 is above r1 here while chances2 totals start at 1, so the first subcategory
-                // always matches.
-                if (r3 <= chances2[i])
+                if (r3 - r1 <= chances2[i])
                 {
                     return selectId(itemdatabase.d.categories[categoryId].categories[i]);
                 }

@@ -446,4 +446,206 @@ public class WorldTests : EngineTest
         mainscript.hardcore = false;
         Assert.Empty(Engine.Exceptions);
     }
+
+    static void Save()
+    {
+        GameObject g = new GameObject("SaveLoad");
+        g.SetActive(false);
+        saveloadmanagerscript.S = g.AddComponent<saveloadmanagerscript>();
+        saveloadmanagerscript.S.save = new mainsaveclass { buildings = new List<buildingclass>(), items = new List<itemclass>() };
+    }
+
+    // Loot prefabs as the catalogue holds them: 0 error, 1 ammo box, 2 canister, 3 fender (a part), 4 hubcap.
+    static GameObject[] Catalogue()
+    {
+        GameObject g = new GameObject("Catalogue");
+        g.SetActive(false);
+        itemdatabase.d = g.AddComponent<itemdatabase>();
+        GameObject ammo = new GameObject("ammobox"); ammo.AddComponent<ammoscript>();
+        GameObject can = new GameObject("canister"); can.AddComponent<tankscript>().F.maxC = 20;
+        GameObject part = new GameObject("fender"); part.AddComponent<partconditionscript>().enabled = false;
+        GameObject[] items = { new GameObject("error"), ammo, can, part, new GameObject("hubcap") };
+        foreach (GameObject i in items) i.AsPrefab();
+        itemdatabase.d.items = items;
+        itemdatabase.d.categories = new itemdatabase.category[50];
+        return items;
+    }
+
+    static newRandomStuffSpawnScript.item Loot(GameObject g, int chance, params Transform[] places)
+    {
+        return new newRandomStuffSpawnScript.item { G = g, chance = chance, fluids = new mainscript.fluid[0],
+            places = places.Select(t => new newRandomStuffSpawnScript.place { T = t }).ToArray() };
+    }
+
+    [Fact]
+    public void BuildingRollsLootAndLightsOnFirstVisitAndComesBackFromMemory()
+    {
+        mainscript m = Main();
+        Save();
+        GameObject[] db = Catalogue();
+        GameObject house = new GameObject("House");
+        buildingscript b = house.AddComponent<buildingscript>();
+        b.randomLight = b.randomLight2 = 1;
+        flashlightscript sw = new GameObject("Switch").AddComponent<flashlightscript>();
+        sw.transform.parent = house.transform;
+        sw.building = b;
+        sw.sound = AudioClip.Create("click", 0.2f);
+        sw.Lamps.Add(new flashlightscript.Lamp { Lights = new[] { new GameObject("Lit") }, nLights = new GameObject[0], R = new Renderer[0],
+            Sources = new AudioSource[0], Working = new GameObject[0], nWorking = new GameObject[0], breaktrigger = new breakablescript[0] });
+        sw.Lamps[0].Lights[0].transform.parent = sw.transform;
+        b.buttons.Add(sw);
+        newRandomStuffSpawnScript spawner = new GameObject("Shelf").AddComponent<newRandomStuffSpawnScript>();
+        spawner.transform.parent = house.transform;
+        Transform shelf = new GameObject("Top").transform;
+        shelf.parent = spawner.transform;
+        shelf.localPosition = new Vector3(0, 2, 0);
+        spawner.chanceToSpawn = 1;
+        spawner.items = new[] { Loot(db[1], 1, shelf) };
+        spawner.items[0].iNotWorn = true; spawner.items[0].ir1 = 5; spawner.items[0].ir2 = 6;
+        house.AsPrefab();
+
+        GameObject h1 = Object.Instantiate(house, new Vector3(100, 0, 0), Quaternion.identity);
+        h1.GetComponent<buildingscript>().SpawnStuff(7);
+        h1.GetComponent<buildingscript>().RefreshFromMemory(7);
+        Engine.Frames(1);
+        buildingclass mem = saveloadmanagerscript.S.save.buildings.Single();
+        Assert.Equal(7, mem.id);
+        Assert.True(mem.buttons.Single().value);
+        flashlightscript sw1 = h1.GetComponentInChildren<flashlightscript>();
+        Assert.True(sw1.Lamps[0].Lights[0].activeSelf);
+        ammoscript box = Object.FindObjectsOfType<ammoscript>().Single();
+        Assert.Equal(5, box.ammo);
+        Assert.Equal(new Vector3(100, 2, 0), box.transform.position);
+        Assert.False(h1.GetComponentInChildren<newRandomStuffSpawnScript>(true).gameObject.activeSelf);
+
+        sw1.TURN();
+        Assert.False(mem.buttons[0].value);
+        Object.Destroy(h1);
+        Engine.Frames(1);
+        GameObject h2 = Object.Instantiate(house, new Vector3(100, 0, 0), Quaternion.identity);
+        h2.GetComponent<buildingscript>().SpawnStuff(7);
+        h2.GetComponent<buildingscript>().RefreshFromMemory(7);
+        Engine.Frames(1);
+        Assert.Single(saveloadmanagerscript.S.save.buildings);
+        Assert.Single(Object.FindObjectsOfType<ammoscript>());
+        Assert.False(h2.GetComponentInChildren<flashlightscript>().ON);
+        Assert.False(h2.GetComponentInChildren<flashlightscript>().Lamps[0].Lights[0].activeSelf);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void NewSpawnerPicksByWeightAndRandomizesAmmoConditionAndFluids()
+    {
+        Main();
+        GameObject[] db = Catalogue();
+        newRandomStuffSpawnScript sp = Make<newRandomStuffSpawnScript>("Spot");
+        Transform p1 = new GameObject("p1").transform, p2 = new GameObject("p2").transform;
+        p1.position = new Vector3(1, 0, 0); p2.position = new Vector3(2, 0, 0);
+        p2.parent = p1.parent = sp.transform;
+        sp.chanceToSpawn = 1;
+        sp.items = new[] { Loot(db[1], 1, p1, p2), Loot(db[4], 6) };
+        sp.items[0].fr1 = 3; sp.items[0].fr2 = 4;
+        for (int i = 0; i < 200; i++) sp.Spawn();
+        ammoscript[] boxes = Object.FindObjectsOfType<ammoscript>();
+        Assert.InRange(boxes.Length, 10, 60);
+        Assert.All(boxes, a => Assert.Equal(3, a.ammo));
+        Assert.Contains(boxes, a => a.transform.position.x == 1);
+        Assert.Contains(boxes, a => a.transform.position.x == 2);
+        Assert.Equal(new[] { 1, 7 }, sp.items.Select(i => i.chance));
+
+        newRandomStuffSpawnScript tank = Make<newRandomStuffSpawnScript>("Tank");
+        tank.chanceToSpawn = 1;
+        tank.items = new[] { Loot(db[2], 1), Loot(db[3], 0) };
+        tank.items[0].fluids = new[] { new mainscript.fluid { fuel = 1 } };
+        tank.items[0].fr1 = tank.items[0].fr2 = 8;
+        tank.items[1].ir1 = 1; tank.items[1].ir2 = 3;
+        for (int i = 0; i < 20; i++) tank.Spawn();
+        tankscript can = Object.FindObjectsOfType<tankscript>().First();
+        Assert.Equal(1f, can.F.fuel);
+        Assert.Equal(0f, can.F.h2o);
+        Assert.Equal(8f, can.F.C);
+        partconditionscript fender = Resources.FindObjectsOfTypeAll<partconditionscript>().First(p => p.gameObject.name == "fender(Clone)");
+        Assert.True(fender.randomStart);
+        Assert.Equal(1, fender.randomMin);
+        Assert.Equal(3, fender.randomMax);
+
+        newRandomStuffSpawnScript never = Make<newRandomStuffSpawnScript>("Never");
+        never.items = new[] { Loot(db[4], 1) };
+        int before = Object.FindObjectsOfType<GameObject>().Length;
+        never.Spawn();
+        Assert.Equal(before, Object.FindObjectsOfType<GameObject>().Length);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void CategoryPickReachesEverySubcategory()
+    {
+        Main();
+        Catalogue();
+        itemdatabase.d.categories[1] = new itemdatabase.category(new[] { 2 }, false);
+        itemdatabase.d.categories[2] = new itemdatabase.category(new[] { 3 }, false);
+        itemdatabase.d.categories[3] = new itemdatabase.category(new[] { 1 }, false) { categories = new[] { 1, 2 } };
+        newRandomStuffSpawnScript sp = Make<newRandomStuffSpawnScript>("Spot");
+        List<int> got = Enumerable.Range(0, 300).Select(i => sp.selectId(3)).ToList();
+        Assert.DoesNotContain(0, got);
+        Assert.Contains(1, got);
+        Assert.Contains(2, got);
+        Assert.Contains(3, got);
+
+        sp.chanceToSpawn = 1;
+        sp.items = new[] { new newRandomStuffSpawnScript.item { prefab = "car", fluids = new mainscript.fluid[0], places = new newRandomStuffSpawnScript.place[0] } };
+        itemdatabase.d.categories[(int)itemdatabase.k.car] = new itemdatabase.category(new[] { 4 }, false);
+        sp.Spawn();
+        Assert.NotNull(GameObject.Find("hubcap(Clone)"));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void OldSpawnerPicksByWeightAtWeightedPlaces()
+    {
+        mainscript m = Main();
+        GameObject[] db = Catalogue();
+        List<GameObject> made = new List<GameObject>();
+        Transform p1 = new GameObject("p1").transform, p2 = new GameObject("p2").transform;
+        p2.position = new Vector3(0, 0, 5);
+        for (int i = 0; i < 200; i++)
+        {
+            randomStuffSpawnScript r = Make<randomStuffSpawnScript>("Old");
+            r.chanceNoSpawn = 2;
+            r.stuffs.Add(new randomStuffSpawnScript.stuff { prefab = db[1], chance = 3 });
+            r.stuffs.Add(new randomStuffSpawnScript.stuff { prefabs = new List<GameObject> { db[4], db[3] }, chance = 5 });
+            r.places.Add(new randomStuffSpawnScript.place { t = p1, chance = 1 });
+            r.places.Add(new randomStuffSpawnScript.place { t = p2, chance = 3 });
+            r.Spawn(7, 8, 0, 0);
+            r.Spawn(7, 8, 0, 0);
+        }
+        ammoscript[] boxes = Object.FindObjectsOfType<ammoscript>();
+        int hubcaps = Object.FindObjectsOfType<GameObject>().Count(g => g.name == "hubcap(Clone)");
+        Assert.InRange(boxes.Length, 50, 120);
+        Assert.InRange(hubcaps, 10, 90);
+        Assert.All(boxes, b => Assert.Equal(7, b.ammo));
+        Assert.Contains(boxes, b => b.transform.position.z == 5);
+        Assert.Contains(boxes, b => b.transform.position.z == 0);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void StuffSpawnPicksInListOrder()
+    {
+        stuffspawn s = Make<stuffspawn>("Props");
+        GameObject rock = new GameObject("rock").AsPrefab(), bush = new GameObject("bush").AsPrefab();
+        s.items.Add(new stuffspawn.Item(rock, 0.2f));
+        s.items.Add(new stuffspawn.Item(bush, 0.6f));
+        Assert.Same(rock, s.randomItem(0.1f));
+        Assert.Same(bush, s.randomItem(0.5f));
+        Assert.Null(s.randomItem(0.7f));
+        Assert.Null(s.randomItem(0f));
+        GameObject[] picks = Enumerable.Range(0, 200).Select(i => s.randomItem()).ToArray();
+        Assert.Contains(rock, picks);
+        Assert.Contains(bush, picks);
+        Assert.Contains(null, picks);
+        GameObject g = s.Generate(rock, Vector3.one, s.transform);
+        Assert.Same(s.transform, g.transform.parent);
+        Assert.InRange(g.transform.eulerAngles.y, 0f, 180f);
+    }
 }
