@@ -45,7 +45,7 @@ public static partial class Scenes
         itemdatabase db = Add<itemdatabase>("itemdatabase", planes.transform);
         RenderSettings.skybox = new Material(Shader.Find("Standard"));
         GameObject aiCar = Prefab("AICar", typeof(tosaveitemscript), typeof(partconditionscript), typeof(tankscript));
-        db.gcar01full = db.gcar03full = aiCar;
+        db.gcar01full = db.gcar03full = db.gbus = aiCar;
         db.gerror = Prefab("error", typeof(tosaveitemscript));
         foreach (FieldInfo f in typeof(itemdatabase).GetFields())
             if (f.FieldType == typeof(GameObject) && f.GetValue(db) == null && f.Name != "gcar02full") f.SetValue(db, Prefab(f.Name));
@@ -86,6 +86,7 @@ public static partial class Scenes
         fp.Cam = Add<Camera>("Cam", pl.transform);
         fp.Cam.tag = "MainCamera";
         Fill(fp, pl.transform, typeof(sens), typeof(sens2), typeof(screenshotscript), typeof(camscript), typeof(tankcapscript), typeof(postprocessingscript), typeof(postprocesscontrol));
+        foreach (camscript c in pl.GetComponentsInChildren<camscript>()) c.cam = c.gameObject.AddComponent<Camera>();
         var profile = ScriptableObject.CreateInstance<UnityEngine.Rendering.PostProcessing.PostProcessProfile>();
         profile.AddSettings<UnityEngine.Rendering.PostProcessing.DepthOfField>();
         profile.AddSettings<UnityEngine.Rendering.PostProcessing.MotionBlur>();

@@ -2035,9 +2035,9 @@ public class mainscript : MonoBehaviour {
         // player on foot pressing a key within 30 units of a road.
         if (Input.GetKeyDown(KeyCode.F11) || (UnityEngine.Random.Range(0, AIchance) == 1 && ((player.Car != null && player.Car.speed > 40) || abc))) {
             int min = -1;
-            int max = 0;
+            int max = nG.roads.Count;
             // Finds the first run of consecutive roads that have a GameObject. min is its first
-            // index and max the first missing one after it.
+            // index and max the first missing one after it, or the end of the list.
             for (int i = 0; i < nG.roads.Count; i++) { //Find where to spawn from
                 if (min == -1) {
                     if (nG.roads[i].g != null) {

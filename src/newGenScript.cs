@@ -334,9 +334,8 @@ public class newGenScript : MonoBehaviour
             genDist = (int)(Mathf.Clamp((drawDistance / genSize), 1, 3000));
             destroyDist = drawDistance+genSize;
             sqrDestroyDist=destroyDist*destroyDist;
-            // Both bounds given to Clamp are constants, so this always returns 1000 and
-            // drawDistance has no effect on it.
-            farTerrainDepthDistance=Mathf.Clamp(1000,6000,drawDistance*2);
+            // Twice the draw distance, kept between 1000 and 6000.
+            farTerrainDepthDistance=Mathf.Clamp(drawDistance*2,1000,6000);
             genDist2 = genDist * 2;
             genOffset = new Vector3(genDist * genSize, 0, genDist * genSize);
             genSizeSqr = genSize * genSize;

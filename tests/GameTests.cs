@@ -75,7 +75,7 @@ public class GameTests : EngineTest
         // only the last roads of the list loaded: their run reaches the end of the list
         ng.roadDrawDist = 0;
         Until(() => ng.roads.All(r => r.g == null));
-        foreach (newGenScript.road r in ng.roads.Skip(ng.roads.Count - 3)) r.g = new GameObject("Road");
+        foreach (newGenScript.road r in ng.roads.Skip(ng.roads.Count - 3)) r.g = new GameObject("Road") { transform = { position = ng.transform.TransformPoint(r.ct.pos) } };
         for (int i = 0; i < 30 && UnityEngine.Object.FindObjectOfType<roadscript>() == null; i++) Run("key F11");
         Assert.Empty(Engine.Exceptions);
         roadscript ai = UnityEngine.Object.FindObjectOfType<roadscript>();
@@ -110,6 +110,8 @@ public class GameTests : EngineTest
 
         Run("key Escape", "click Settings");
         Assert.True(mh.Settings.gameObject.activeSelf);
+        Run("click Back");
+        Assert.True(mh.Menu.activeSelf);
         Run("click Main Menu", "click No");
         Assert.False(mh.SureMainMenu.activeSelf);
         Assert.False(mh.CheatMenu.activeSelf);

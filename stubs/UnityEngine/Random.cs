@@ -29,10 +29,11 @@ namespace UnityEngine
         public static float Range(float minInclusive, float maxInclusive) =>
             (float)(minInclusive + (maxInclusive - (double)minInclusive) * Unit());
 
-        /// <summary>An int from min up to but not including max; min when max is not above min.</summary>
+        /// <summary>An int from min up to but not including max; min when they are equal; the two swapped when max is below min.</summary>
         public static int Range(int minInclusive, int maxExclusive)
         {
-            if (maxExclusive <= minInclusive) return minInclusive;
+            if (maxExclusive < minInclusive) return Range(maxExclusive, minInclusive);
+            if (maxExclusive == minInclusive) return minInclusive;
             lock (gate) return rng.Next(minInclusive, maxExclusive);
         }
 
