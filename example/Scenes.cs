@@ -189,7 +189,7 @@ public static partial class Scenes
             int slot = i;
             Button b = Btn("Slot " + (i + 1), screen.transform, () => s.PresedSlot(slot));
             s.ButtonImages[i] = b.gameObject.AddComponent<Image>();
-            s.ButtonTexts[i] = b.GetComponentInChildren<Text>();
+            s.ButtonTexts[i] = b.GetComponentInChildren<Text>(true);
         }
         s.BSave = Btn("Save", screen.transform, () => s.PressedSave(false)).gameObject;
         s.BLoad = Btn("Load", screen.transform, () => s.PressedLoad()).gameObject;
