@@ -45,6 +45,7 @@ public static partial class Scenes
         itemdatabase db = Add<itemdatabase>("itemdatabase", planes.transform);
         RenderSettings.skybox = new Material(Shader.Find("Standard"));
         GameObject aiCar = Prefab("AICar", typeof(tosaveitemscript), typeof(partconditionscript), typeof(tankscript));
+        // AI traffic comes from these; gcar02full stays empty so the mod's conversions of it stop early
         db.gcar01full = db.gcar03full = db.gbus = aiCar;
         db.gerror = Prefab("error", typeof(tosaveitemscript));
         foreach (FieldInfo f in typeof(itemdatabase).GetFields())
@@ -135,6 +136,8 @@ public static partial class Scenes
         ng.Car03Start = Obj("Car03Start");
         ng.Car01Start.SetActive(false);
         ng.Car03Start.SetActive(false);
+        // start car 2 is looked up (GetComponentInChildren skips inactive objects) before it is shown:
+        // its holder stays active with a disabled car script, enough for makeRHD
         carscript car2 = Add<carscript>("Car02", ng.Car02Start.transform);
         car2.enabled = false;
         ng.TerrainParent = Obj("Terrains").transform;
