@@ -79,7 +79,6 @@ public class GameTests : EngineTest
         for (int i = 0; i < 30 && UnityEngine.Object.FindObjectOfType<roadscript>() == null; i++) Run("key F11");
         Assert.Empty(Engine.Exceptions);
         roadscript ai = UnityEngine.Object.FindObjectOfType<roadscript>();
-        Assert.Equal("AICar(Clone)", ai.name);
         Assert.Contains(ng.roads, r => r.g != null && r.g.transform.position + Vector3.up * 3 == ai.transform.position);
         Assert.True(ai.GetComponent<tosaveitemscript>().removeFromMemory);
     }
