@@ -173,7 +173,9 @@ namespace UnityEngine
             if (obj is GameObject go)
             {
                 foreach (Transform child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
-                foreach (Component c in go.components.ToArray()) EndComponent(c);
+                // As in Unity, every OnDestroy still sees the object's other components.
+                foreach (Component c in go.components.ToArray()) EndComponent(c, false);
+                foreach (Component c in go.components) c.destroyed = true;
                 go.destroyed = true;
                 if (go.transform.parentT != null) go.transform.parentT.children.Remove(go.transform);
                 live.Remove(go);
@@ -187,7 +189,7 @@ namespace UnityEngine
             else obj.destroyed = true;
         }
 
-        static void EndComponent(Component c)
+        static void EndComponent(Component c, bool mark = true)
         {
             if (c is MonoBehaviour mb)
             {
@@ -197,7 +199,7 @@ namespace UnityEngine
                 CancelInvoke(mb, null);
                 behaviours.Remove(mb);
             }
-            c.destroyed = true;
+            if (mark) c.destroyed = true;
         }
 
         // ---- messages ----
