@@ -1422,7 +1422,8 @@ public partial class itemdatabase : MonoBehaviour {
 				if (b.GetComponentInChildren<Text>().text.ToLower().Contains("walt")){
 					// The Walt truck cheat button is clicked after 1 second, so a truck is spawned
 					// when the method runs.
-					b.Invoke("OnClick", 0.5f + 0.5f);
+					System.Collections.IEnumerator clickLater(){ yield return new WaitForSeconds(0.5f + 0.5f); b.onClick.Invoke(); }
+					StartCoroutine(clickLater());
 				}
 			}
 		}catch{

@@ -241,7 +241,7 @@ public partial class itemdatabase : MonoBehaviour
                         rootObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<BoxCollider>().isTrigger = true;
                         // The y scale is flattened to 0.001, so the prefab becomes a near-flat
                         // sheet.
-                        rootObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.transform.localScale = new Vector3(rootObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.transform.localScale.x, .001f, rootObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.transform.localScale.y);
+                        rootObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.transform.localScale = new Vector3(rootObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.transform.localScale.x, .001f, rootObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.transform.localScale.z);
                         rootObject.SetActive(true);
                     }
                 }

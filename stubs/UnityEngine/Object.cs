@@ -114,6 +114,17 @@ namespace UnityEngine
                 return p == null || p.gameObject.activeInHierarchy;
             }
         }
+        // A prefab template counts as active for component searches, as a prefab asset with an active root does.
+        internal bool searchable
+        {
+            get
+            {
+                if (destroyed) return false;
+                if (isPrefab) return true;
+                Transform p = transform.parent;
+                return activeSelfValue && (p == null || p.gameObject.searchable);
+            }
+        }
         public void SetActive(bool value)
         {
             if (activeSelfValue == value) return;
@@ -159,7 +170,7 @@ namespace UnityEngine
         }
         static void collect(GameObject go, Type type, bool includeInactive, List<Component> list)
         {
-            if (!includeInactive && !go.activeInHierarchy) return;
+            if (!includeInactive && !go.searchable) return;
             list.AddRange(go.GetComponents(type));
             foreach (Transform ch in go.transform.children.ToArray()) collect(ch.gameObject, type, includeInactive, list);
         }
@@ -172,7 +183,7 @@ namespace UnityEngine
         {
             var list = new List<Component>();
             for (Transform t = transform; t != null; t = t.parent)
-                if (includeInactive || t.gameObject.activeInHierarchy) list.AddRange(t.gameObject.GetComponents(type));
+                if (includeInactive || t.gameObject.searchable) list.AddRange(t.gameObject.GetComponents(type));
             return list.ToArray();
         }
 

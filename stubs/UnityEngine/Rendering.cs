@@ -144,7 +144,7 @@ namespace UnityEngine
     public class Renderer : Component
     {
         Material[] shared = new Material[0];
-        bool instanced;
+        [NonSerialized] bool instanced; // a copy of the renderer makes its own instance on first read
         public bool enabled { get; set; } = true;
         public bool isVisible { get { return false; } }
         public Material sharedMaterial { get { return shared.Length > 0 ? shared[0] : null; } set { shared = new[] { value }; instanced = false; } }

@@ -1,0 +1,363 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Networking;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+/// <summary>Job 15: the item catalogue, the mod's content, the tropical map, water, setURLtexture.</summary>
+public class ContentTests : EngineTest
+{
+    static string WebRoot { get { return Path.Combine(Application.dataPath, "web"); } }
+
+    static GameObject Child(GameObject parent, string name, params Type[] comps)
+    {
+        var go = new GameObject(name, comps);
+        go.transform.SetParent(parent.transform, false);
+        return go;
+    }
+
+    static T Part<T>(GameObject parent, string holder, string name, int id) where T : Component
+    {
+        var p = Child(Child(parent, holder), name, typeof(partscript), typeof(tosaveitemscript), typeof(MeshRenderer), typeof(MeshFilter), typeof(BoxCollider));
+        p.GetComponent<tosaveitemscript>().id = id;
+        return p.GetComponent<T>() ?? p.AddComponent<T>();
+    }
+
+    /// <summary>A car prefab holding what the mod's car edits read: pedals, meters, lamps, wheels, seats, parts.</summary>
+    static GameObject Car()
+    {
+        var car = new GameObject("car", typeof(tosaveitemscript), typeof(partconditionscript), typeof(tankscript), typeof(Rigidbody));
+        var c = car.AddComponent<carscript>();
+        car.GetComponent<tosaveitemscript>().id = 15;
+        car.GetComponent<tankscript>().F.maxC = 40;
+        Child(car, "Kaszni", typeof(MeshRenderer));
+        c.TsteerWheel = Child(Child(car, "steer"), "wheel").transform;
+        Child(c.TsteerWheel.gameObject, "wheelmesh", typeof(MeshRenderer), typeof(MeshFilter));
+        c.PedalClutch = Child(Child(car, "clutch"), "pedal").transform;
+        c.PedalGas = Child(Child(car, "gas"), "pedal").transform;
+        c.PedalBrake = Child(Child(car, "brake"), "pedal").transform;
+        c.blood1 = Child(car, "blood");
+        c.EngineMove = Child(car, "enginemove").transform;
+        c.centerOfMass = Child(car, "com").transform;
+        c.KmhObj = Child(car, "kmh");
+        c.Ttemp = Child(car, "temp", typeof(Text)).GetComponent<Text>();
+        c.Tgear = Child(car, "gear", typeof(Text)).GetComponent<Text>();
+        c.TmotorRpm = Child(car, "rpm", typeof(Text)).GetComponent<Text>();
+        c.TTank = Child(car, "tank", typeof(Text)).GetComponent<Text>();
+        c.TDistance = Child(car, "dist", typeof(Text)).GetComponent<Text>();
+        c.gears = Enumerable.Range(0, 6).Select(i => new carscript.gearc { ratio = i }).ToArray();
+        for (int i = 0; i < 6; i++) c.TransmissionPos.Add(Child(car, "tpos" + i).transform);
+        c.interiorLightswitch = Child(car, "switch", typeof(MeshRenderer), typeof(AudioSource)).AddComponent<usablescript>();
+        c.THandBrake = Child(Child(car, "handbrakeholder"), "handbrake").transform;
+        var lamps = Child(car, "lamps");
+        c.FLamp1 = Child(lamps, "fl", typeof(MeshRenderer)).GetComponent<MeshRenderer>();
+        c.FLamp2 = Child(lamps, "fr", typeof(MeshRenderer)).GetComponent<MeshRenderer>();
+        c.RLamp1 = Child(lamps, "rl", typeof(MeshRenderer)).GetComponent<MeshRenderer>();
+        c.RLamp2 = Child(lamps, "rr", typeof(MeshRenderer)).GetComponent<MeshRenderer>();
+        c.HLamp1 = Child(lamps, "hl", typeof(MeshRenderer)).GetComponent<MeshRenderer>();
+        c.HLamp2 = Child(lamps, "hr", typeof(MeshRenderer)).GetComponent<MeshRenderer>();
+        Child(lamps, "glove box", typeof(MeshRenderer));
+        var slot = Child(Child(Child(car, "slots"), "headlight"), "slot", typeof(partslotscript)).GetComponent<partslotscript>();
+        slot.DT = Child(slot.gameObject, "dt").transform;
+        c.headlights.Add(slot);
+        c.kmhmeter = slot;
+        slot.T = slot.transform;
+        var hb = Child(car, "handbrake target", typeof(SphereCollider)).AddComponent<attachTargetscript>();
+        hb.target = Child(Child(Child(car, "hbholder"), "hbpivot"), "hbtarget").transform;
+        var bay = Child(car, "enginebay");
+        c.EngineSlot = Child(bay, "engineslot", typeof(partslotscript)).GetComponent<partslotscript>();
+        Child(bay, "Cylinder.006").SetActive(false);
+        Child(Child(car, "filler"), "cap", typeof(tankcapscript));
+        var engine = Child(car, "engine", typeof(tosaveitemscript), typeof(AudioSource)).AddComponent<enginescript>();
+        engine.SMotor = engine.SAlap = engine.GetComponent<AudioSource>();
+        engine.maxRpm = 6000; engine.maxNm = 100;
+        Child(car, "leather", typeof(partconditionscript));
+        Child(car, "metal", typeof(partconditionscript));
+        foreach (string w in new[] { "FL", "FR", "RL", "RR" })
+        {
+            var wc = Child(car, w, typeof(WheelCollider)).GetComponent<WheelCollider>();
+            wc.gameObject.AddComponent<wheelgraphicsscript>().T = Child(wc.gameObject, "graphics").transform;
+            wc.transform.localPosition = new Vector3(w.EndsWith("L") ? -0.7f : 0.7f, 0, w.StartsWith("F") ? 1.3f : -1.2f);
+        }
+        var seat = Child(car, "front seat", typeof(seatscript), typeof(BoxCollider)).GetComponent<seatscript>();
+        seat.driverSeat1 = true;
+        seat.sitPos = Child(seat.gameObject, "sit").transform;
+        Part<partscript>(car, "front bumper", "bumper", 7).transform.parent.localPosition = new Vector3(0, 0, 2);
+        Part<partscript>(car, "radio slot", "radio", 39).gameObject.AddComponent<usablescript>();
+        var dash = Part<meterscript>(car, "kmh slot", "dashboard", 27);
+        Child(dash.gameObject, "needle", typeof(mutatoscript));
+        return car;
+    }
+
+    internal static GameObject Item(string name, params Type[] comps)
+    {
+        var go = new GameObject(name, comps.Concat(new[] { typeof(tosaveitemscript) }).ToArray());
+        return go;
+    }
+
+    internal static mainscript Game()
+    {
+        var m = SampleSceneTests.Main();
+        var gen = new GameObject("nG");
+        gen.SetActive(false);
+        m.nG = gen.AddComponent<newGenScript>();
+        m.nG.terrainMaterial = new Material(Shader.Find("Standard"));
+        var set = new GameObject("settings");
+        set.SetActive(false);
+        m.SettingObj = set.AddComponent<settingsscript>();
+        m.SettingObj.S = new settingsscript.setting { BSnow = true };
+        m.SettingObj.TSnow = new GameObject("TSnow").AddComponent<Toggle>();
+        m.Settings = new settingsscript.setting { BSnow = true, FMirrorDrawDistance = 100 };
+        var menu = new GameObject("menu");
+        menu.SetActive(false);
+        m.menu = menu.AddComponent<menuhandler>();
+        m.menu.CheatMenu = new GameObject("cheat");
+        var sl = new GameObject("save");
+        sl.SetActive(false);
+        saveloadmanagerscript.S = sl.AddComponent<saveloadmanagerscript>();
+        saveloadmanagerscript.S.save = new mainsaveclass { items = new List<itemclass>() };
+        return m;
+    }
+
+    /// <summary>The catalogue as the game scene holds it: under the plane spawner, with its prefabs set.</summary>
+    static itemdatabase Catalogue()
+    {
+        var spawner = new GameObject("AirPlanes");
+        spawner.SetActive(false);
+        var planes = spawner.AddComponent<AirPlaneSpawnScript>();
+        planes.AirPlanePrefab = new[] { Plane("Jet"), Plane("Propeller Plane") };
+        var go = new GameObject("itemdatabase");
+        go.SetActive(false);
+        go.transform.SetParent(spawner.transform);
+        var d = go.AddComponent<itemdatabase>();
+        d.gerror = Item("error", typeof(MeshFilter), typeof(MeshRenderer));
+        d.gerror.GetComponent<MeshFilter>().mesh = new Mesh();
+        d.gcar01 = d.gcar02 = d.gcar02full = Car();
+        d.gcar02.GetComponentInChildren<partslotscript>().part = d.gcar02.GetComponentsInChildren<partscript>().First();
+        d.goilcan = Item("oilcan", typeof(tankscript), typeof(Rigidbody), typeof(pickupable));
+        Child(d.goilcan, "hole", typeof(MeshRenderer));
+        var cap = Child(d.goilcan, "cap", typeof(tankcapscript)).GetComponent<tankcapscript>();
+        cap.TClosed = Child(d.goilcan, "closed").transform;
+        cap.TOpen = Child(d.goilcan, "open").transform;
+        d.gSzanko = Item("sled", typeof(BoxCollider));
+        Child(d.gSzanko, "sled mesh");
+        d.gSzanko.AddComponent<szankoscript>().Colliders = Child(d.gSzanko, "colliders");
+        d.ggold = Item("gold", typeof(MeshFilter), typeof(MeshRenderer), typeof(BoxCollider));
+        d.gbus = Item("bus", typeof(tankscript), typeof(carscript));
+        d.gbus.GetComponent<tankscript>().F.maxC = 300;
+        Child(Child(d.gbus, "engine holder"), "slot", typeof(partslotscript));
+        Child(d.gbus, "wheel FL", typeof(partslotscript));
+        d.gbusengine = Item("busengine", typeof(partscript), typeof(AudioSource)).gameObject;
+        var be = d.gbusengine.AddComponent<enginescript>();
+        be.SMotor = be.SAlap = d.gbusengine.GetComponent<AudioSource>();
+        d.gbigwheelfull = Item("bigwheel", typeof(partscript));
+        d.gmagnum = Item("magnum");
+        Child(d.gmagnum, "gun", typeof(weaponscript));
+        d.gbbgun = Item("bbgun");
+        Child(d.gbbgun, "gun", typeof(weaponscript)).GetComponent<weaponscript>().weaponIcon = new Sprite();
+        d.gcar03engine = Item("engine3", typeof(AudioSource));
+        Child(d.gcar03engine, "engine mesh");
+        d.gcar03engine.AddComponent<enginescript>();
+        foreach (var f in typeof(itemdatabase).GetFields().Where(f => f.FieldType == typeof(GameObject)))
+        {
+            var g = (GameObject)f.GetValue(d);
+            if (g != null) g.AsPrefab();
+        }
+        // Scene templates the mod clones: a bass guitar, a lawn mower, the Volga's body parts.
+        var bass = new GameObject("guitar");
+        Child(bass, "Bass", typeof(MeshFilter), typeof(MeshRenderer));
+        bass.SetActive(false);
+        var mower = new GameObject("lawnmower");
+        Child(mower, "mower mesh", typeof(MeshFilter), typeof(MeshRenderer));
+        mower.SetActive(false);
+        var gaz = new GameObject("gaz");
+        Child(gaz, "wood", typeof(MeshRenderer));
+        Child(gaz, "metal", typeof(MeshRenderer));
+        gaz.SetActive(false);
+        return d;
+    }
+
+    static GameObject Plane(string name)
+    {
+        var p = new GameObject(name);
+        Child(p, "body", typeof(MeshFilter), typeof(MeshRenderer)).GetComponent<MeshFilter>().mesh = new Mesh();
+        return p.AsPrefab();
+    }
+
+    static void Start(itemdatabase d)
+    {
+        mainscript.loadTexture = null;
+        d.transform.parent.gameObject.SetActive(true);
+        d.gameObject.SetActive(true);
+    }
+
+    /// <summary>The tropical map's parts as the game scene holds them: the regional generator and the spawnables.</summary>
+    static newNewRandomMapGenRegi TropicalScene(mainscript m)
+    {
+        var map = new GameObject("newMap");
+        map.SetActive(false);
+        var regi = map.AddComponent<newNewRandomMapGenRegi>();
+        regi.TerrainPrefab = new GameObject("terrain", typeof(MeshRenderer), typeof(BoxCollider)).AsPrefab();
+        regi.TerrainPrefab.transform.localScale = new Vector3(100, 1, 100);
+        regi.gridSize = 100; regi.genDistance = 1; regi.genDist2 = 1;
+        var grass = new GameObject("grass", typeof(grassscript)).AsPrefab();
+        Child(grass, "blades", typeof(MeshRenderer)).GetComponent<MeshRenderer>().material = new Material(Shader.Find("Standard"));
+        var rock = new GameObject("rock", typeof(randomRock)).AsPrefab();
+        var sand = new Material(Shader.Find("Standard")) { mainTexture = new Texture2D(1, 1) { name = "Sand01" } };
+        var stone = new Material(Shader.Find("Standard")) { mainTexture = new Texture2D(1, 1) { name = "stone" } };
+        rock.GetComponent<randomRock>().materials = new[] { sand, stone };
+        var tree = new GameObject("fa01").AsPrefab();
+        Child(tree, "trunk", typeof(MeshRenderer)).GetComponent<MeshRenderer>().material = new Material(Shader.Find("Standard"));
+        foreach (var p in new[] { new GameObject("snowman").AsPrefab(), grass, rock, tree })
+            m.nG.spawnAbles.Add(new newGenScript.spawnAble { prefab = p });
+        return regi;
+    }
+
+    [Fact]
+    public void CatalogueBuildsTheModsItemsAndTheTropicalMapStarts()
+    {
+        var m = Game();
+        mainmenuscript.tropical = true;
+        UnityWebRequest.WebRoot = WebRoot;
+        var regi = TropicalScene(m);
+        var d = Catalogue();
+        string log = SampleSceneTests.Logged(() => { Start(d); Engine.Frames(60); });
+        try
+        {
+            Assert.Same(d, itemdatabase.d);
+            Assert.Equal(137, d.items.Length);
+            Assert.NotNull(d.categories[44]);
+            Assert.Equal("Tesla Cybertruck", d.items[127].name);
+            Transform truck = d.items[127].transform.Find("cybertruck");
+            Assert.Equal(4, truck.GetComponent<MeshFilter>().mesh.vertices.Length); // Data/Managed/tesla.obj
+            Assert.Equal("Bass Guitar", d.items[130].name);
+            Assert.Equal("Lawn Mower", d.items[131].name);
+            Assert.Equal("GAZ 24 Volga", d.items[132].name);
+            Assert.Equal("Ikarus 280 Bus", d.items[133].name);
+            Assert.False(d.transform.GetChild(0).gameObject.activeSelf);
+            // the tropical map: the downloaded sand texture on the flattened, watery terrain
+            var terrain = regi.TerrainPrefab;
+            Assert.Equal(1, terrain.GetComponent<MeshRenderer>().material.mainTexture.width);
+            Assert.Equal(new Vector2(250, 250), terrain.GetComponent<MeshRenderer>().material.mainTextureScale);
+            Assert.True(terrain.GetComponent<BoxCollider>().isTrigger);
+            Assert.Equal(new Vector3(100, 0.001f, 100), terrain.transform.localScale);
+            Assert.NotNull(terrain.GetComponent<water>());
+            Assert.True(regi.gameObject.activeSelf);
+            Assert.NotEmpty(regi.Terrains);
+            Assert.False(m.Settings.BSnow || m.SettingObj.S.BSnow || m.SettingObj.TSnow.isOn);
+            Assert.False(m.nG.spawnAbles[0].prefab.activeSelf);
+            Assert.Equal(Color.green, m.nG.spawnAbles[1].prefab.GetComponentInChildren<MeshRenderer>(true).sharedMaterial.color);
+            Assert.Equal(new Color(0.46f, 0.35f, 0.275f), m.nG.spawnAbles[2].prefab.GetComponent<randomRock>().materials[0].color);
+            Assert.Equal(Color.white, m.nG.spawnAbles[2].prefab.GetComponent<randomRock>().materials[1].color);
+            Assert.Equal(new Color(1.5f, 1f, 0.5f), m.nG.terrainMaterial.color);
+            // a second later the Volga is spawned by the house and registered for saving
+            Assert.Single(saveloadmanagerscript.S.save.items);
+        }
+        finally { regi.TH1?.Abort(); }
+    }
+
+    [Fact]
+    public void WaltTruckCheatButtonIsClickedASecondLater()
+    {
+        var m = Game();
+        mainmenuscript.tropical = false;
+        var walt = new GameObject("walt", typeof(Button));
+        walt.transform.SetParent(m.menu.CheatMenu.transform);
+        Child(walt, "label", typeof(Text)).GetComponent<Text>().text = "Walt truck";
+        int clicks = 0;
+        walt.GetComponent<Button>().onClick.AddListener(() => clicks++);
+        var d = Catalogue();
+        SampleSceneTests.Logged(() => { Start(d); Engine.Frames(45); });
+        Assert.Equal(0, clicks);
+        SampleSceneTests.Logged(() => Engine.Frames(10));
+        Assert.Equal(1, clicks);
+    }
+
+    [Fact]
+    public void AlphaBlendedTropicalTerrainKeepsItsFootprint()
+    {
+        var m = Game();
+        mainmenuscript.tropical = false;
+        UnityWebRequest.WebRoot = WebRoot;
+        var regi = TropicalScene(m);
+        regi.TerrainPrefab.transform.localScale = new Vector3(100, 2, 300);
+        var d = Catalogue();
+        SampleSceneTests.Logged(() => Start(d));
+        try
+        {
+            d.StartCoroutine((System.Collections.IEnumerator)typeof(itemdatabase).GetMethod("LoadTerrainTextureAlphaBlended", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(d, null));
+            Engine.Frame();
+            Assert.Equal(new Vector3(100, 0.001f, 300), regi.TerrainPrefab.transform.localScale);
+        }
+        finally { regi.TH1?.Abort(); }
+    }
+
+    [Fact]
+    public void TropicalMapOfflineKeepsTheSnowyMap()
+    {
+        var m = Game();
+        mainmenuscript.tropical = true;
+        UnityWebRequest.WebRoot = null;
+        var regi = TropicalScene(m);
+        var d = Catalogue();
+        string log = SampleSceneTests.Logged(() => { Start(d); Engine.Frames(2); });
+        Assert.Contains("Cannot resolve destination host", log);
+        Assert.False(regi.gameObject.activeSelf);
+        Assert.Null(regi.TerrainPrefab.GetComponent<water>());
+        Assert.True(m.Settings.BSnow);
+        Assert.Equal(Color.white, m.nG.spawnAbles[1].prefab.GetComponentInChildren<MeshRenderer>().sharedMaterial.color);
+        // not tropical at all: white terrain and the snow toggle shown
+        mainmenuscript.tropical = false;
+        m.SettingObj.TSnow.gameObject.SetActive(false);
+        d = Catalogue();
+        SampleSceneTests.Logged(() => { Start(d); Engine.Frames(2); });
+        Assert.Equal(Color.white, m.nG.terrainMaterial.color);
+        Assert.True(m.SettingObj.TSnow.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void WaterSlowsAndLiftsABodyOncePerStep()
+    {
+        var w = new GameObject("sea", typeof(BoxCollider)).AddComponent<water>();
+        var body = new GameObject("box", typeof(Rigidbody));
+        var rb = body.GetComponent<Rigidbody>();
+        var c1 = body.AddComponent<BoxCollider>();
+        var c2 = body.AddComponent<SphereCollider>();
+        rb.velocity = new Vector3(10, -10, 0);
+        Engine.Frame();
+        Engine.Send(w, "OnTriggerStay", c1);
+        Engine.Send(w, "OnTriggerStay", c2);
+        Assert.Equal(9.6f, rb.velocity.x, 3); // 2/s drag over one 0.02 s step, once
+        Assert.Equal(-9.6f + 9.81f * 0.8f * 0.02f, rb.velocity.y, 3); // lifted against 0.8 of gravity
+        Engine.Frame();
+        Engine.Send(w, "OnTriggerStay", c1);
+        Assert.Equal(9.216f, rb.velocity.x, 3);
+        Engine.Send(w, "OnTriggerStay", new GameObject("static", typeof(BoxCollider)).GetComponent<BoxCollider>());
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void SetUrlTextureLoadsOntoEachCopysOwnRenderer()
+    {
+        UnityWebRequest.WebRoot = WebRoot;
+        var prefab = new GameObject("gauge", typeof(MeshRenderer)).AsPrefab();
+        prefab.GetComponent<MeshRenderer>().material = new Material(Shader.Find("Standard"));
+        prefab.AddComponent<setURLtexture>().URL = "https://i.pinimg.com/originals/af/73/12/af73123434812b2e25e92723ad02da7f.jpg";
+        var a = Object.Instantiate(prefab);
+        var b = Object.Instantiate(prefab);
+        Engine.Frame();
+        Assert.NotNull(a.GetComponent<MeshRenderer>().material.mainTexture);
+        Assert.NotSame(a.GetComponent<MeshRenderer>().material, b.GetComponent<MeshRenderer>().material);
+        Assert.NotNull(b.GetComponent<MeshRenderer>().material.mainTexture);
+        Assert.Null(prefab.GetComponent<MeshRenderer>().sharedMaterial.mainTexture);
+        prefab.GetComponent<setURLtexture>().URL = "https://nowhere.example/missing.png";
+        var c = Object.Instantiate(prefab);
+        Assert.Contains("Cannot resolve destination host", SampleSceneTests.Logged(() => Engine.Frame()));
+        Assert.Null(c.GetComponent<MeshRenderer>().material.mainTexture);
+        Assert.Empty(Engine.Exceptions);
+    }
+}
