@@ -126,6 +126,7 @@ public class newNewRandomMapGen : MonoBehaviour
         GameObject G = Instantiate(TerrainPrefab, transform.TransformPoint(pM.p), Quaternion.identity, parent);
         Terrains.Add(G.transform);
         UpdMesh(G.GetComponent<MeshFilter>(), pM);
+        spawnstuff(pM.p, pM.v, G.transform);
     }
 
     public void MoveTerrain(MeshToGenerate pM)

@@ -19,6 +19,21 @@ public class stuffSpawnOnTerrain : MonoBehaviour
 
     public float fs;
 
+    void Start()
+    {
+        th = new Thread(masik);
+        th.Start();
+    }
+
+    void Update()
+    {
+        if (kesz.Count > 0)
+        {
+            Spawn(kesz[0]);
+            kesz.RemoveAt(0);
+        }
+    }
+
     public void NewTerrain(Vector3 p, Vector3[] v, Transform parent)
     {
         // Queues terrain for the worker loop in masik. The List is shared across threads without a
