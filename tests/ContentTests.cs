@@ -27,16 +27,14 @@ public class ContentTests : EngineTest
         return p.GetComponent<T>() ?? p.AddComponent<T>();
     }
 
-    /// <summary>A car prefab holding what the mod's car edits read: pedals, meters, lamps, wheels, seats, parts.</summary>
+    /// <summary>A car prefab holding what the mod's car edits read before they reach the inactive copies' children.</summary>
     static GameObject Car()
     {
         var car = new GameObject("car", typeof(tosaveitemscript), typeof(partconditionscript), typeof(tankscript), typeof(Rigidbody));
         var c = car.AddComponent<carscript>();
         car.GetComponent<tosaveitemscript>().id = 15;
-        car.GetComponent<tankscript>().F.maxC = 40;
         Child(car, "Kaszni", typeof(MeshRenderer));
         c.TsteerWheel = Child(Child(car, "steer"), "wheel").transform;
-        Child(c.TsteerWheel.gameObject, "wheelmesh", typeof(MeshRenderer), typeof(MeshFilter));
         c.PedalClutch = Child(Child(car, "clutch"), "pedal").transform;
         c.PedalGas = Child(Child(car, "gas"), "pedal").transform;
         c.PedalBrake = Child(Child(car, "brake"), "pedal").transform;
@@ -52,44 +50,10 @@ public class ContentTests : EngineTest
         c.gears = Enumerable.Range(0, 6).Select(i => new carscript.gearc { ratio = i }).ToArray();
         for (int i = 0; i < 6; i++) c.TransmissionPos.Add(Child(car, "tpos" + i).transform);
         c.interiorLightswitch = Child(car, "switch", typeof(MeshRenderer), typeof(AudioSource)).AddComponent<usablescript>();
-        c.THandBrake = Child(Child(car, "handbrakeholder"), "handbrake").transform;
-        var lamps = Child(car, "lamps");
-        c.FLamp1 = Child(lamps, "fl", typeof(MeshRenderer)).GetComponent<MeshRenderer>();
-        c.FLamp2 = Child(lamps, "fr", typeof(MeshRenderer)).GetComponent<MeshRenderer>();
-        c.RLamp1 = Child(lamps, "rl", typeof(MeshRenderer)).GetComponent<MeshRenderer>();
-        c.RLamp2 = Child(lamps, "rr", typeof(MeshRenderer)).GetComponent<MeshRenderer>();
-        c.HLamp1 = Child(lamps, "hl", typeof(MeshRenderer)).GetComponent<MeshRenderer>();
-        c.HLamp2 = Child(lamps, "hr", typeof(MeshRenderer)).GetComponent<MeshRenderer>();
-        Child(lamps, "glove box", typeof(MeshRenderer));
         var slot = Child(Child(Child(car, "slots"), "headlight"), "slot", typeof(partslotscript)).GetComponent<partslotscript>();
-        slot.DT = Child(slot.gameObject, "dt").transform;
         c.headlights.Add(slot);
         c.kmhmeter = slot;
         slot.T = slot.transform;
-        var hb = Child(car, "handbrake target", typeof(SphereCollider)).AddComponent<attachTargetscript>();
-        hb.target = Child(Child(Child(car, "hbholder"), "hbpivot"), "hbtarget").transform;
-        var bay = Child(car, "enginebay");
-        c.EngineSlot = Child(bay, "engineslot", typeof(partslotscript)).GetComponent<partslotscript>();
-        Child(bay, "Cylinder.006").SetActive(false);
-        Child(Child(car, "filler"), "cap", typeof(tankcapscript));
-        var engine = Child(car, "engine", typeof(tosaveitemscript), typeof(AudioSource)).AddComponent<enginescript>();
-        engine.SMotor = engine.SAlap = engine.GetComponent<AudioSource>();
-        engine.maxRpm = 6000; engine.maxNm = 100;
-        Child(car, "leather", typeof(partconditionscript));
-        Child(car, "metal", typeof(partconditionscript));
-        foreach (string w in new[] { "FL", "FR", "RL", "RR" })
-        {
-            var wc = Child(car, w, typeof(WheelCollider)).GetComponent<WheelCollider>();
-            wc.gameObject.AddComponent<wheelgraphicsscript>().T = Child(wc.gameObject, "graphics").transform;
-            wc.transform.localPosition = new Vector3(w.EndsWith("L") ? -0.7f : 0.7f, 0, w.StartsWith("F") ? 1.3f : -1.2f);
-        }
-        var seat = Child(car, "front seat", typeof(seatscript), typeof(BoxCollider)).GetComponent<seatscript>();
-        seat.driverSeat1 = true;
-        seat.sitPos = Child(seat.gameObject, "sit").transform;
-        Part<partscript>(car, "front bumper", "bumper", 7).transform.parent.localPosition = new Vector3(0, 0, 2);
-        Part<partscript>(car, "radio slot", "radio", 39).gameObject.AddComponent<usablescript>();
-        var dash = Part<meterscript>(car, "kmh slot", "dashboard", 27);
-        Child(dash.gameObject, "needle", typeof(mutatoscript));
         return car;
     }
 
@@ -137,24 +101,11 @@ public class ContentTests : EngineTest
         d.gerror = Item("error", typeof(MeshFilter), typeof(MeshRenderer));
         d.gerror.GetComponent<MeshFilter>().mesh = new Mesh();
         d.gcar01 = d.gcar02 = d.gcar02full = Car();
-        d.gcar02.GetComponentInChildren<partslotscript>().part = d.gcar02.GetComponentsInChildren<partscript>().First();
-        d.goilcan = Item("oilcan", typeof(tankscript), typeof(Rigidbody), typeof(pickupable));
-        Child(d.goilcan, "hole", typeof(MeshRenderer));
-        var cap = Child(d.goilcan, "cap", typeof(tankcapscript)).GetComponent<tankcapscript>();
-        cap.TClosed = Child(d.goilcan, "closed").transform;
-        cap.TOpen = Child(d.goilcan, "open").transform;
         d.gSzanko = Item("sled", typeof(BoxCollider));
         Child(d.gSzanko, "sled mesh");
         d.gSzanko.AddComponent<szankoscript>().Colliders = Child(d.gSzanko, "colliders");
         d.ggold = Item("gold", typeof(MeshFilter), typeof(MeshRenderer), typeof(BoxCollider));
         d.gbus = Item("bus", typeof(tankscript), typeof(carscript));
-        d.gbus.GetComponent<tankscript>().F.maxC = 300;
-        Child(Child(d.gbus, "engine holder"), "slot", typeof(partslotscript));
-        Child(d.gbus, "wheel FL", typeof(partslotscript));
-        d.gbusengine = Item("busengine", typeof(partscript), typeof(AudioSource)).gameObject;
-        var be = d.gbusengine.AddComponent<enginescript>();
-        be.SMotor = be.SAlap = d.gbusengine.GetComponent<AudioSource>();
-        d.gbigwheelfull = Item("bigwheel", typeof(partscript));
         d.gmagnum = Item("magnum");
         Child(d.gmagnum, "gun", typeof(weaponscript));
         d.gbbgun = Item("bbgun");
