@@ -175,7 +175,9 @@ namespace UnityEngine
             if (obj is GameObject go)
             {
                 foreach (Transform child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
-                foreach (Component c in go.components.ToArray()) EndComponent(c);
+                // As in Unity, every OnDestroy still sees the object's other components.
+                foreach (Component c in go.components.ToArray()) EndComponent(c, false);
+                foreach (Component c in go.components) c.destroyed = true;
                 go.destroyed = true;
                 if (go.transform.parentT != null) go.transform.parentT.children.Remove(go.transform);
                 live.Remove(go);
@@ -189,7 +191,7 @@ namespace UnityEngine
             else obj.destroyed = true;
         }
 
-        static void EndComponent(Component c)
+        static void EndComponent(Component c, bool mark = true)
         {
             if (c is MonoBehaviour mb)
             {
@@ -199,7 +201,7 @@ namespace UnityEngine
                 CancelInvoke(mb, null);
                 behaviours.Remove(mb);
             }
-            c.destroyed = true;
+            if (mark) c.destroyed = true;
         }
 
         // ---- messages ----
@@ -425,7 +427,7 @@ namespace UnityEngine
         {
             for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object) && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (all || (f.IsPublic && !f.IsNotSerialized && !f.IsInitOnly) || f.IsDefined(typeof(SerializeField), false)) yield return f;
+                    if ((all && !f.IsNotSerialized) || (f.IsPublic && !f.IsNotSerialized && !f.IsInitOnly) || f.IsDefined(typeof(SerializeField), false)) yield return f;
         }
 
         static void CopyFields(Component src, Component dst, Dictionary<object, object> map)
