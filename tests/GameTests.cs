@@ -49,11 +49,11 @@ public class GameTests : EngineTest
     public void WithoutMenuDataTheSeedIsRandomAndTheWorldMovesBackToTheOrigin()
     {
         StartGame();
-        SceneManager.LoadScene("SceneNewRandom");
+        Engine.LoadSceneNow("SceneNewRandom");
         int seed = mainscript.M.seed;
         Assert.Equal(seed, mainscript.M.nG.iSeed);
         Assert.Equal("" + seed, mainscript.M.menu.IF_Seed.text);
-        SceneManager.LoadScene("SceneNewRandom");
+        Engine.LoadSceneNow("SceneNewRandom");
         Assert.NotEqual(seed, mainscript.M.seed);
 
         // a player 1000 out is shifted past the origin, the generator with him

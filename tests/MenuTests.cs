@@ -11,6 +11,7 @@ public class MenuTests : EngineTest
     [Fact]
     public void NewGameCarriesTheMenuChoicesIntoTheGameScene()
     {
+        mainmenuscript.tropical = true;
         StartGame();
         Engine.Frames(2);
         Assert.Contains("Новая игра", Program.Show());
