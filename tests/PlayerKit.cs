@@ -83,7 +83,7 @@ static class PlayerKit
         p.TpickedUpParent = T("pickparent", null); p.TpickedUpParent2 = T("pickparent2", null);
         p.FdefMaxSpeed = 3; p.FspeedM = 1; p.FrunM = 2; p.FduckM = 0.5f; p.FProneM = 0.2f; p.ctrlDuckValue = 0.5f;
         p.duckValue = 1; p.FmaxFall = 50; p.FjumpForce = 250; p.deathVelocityChange = 15; p.FleanDist = 0.5f;
-        p.FrayRange = 3; p.interiorLerpM = 5; p.defInteriorM = 0.3f; p.FHeadLerp = 10;
+        p.FrayRange = 3; p.interiorLerpM = 5; p.defInteriorM = 0.3f; p.FHeadLerp = 10; p.FduckLerp = 5;
         p.maxWeight = 50; p.minWeight = 1; p.pickupForceM = 10; p.maxPickupForce = 20; p.dropDist = 2; p.maxPickupDist = 1;
         p.minThrowForce = 0.1f; p.throwForceM = 10; p.throwForceGain = 2; p.inventorySwapGain = 5;
         p.mind = true;
