@@ -1,0 +1,70 @@
+using UnityEngine;
+using Xunit;
+using static PlayerKit;
+
+public class ItemTests : EngineTest
+{
+    /// <summary>An item as its prefab holds it: rigidbody, one collider with its layerScript, pickupable.</summary>
+    static pickupable Item(string name, float mass, Vector3 pos)
+    {
+        var g = new GameObject(name); g.SetActive(false);
+        g.transform.position = pos;
+        g.AddComponent<Rigidbody>().mass = mass;
+        g.AddComponent<BoxCollider>();
+        var p = g.AddComponent<pickupable>();
+        p.cols = new[] { g.AddComponent<layerScript>() };
+        p.cols2 = new layerScript[0];
+        p.canInventory = true;
+        g.SetActive(true);
+        return p;
+    }
+
+    [Fact]
+    public void PickUpCarryStoreInHandAndThrow()
+    {
+        var m = Main(); m.RHLayer = 9;
+        var p = Player(m);
+        p.gameObject.SetActive(true);
+        var can = Item("can", 2, new Vector3(0, 1.7f, 1));
+        can.canHoldRightHand = true;
+        var box = Item("box", 5, new Vector3(0.5f, 1.7f, 1));
+        Engine.Frame();
+        p.Pickup(can);
+        Engine.Frame();
+        Assert.Same(can, p.inventory[0]);
+        Assert.True(can.pickedUp);
+        Assert.False(can.RB.useGravity);
+        Assert.Equal(82f, p.RB.mass);
+        Assert.Equal(mainscript.pickedUpLayer, can.gameObject.layer);
+        Input.Press("resetlean");
+        Engine.Frame();
+        Assert.Same(can, p.inHandP);
+        Assert.Same(p.RH, can.transform.parent);
+        Assert.True(can.RB.isKinematic);
+        Assert.Equal(9, can.gameObject.layer);
+        Input.Hold("i2"); Engine.Frame(); Input.Release("i2"); Engine.Frame();
+        Assert.Equal(1, p.selectedInv);
+        Assert.Null(p.inHandP);
+        Assert.False(can.gameObject.activeSelf);
+        Assert.Equal(1, can.inIninventory);
+        p.Pickup(box);
+        Engine.Frame();
+        Assert.Same(box, p.inventory[1]);
+        Input.Hold("Pickup");
+        for (int i = 0; i < 20; i++) Engine.Frame();
+        Assert.True(p.throwForce > 0.5f);
+        Input.Release("Pickup");
+        Engine.Frame();
+        Assert.Null(p.pickedUp);
+        Assert.Null(p.inventory[1]);
+        Assert.False(box.pickedUp);
+        Assert.True(box.RB.useGravity);
+        Assert.Equal(5f, box.RB.mass);
+        Assert.True(box.RB.velocity.z > 0);
+        Assert.Equal(0, box.gameObject.layer);
+        Input.Hold("i1"); Engine.Frame(); Input.Release("i1"); Engine.Frame();
+        Assert.Same(can, p.inHandP);
+        Assert.True(can.gameObject.activeSelf);
+        Assert.Empty(Engine.Exceptions);
+    }
+}
