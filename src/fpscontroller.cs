@@ -2472,7 +2472,7 @@ public class fpscontroller : MonoBehaviour {
 							seat.Car.gameObject.AddComponent<roadscript>();
 							GameObject go = pickedUp.gameObject;
 							Drop();
-							if(go.GetComponent<pickupable>().RBs != null) {
+							if(go.GetComponent<pickupable>().RB != null) {
 								go.GetComponent<pickupable>().RBs = new mainscript.RBStore(go.GetComponent<pickupable>().RB);
 								Destroy(go.GetComponent<pickupable>().RB);
 							}

@@ -5,9 +5,10 @@ using static PlayerKit;
 public class ItemTests : EngineTest
 {
     /// <summary>An item as its prefab holds it: rigidbody, one collider with its layerScript, pickupable.</summary>
-    static pickupable Item(string name, float mass, Vector3 pos)
+    static pickupable Item(string name, float mass, Vector3 pos, int id = -1)
     {
         var g = new GameObject(name); g.SetActive(false);
+        if (id >= 0) { var ts = g.AddComponent<tosaveitemscript>(); ts.id = id; ts.enabled = false; g.AddComponent<attachablescript>().enabled = false; }
         g.transform.position = pos;
         g.AddComponent<Rigidbody>().mass = mass;
         g.AddComponent<BoxCollider>();
@@ -65,6 +66,33 @@ public class ItemTests : EngineTest
         Input.Hold("i1"); Engine.Frame(); Input.Release("i1"); Engine.Frame();
         Assert.Same(can, p.inHandP);
         Assert.True(can.gameObject.activeSelf);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void Item92MountedOnTheDriverSeatKeepsItsRigidbodyForDismount()
+    {
+        var m = Main();
+        var p = Player(m);
+        p.gameObject.SetActive(true);
+        var carG = new GameObject("car"); carG.SetActive(false);
+        var car = carG.AddComponent<carscript>();
+        var seatT = T("seat", carG.transform, new Vector3(0, 1, 1));
+        var seatCol = seatT.gameObject.AddComponent<BoxCollider>();
+        var seat = seatT.gameObject.AddComponent<seatscript>();
+        seat.Car = car; car.driverSeat = seat;
+        var driver = Item("driver", 3, new Vector3(0, 1.7f, 1), 92);
+        Engine.Frame();
+        p.Pickup(driver);
+        Engine.Frame();
+        Physics.RaycastHost = r => new RaycastHit { collider = seatCol, point = seatT.position, distance = 1 };
+        Input.Hold("F"); Engine.Frame(); Input.Release("F"); Engine.Frame();
+        Engine.Frame();
+        Assert.True(seat.inUse);
+        Assert.Same(seatT, driver.transform.parent);
+        Assert.NotNull(car.GetComponent<roadscript>());
+        Assert.Null(driver.GetComponent<Rigidbody>());
+        Assert.Equal(3f, driver.RBs.mass);
         Assert.Empty(Engine.Exceptions);
     }
 }

@@ -61,6 +61,7 @@ namespace UnityEngine
             CurrentScene = default(Scene);
             Time.ResetClock();
             Input.ResetAll();
+            Physics.RaycastHost = null;
         }
 
         /// <summary>Runs n frames of the player loop.</summary>
