@@ -95,4 +95,83 @@ public class ItemTests : EngineTest
         Assert.Equal(3f, driver.RBs.mass);
         Assert.Empty(Engine.Exceptions);
     }
+
+    [Fact]
+    public void DoorsTurnWithTheMouseAndStopAtTheirEnds_DrawersSlideWithinStartAndEnd()
+    {
+        var m = Main(); m.rotSens = 1; m.slideSens = 1;
+        var p = Player(m);
+        p.gameObject.SetActive(true);
+        var door = Make<usablescript>("door");
+        door.rotateAble = true; door.minX = -90; door.maxX = 0; door.Xto1Y = true;
+        door.RT1 = door.RT2 = door.transform;
+        door.endPosEnd = door.startPosEnd = new AudioClip();
+        Engine.Frame();
+        p.rotatings = door;
+        Input.Hold("use"); Input.SetAxis("Mouse X", 30);
+        Engine.Frame();
+        Assert.Equal(-30f, door.xRot);
+        Assert.Equal(330f, door.transform.localEulerAngles.y, 2);
+        Assert.True(p.rotating);
+        for (int i = 0; i < 5; i++) Engine.Frame();
+        Assert.Equal(-90f, door.xRot);
+        Assert.Equal(0f, door.GetValue());
+        Input.Release("use"); Engine.Frame();
+        Assert.Null(p.rotatings);
+
+        var drawer = Make<usablescript>("drawer");
+        drawer.slideAble = true; drawer.slideX = true; drawer.slideSpeed = 1;
+        drawer.TDoor = T("front", drawer.transform);
+        drawer.TstartPos = T("start", drawer.transform); drawer.TendPos = T("end", drawer.transform, new Vector3(0, 0, 0.5f));
+        Engine.Frame();
+        drawer.Slide(0.4f, 0, 0);
+        Assert.Equal(0.2f, drawer.TDoor.position.z, 3);
+        drawer.Slide(2f, 0, 0);
+        Assert.Equal(1f, drawer.GetValue());
+        Assert.Equal(0.5f, drawer.TDoor.position.z, 3);
+        drawer.Slide(-5f, 0, 0);
+        Assert.Equal(0f, drawer.slideValue);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void PresentsOpenCheatedItemsGoInOnePassScaleReadsZeroOnAMiss()
+    {
+        var m = Main();
+        var p = Player(m);
+        p.gameObject.SetActive(true);
+        saveloadmanagerscript.S = Idle<saveloadmanagerscript>();
+        var g = new GameObject("present"); g.SetActive(false);
+        var present = g.AddComponent<presentscript>();
+        var pcol = g.AddComponent<BoxCollider>();
+        present.spawn = Idle<newRandomStuffSpawnScript>(); present.spawn.chanceToSpawn = 0;
+        present.presentSparkle = new GameObject("sparkle"); present.presentSparkle.AsPrefab();
+        present.tosave = g.AddComponent<tosaveitemscript>(); present.tosave.enabled = false;
+        g.SetActive(true);
+        Engine.Frame();
+        Physics.RaycastHost = r => new RaycastHit { collider = pcol, point = g.transform.position, distance = 1 };
+        Input.Press("use");
+        Engine.Frame();
+        Assert.True(present == null);
+        Assert.True(present.tosave.removeFromMemory);
+        Assert.Single(saveloadmanagerscript.S.toDeleteItems);
+        Assert.NotNull(GameObject.Find("sparkle(Clone)"));
+        p.gameObject.SetActive(false); Physics.RaycastHost = null;
+        var a = Make<cheatedStuff>("cheat a"); var b = Make<cheatedStuff>("cheat b");
+        var s = new GameObject("scale"); s.SetActive(false);
+        var sc = s.AddComponent<merleg>(); sc.minDist = 0.1f; sc.maxDist = 0.3f; sc.force = 200;
+        sc.text = s.AddComponent<UnityEngine.UI.Text>(); sc.text2 = new GameObject("t2").AddComponent<UnityEngine.UI.Text>();
+        s.SetActive(true);
+        Engine.Frame();
+        Assert.Equal(2, m.cheatedStuffs.Count);
+        m.RemoveAll();
+        Engine.Frame();
+        Assert.Empty(m.cheatedStuffs);
+        Assert.True(a == null && b == null);
+        Assert.Equal("000 kg", sc.text.text);
+        Physics.RaycastHost = r => new RaycastHit { distance = 0.2f, point = r.origin + r.direction * 0.2f };
+        Engine.Frame();
+        Assert.Equal("100 kg", sc.text2.text);
+        Assert.Empty(Engine.Exceptions);
+    }
 }
