@@ -1,0 +1,53 @@
+using UnityEngine;
+using Xunit;
+using static PlayerKit;
+
+public class CarTests : EngineTest
+{
+    /// <summary>Frames with the main script's input pass (its Update is not run here).</summary>
+    static void Drive(mainscript m, int n) { for (int i = 0; i < n; i++) { m.InputHandle(); Engine.Frame(); } }
+
+    static void Sit(fpscontroller p, carscript c)
+    {
+        var col = c.driverSeat.GetComponent<Collider>();
+        Physics.RaycastHost = r => new RaycastHit { collider = col, point = col.transform.position, distance = 1 };
+        Input.Press("use"); Engine.Frame();
+        Physics.RaycastHost = null;
+    }
+
+    [Fact]
+    public void SitStartEngineSelectFirstAndThrottleDriveTheWheels()
+    {
+        var m = Main();
+        var p = Player(m);
+        var c = Car(m);
+        p.gameObject.SetActive(true); c.gameObject.SetActive(true);
+        Engine.Frame();
+        Sit(p, c);
+        Assert.True(p.Bsitting);
+        Assert.Same(c, p.Car);
+        Assert.True(c.driving && c.driving2);
+        Input.Hold("ignition");
+        Drive(m, 30);
+        Input.Release("ignition");
+        Drive(m, 2);
+        var e = c.Engine;
+        Assert.True(c.ignition);
+        Assert.True(e.running);
+        Assert.InRange(e.rpm, 800, 1000);
+        Input.SetAxis("button_clutch", 1); Input.Press("g1");
+        Drive(m, 2);
+        Assert.Equal(1, c.gear);
+        Assert.Equal(3f, c.selectedgr);
+        foreach (var w in c.WHDriven) w.rpm = 100;
+        Input.SetAxis("button_clutch", 0); Input.SetAxis("button_throttle", 1);
+        float fuel = c.Tank.F.C;
+        Drive(m, 60);
+        Assert.Equal(1f, c.throttle);
+        Assert.InRange(e.rpm, 1150, 1250);
+        Assert.True(e.output > 50);
+        Assert.Equal(e.output * 3 * 4, c.WHDriven[0].motorTorque, 0);
+        Assert.True(c.Tank.F.C < fuel);
+        Assert.Empty(Engine.Exceptions);
+    }
+}
