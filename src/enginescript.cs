@@ -414,10 +414,9 @@ public class enginescript : MonoBehaviour
 
             OilWeak = Mathf.Max(minMod * minMod, maxMod);
         }
-        else
+        else if (T != null)
         {
-            // Four-stroke wear starts below 30% of tank capacity in oil and is total at empty;
-            // this branch reads T before the null check further down.
+            // Four-stroke wear starts below 30% of tank capacity in oil and is total at empty.
             OilWeak = Mathf.InverseLerp(T.F.maxC*0.3f, 0, T.F.C*T.F.oil);
         }
         OilWeak = Mathf.Pow(OilWeak, 3);

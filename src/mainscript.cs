@@ -665,17 +665,17 @@ public class mainscript : MonoBehaviour {
             xaxis = -1f;
         }
         // The max check uses the values from before sensitivity. Past the limit the pedal reads
-        // fully pressed. All four pedals are compared against CFGasMax.
+        // fully pressed.
         if (Paxislimited > Settings.CFGasMax) {
             Paxis = 1f;
         }
-        if (Baxislimited > Settings.CFGasMax) {
+        if (Baxislimited > Settings.CFBrakeMax) {
             Baxis = 1f;
         }
-        if (Claxislimited > Settings.CFGasMax) {
+        if (Claxislimited > Settings.CFClutchMax) {
             Claxis = 1f;
         }
-        if (Haxislimited > Settings.CFGasMax) {
+        if (Haxislimited > Settings.CFHandBrakeMax) {
             Haxis = 1f;
         }
         menu.TSteer.text = string.Format("Steer: {0:0.00}", xaxis);

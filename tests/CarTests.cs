@@ -50,4 +50,41 @@ public class CarTests : EngineTest
         Assert.True(c.Tank.F.C < fuel);
         Assert.Empty(Engine.Exceptions);
     }
+
+    [Fact]
+    public void EachPedalReadsFullPastItsOwnMax()
+    {
+        var m = Main();
+        var st = m.Settings;
+        st.CBenableGas = st.CBenableBrake = st.CBenableClutch = st.CBenableHandBrake = true;
+        st.CFGasMax = 1; st.CFBrakeMax = 0.5f; st.CFClutchMax = 0.5f; st.CFHandBrakeMax = 0.5f;
+        foreach (string a in new[] { "gas", "brake", "clutch", "handbrake" }) Input.SetAxis(a, 0.6f);
+        m.InputHandle();
+        Assert.Equal(0.8f, m.ithrottle, 3);
+        Assert.Equal(1f, m.ibrake, 3);
+        Assert.Equal(1f, m.iclutch, 3);
+        Assert.Equal(1f, m.ihandbrake, 3);
+        st.CFGasMax = 0.5f; st.CFBrakeMax = st.CFClutchMax = st.CFHandBrakeMax = 1;
+        m.InputHandle();
+        Assert.Equal(1f, m.ithrottle, 3);
+        Assert.Equal(0.8f, m.ibrake, 3);
+        Assert.Equal(0.8f, m.iclutch, 3);
+    }
+
+    [Fact]
+    public void EngineWithoutOilTankRuns()
+    {
+        var m = Main();
+        var p = Player(m);
+        var c = Car(m);
+        var e = c.EngineSlot.part.GetComponent<enginescript>(); Object.DestroyImmediate(e.T); e.T = null;
+        p.gameObject.SetActive(true); c.gameObject.SetActive(true);
+        Engine.Frame();
+        Sit(p, c);
+        Input.Hold("ignition");
+        Drive(m, 30);
+        Assert.True(e.rpm > 500);
+        Assert.Equal(0f, e.OilWeak);
+        Assert.Empty(Engine.Exceptions);
+    }
 }
