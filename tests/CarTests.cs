@@ -87,4 +87,42 @@ public class CarTests : EngineTest
         Assert.Equal(0f, e.OilWeak);
         Assert.Empty(Engine.Exceptions);
     }
+
+    [Fact]
+    public void AutoShiftPicksTheGearForWheelSpeed_LightsCycle_OdometerCounts()
+    {
+        var m = Main();
+        m.Settings.BAutoShift = m.Settings.BAutoClutch = true;
+        var p = Player(m);
+        var c = Car(m);
+        p.gameObject.SetActive(true); c.gameObject.SetActive(true);
+        Engine.Frame();
+        Sit(p, c);
+        foreach (var w in c.WHDriven) w.rpm = 200;
+        Input.SetAxis("button_throttle", 1);
+        Drive(m, 4);
+        Assert.Equal(2, c.gear);
+        Assert.True(c.startingValue > 0);
+        Input.SetAxis("button_throttle", 0);
+        Drive(m, 10);
+        Assert.Equal(0, c.gear);
+
+        Input.Press("LightsB"); Drive(m, 1);
+        Assert.Equal(1, c.lampak);
+        Input.Press("LightsB"); Drive(m, 1);
+        Input.Press("LightsB"); Drive(m, 1);
+        Assert.Equal(0, c.lampak);
+
+        saveloadmanagerscript.S = Idle<saveloadmanagerscript>();
+        if (saveloadmanagerscript.S.save == null) saveloadmanagerscript.S.save = new mainsaveclass();
+        c.RB.velocity = new Vector3(0, 0, 10);
+        Drive(m, 1);
+        float d = c.distance;
+        c.transform.position += new Vector3(0, 0, 50);
+        Drive(m, 1);
+        Assert.Equal(0.05f, c.distance - d, 4);
+        Assert.Equal(0.05f, saveloadmanagerscript.S.save.distDriven, 4);
+        Assert.Equal(0.05f, mainscript.DistanceRead(), 4);
+        Assert.Empty(Engine.Exceptions);
+    }
 }
