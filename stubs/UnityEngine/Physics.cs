@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: rigidbodies, colliders and physics queries (not simulated; queries find nothing).
+// Stand-in for the Unity engine: rigidbodies, colliders and physics queries (not simulated; queries find nothing
+// unless the host says what a ray hits through Physics.RaycastHost).
 using System;
 using System.Collections.Generic;
 
