@@ -157,7 +157,7 @@ public class partslotscript : MonoBehaviour {
 		}
 
 
-		part.transform.parent = null;
+		part.T.parent = null;
 		if (DT != null) {
 			part.T.position = DT.position;
 			part.T.rotation = DT.rotation;
@@ -171,6 +171,7 @@ public class partslotscript : MonoBehaviour {
 		}
 
 		if (part.T != part.transform) {
+			part.transform.parent = null;
 			part.T.parent = part.transform;
 		}
 		part.p.RB=part.p.RBs.AddRB (part.p.gameObject);

@@ -61,6 +61,7 @@ namespace UnityEngine
             CurrentScene = default(Scene);
             Time.ResetClock();
             Input.ResetAll();
+            Physics.Hits.Clear(); Physics.Overlaps.Clear();
         }
 
         /// <summary>Runs n frames of the player loop.</summary>

@@ -56,6 +56,7 @@ namespace UnityEngine
         public void SetParent(Transform p, bool worldPositionStays)
         {
             if (ReferenceEquals(p, parentT)) return;
+            if (p != null && p.IsChildOf(this)) return; // as in Unity: no transform goes under itself or its own child
             Vector3 pos = position; Quaternion rot = rotation; Vector3 scale = lossyScale;
             bool wasActive = gameObject.activeInHierarchy;
             if (parentT != null) parentT.children.Remove(this);
