@@ -60,8 +60,9 @@ public class tubescript : MonoBehaviour {
 		float fillammount = Mathf.Min(cap1.valve, cap2.valve) * Time.deltaTime * 0.125f * vspeed;
 		// Fills cap1 from cap2 only while cap1 has room and cap2 has content.
 		if (cap1.Tank.F.C < cap1.Tank.F.maxC && cap2.Tank.F.C > 0 && fillammount > 0){
+			float c1 = cap1.Tank.F.C;
 			cap1.Tank.F.mix(cap2.Tank.F, fillammount);
-			cap2.Tank.F.C -= fillammount;
+			cap2.Tank.F.C -= cap1.Tank.F.C - c1;
 			cap1.Filling();
 			cap1.PlayFillSound();
 			cap1.Tank.Upd();
