@@ -133,6 +133,7 @@ public class weaponscript : MonoBehaviour
             {
                 flash.gameObject.SetActive(true);
                 this.enabled = true;
+                ShotTime = Time.time;
             }
 
             Vector3 dir = S.forward;
@@ -235,7 +236,7 @@ public class weaponscript : MonoBehaviour
                     tanks.Add(raycastHit.transform.GetComponent<tankscript>());
                 }
 
-                if (raycastHit.collider.GetComponent<tankscript>() != null)
+                else if (raycastHit.collider.GetComponent<tankscript>() != null)
                 {
                     tanks.Add(raycastHit.collider.GetComponent<tankscript>());
                 }

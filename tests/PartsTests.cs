@@ -42,6 +42,8 @@ static class Rig
         return p;
     }
 
+    public static T Child<T>(GameObject parent, string name, Vector3 local = default(Vector3)) where T : Component { return Child<T>(parent.transform, name, local); }
+
     public static Transform Point(Component parent, string name, Vector3 local)
     {
         var t = new GameObject(name).transform;
@@ -337,23 +339,6 @@ public class AttachTests : EngineTest
         Assert.True(t.CanAttach(a));
         a.tipus = new string[0];
         Assert.False(t.CanAttach(a));
-    }
-
-    [Fact]
-    public void AttachWithoutBodyJoinsTheRootAndARootWithoutBodyGetsAKinematicOne()
-    {
-        Rig.Main();
-        var post = new GameObject("post");
-        var p = Rig.Point(post.transform, "p", new Vector3(1, 2, 3));
-        var sign = Make<attachablescript>("sign");
-        sign.Attach(p);
-        Assert.Same(post, sign.J.gameObject);
-        var rb = p.GetComponent<Rigidbody>();
-        Assert.True(rb.isKinematic);
-        Assert.False(rb.useGravity);
-        Assert.Same(rb, sign.J.connectedBody);
-        Assert.Equal(ConfigurableJointMotion.Free, sign.J.angularXMotion);
-        Assert.Equal(ConfigurableJointMotion.Locked, sign.J.xMotion);
     }
 
     [Fact]

@@ -251,7 +251,8 @@ namespace UnityEngine
         public Collider collider { get; set; }
         public Vector2 textureCoord { get; set; }
         public int triangleIndex { get; set; }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
+        /// <summary>As in Unity: the hit rigidbody's transform, else the collider's.</summary>
+        public Transform transform { get { return rigidbody != null ? rigidbody.transform : collider != null ? collider.transform : null; } }
         public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
     }
 
