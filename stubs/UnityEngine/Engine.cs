@@ -62,6 +62,7 @@ namespace UnityEngine
             Time.ResetClock();
             Input.ResetAll();
             Physics.RaycastHost = null; Physics.OverlapSphereHost = null;
+            Physics.Hits.Clear(); Physics.Overlaps.Clear();
         }
 
         /// <summary>Runs n frames of the player loop.</summary>

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: rigidbodies, colliders and physics queries (not simulated; queries find nothing
-// unless the host says what a ray hits through Physics.RaycastHost).
+// unless the host says what a ray hits through Physics.RaycastHost, or queues results in Physics.Hits and Overlaps).
 using System;
 using System.Collections.Generic;
 
@@ -252,7 +252,8 @@ namespace UnityEngine
         public Collider collider { get; set; }
         public Vector2 textureCoord { get; set; }
         public int triangleIndex { get; set; }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
+        /// <summary>As in Unity: the hit rigidbody's transform, else the collider's.</summary>
+        public Transform transform { get { return rigidbody != null ? rigidbody.transform : collider != null ? collider.transform : null; } }
         public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
     }
 
@@ -308,18 +309,28 @@ namespace UnityEngine
         public static Func<Vector3, float, int, Collider[]> OverlapSphereHost;
         public static void Simulate(float step) { }
         public static void SyncTransforms() { }
+        /// <summary>Host side: what the next Raycast(..., out hit, ...) calls report, one each; when empty they find nothing.</summary>
+        public static readonly Queue<RaycastHit> Hits = new Queue<RaycastHit>();
+        /// <summary>Host side: what the next OverlapSphere calls report, one each; when empty they find nothing.</summary>
+        public static readonly Queue<Collider[]> Overlaps = new Queue<Collider[]>();
 
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) { RaycastHit h; return Raycast(new Ray(origin, direction), out h, maxDistance, layerMask); }
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) { return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask); }
         public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) { RaycastHit h; return Raycast(ray, out h, maxDistance, layerMask); }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) { RaycastHit? h = RaycastHost != null ? RaycastHost(ray, maxDistance, layerMask) : null; hitInfo = h ?? default(RaycastHit); return h.HasValue; }
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) 
+        {
+            if (Hits.Count > 0) { hitInfo = Hits.Dequeue(); return hitInfo.collider != null; }
+            RaycastHit? h = RaycastHost != null ? RaycastHost(ray, maxDistance, layerMask) : null;
+            hitInfo = h ?? default(RaycastHit);
+            return h.HasValue;
+        }
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) { return new RaycastHit[0]; }
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) { return new RaycastHit[0]; }
         public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) { hitInfo = default(RaycastHit); return false; }
         public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) { hitInfo = default(RaycastHit); return false; }
         public static RaycastHit[] SphereCastAll(Vector3 origin, float radius, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) { return new RaycastHit[0]; }
         public static RaycastHit[] SphereCastAll(Ray ray, float radius, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) { return new RaycastHit[0]; }
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) { return OverlapSphereHost != null ? OverlapSphereHost(position, radius, layerMask) : new Collider[0]; }
+        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) { return Overlaps.Count > 0 ? Overlaps.Dequeue() : OverlapSphereHost != null ? OverlapSphereHost(position, radius, layerMask) : new Collider[0]; }
         public static Collider[] OverlapCapsule(Vector3 point0, Vector3 point1, float radius, int layerMask = AllLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) { return new Collider[0]; }
         public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation = default(Quaternion), int layerMask = AllLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) { return new Collider[0]; }
         public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) { return false; }
