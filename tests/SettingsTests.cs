@@ -79,4 +79,22 @@ public class SettingsTests : EngineTest
         Engine.Frames(1);
         Assert.Equal(0f, s.DSSteer.value, 3);
     }
+
+    [Fact]
+    public void SettingsChangedInTheGameReachTheRunningGame()
+    {
+        StartGame();
+        foreach (string line in new[] { "frames 1", "click New Game", "frames 2", "key Escape", "click Settings" })
+            Program.Command(line);
+        settingsscript s = Object.FindObjectOfType<settingsscript>();
+        Assert.False(s.STerrainSize.interactable);
+        s.SDrawDistance.value = 1000f;
+        Program.Command("click TAutoShift");
+        Program.Command("click Back");
+        Assert.Equal(1000f, mainscript.M.Settings.FDrawDistance);
+        Assert.Equal(2000f, mainscript.M.nG.roadDrawDist);
+        Assert.Same(mainscript.M.carHelpAutoShift, mainscript.M.selectedCarHelp);
+        Assert.True(mainscript.M.menu.Menu.activeSelf);
+        Assert.Empty(Engine.Exceptions);
+    }
 }
