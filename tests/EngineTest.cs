@@ -25,6 +25,25 @@ public abstract class EngineTest : IDisposable
     /// <summary>Starts the program as the start does: the menu scene is loaded.</summary>
     protected static void StartGame() { Program.Start(Application.dataPath); }
 
+    protected static void Run(params string[] lines) { foreach (string l in lines) Program.Command(l); }
+
+    /// <summary>Runs frames (the generators work on their threads meanwhile) until done holds.</summary>
+    protected static void Until(Func<bool> done, int frames = 300)
+    {
+        for (int i = 0; i < frames && !done(); i++) { Engine.Frame(); System.Threading.Thread.Sleep(5); }
+        Assert.True(done());
+    }
+
+    /// <summary>A new game with a typed seed, from the menu, run until tiles and roads stand around the player.</summary>
+    protected static newGenScript NewGame(int seed)
+    {
+        StartGame();
+        Run("frames 1", "click Seed", "type SeedField " + seed, "click New Game");
+        newGenScript ng = mainscript.M.nG;
+        Until(() => ng.PlacedGenTerrains.Count >= 4 && System.Linq.Enumerable.Count(ng.roads, r => r.g != null) >= 3);
+        return ng;
+    }
+
     protected static T Find<T>(string name) where T : Component
     {
         foreach (T c in Resources.FindObjectsOfTypeAll<T>()) if (c.name == name) return c;

@@ -7,24 +7,6 @@ using Xunit;
 
 public class GameTests : EngineTest
 {
-    static void Run(params string[] lines) { foreach (string l in lines) Program.Command(l); }
-
-    /// <summary>Runs frames (the generator works on its threads meanwhile) until done holds.</summary>
-    static void Until(Func<bool> done, int frames = 300)
-    {
-        for (int i = 0; i < frames && !done(); i++) { Engine.Frame(); Thread.Sleep(5); }
-        Assert.True(done());
-    }
-
-    static newGenScript NewGame(int seed)
-    {
-        StartGame();
-        Run("frames 1", "click Seed", "type SeedField " + seed, "click New Game");
-        newGenScript ng = mainscript.M.nG;
-        Until(() => ng.PlacedGenTerrains.Count >= 4 && ng.roads.Count(r => r.g != null) >= 3);
-        return ng;
-    }
-
     [Fact]
     public void NewGameWithSeedGeneratesTheSameWorldAgain()
     {
@@ -76,7 +58,7 @@ public class GameTests : EngineTest
         ng.roadDrawDist = 0;
         Until(() => ng.roads.All(r => r.g == null));
         foreach (newGenScript.road r in ng.roads.Skip(ng.roads.Count - 3)) r.g = new GameObject("Road") { transform = { position = ng.transform.TransformPoint(r.ct.pos) } };
-        for (int i = 0; i < 30 && UnityEngine.Object.FindObjectOfType<roadscript>() == null; i++) Run("key F11");
+        for (int i = 0; i < 30 && UnityEngine.Object.FindObjectOfType<roadscript>() == null; i++) { ng.roadDrawDist = 0; Run("key F11"); }
         Assert.Empty(Engine.Exceptions);
         roadscript ai = UnityEngine.Object.FindObjectOfType<roadscript>();
         Assert.Contains(ng.roads, r => r.g != null && r.g.transform.position + Vector3.up * 3 == ai.transform.position);

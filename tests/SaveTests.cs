@@ -8,14 +8,6 @@ using Xunit;
 
 public class SaveTests : EngineTest
 {
-    static void Run(params string[] lines) { foreach (string l in lines) Program.Command(l); }
-
-    static void Until(Func<bool> done, int frames = 300)
-    {
-        for (int i = 0; i < frames && !done(); i++) { Engine.Frame(); Thread.Sleep(5); }
-        Assert.True(done());
-    }
-
     static saveloadscreenscript Screen { get { return UnityEngine.Object.FindObjectOfType<saveloadscreenscript>(); } }
 
     /// <summary>Item 5 as the game's prefab holds it: an object that saves itself.</summary>
@@ -24,13 +16,6 @@ public class SaveTests : EngineTest
         GameObject prefab = itemdatabase.d.items[5];
         prefab.AddComponent<tosaveitemscript>().id = 5;
         return prefab;
-    }
-
-    static void NewGame(int seed)
-    {
-        StartGame();
-        Run("frames 1", "click Seed", "type SeedField " + seed, "click New Game");
-        Until(() => mainscript.M.nG.PlacedGenTerrains.Count >= 4);
     }
 
     [Fact]
