@@ -165,12 +165,13 @@ namespace UnityEngine
         public Component[] GetComponentsInChildren(Type type, bool includeInactive)
         {
             var list = new List<Component>();
-            collect(this, type, includeInactive, list);
+            collect(this, type, includeInactive, list, true);
             return list.ToArray();
         }
-        static void collect(GameObject go, Type type, bool includeInactive, List<Component> list)
+        // As documented, the object the search is called on is always searched; its children only while active.
+        static void collect(GameObject go, Type type, bool includeInactive, List<Component> list, bool root = false)
         {
-            if (!includeInactive && !go.searchable) return;
+            if (!includeInactive && !go.searchable && !root) return;
             list.AddRange(go.GetComponents(type));
             foreach (Transform ch in go.transform.children.ToArray()) collect(ch.gameObject, type, includeInactive, list);
         }
