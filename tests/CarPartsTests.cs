@@ -1,0 +1,91 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+using static PlayerKit;
+
+public class CarPartsTests : EngineTest
+{
+    static Material On = new Material((Shader)null), Off2 = new Material((Shader)null);
+
+    static Renderer R(string n, Transform p = null) { return T(n, p).gameObject.AddComponent<MeshRenderer>(); }
+
+    static usablescript U() { return Idle<usablescript>(); }
+
+    [Fact]
+    public void RadiatorCoolsByThermostatConditionAndLevel_FanKeepsStateBetweenLimits()
+    {
+        var m = Main(); m.napszak.temp = 20; Engine.Frame();
+        var e = Idle<enginescript>();
+        var ct = Idle<coolantTankscript>();
+        ct.condition = Idle<partconditionscript>();
+        ct.coolant = Idle<tankscript>(); ct.coolant.F = new mainscript.fluid { h2o = 1, maxC = 10, C = 10 };
+        ct.maxValue = 60; ct.maxFanValue = 20; ct.maxFluidLoss = 60;
+        ct.minThermostatTemp = 80; ct.maxThermostatTemp = 90; ct.fanOnTemp = 95; ct.fanOffTemp = 85;
+        e.temp = 100; ct.Cool(0, e);
+        Assert.True(ct.fanOn);
+        float good = 100 - e.temp;
+        Assert.True(good > 0);
+        Assert.Equal(10f, ct.coolant.F.C);
+        e.temp = 90; ct.Cool(0, e);
+        Assert.True(ct.fanOn);
+        e.temp = 80; ct.Cool(0, e);
+        Assert.False(ct.fanOn);
+        Assert.Equal(80f, e.temp);
+        ct.condition.state = 4; e.temp = 100; ct.Cool(0, e);
+        Assert.InRange(100 - e.temp, 0.01f, good * 0.5f);
+        Assert.Equal(9.98f, ct.coolant.F.C, 4);
+        ct.condition.state = 0; ct.coolant.F.C = 2.5f; e.temp = 100; ct.Cool(0, e);
+        Assert.Equal(good * 0.5f, 100 - e.temp, 4);
+    }
+
+    static meterscript Meter(carscript c, out forgoszamlap odo, out ledkijelzoscript led)
+    {
+        var slot = T("kmh", c.transform).gameObject.AddComponent<partslotscript>(); slot.enabled = false;
+        var g = T("meter", slot.transform).gameObject;
+        slot.part = g.AddComponent<partscript>(); slot.part.p = g.AddComponent<pickupable>();
+        var mt = slot.part.p.meter = g.AddComponent<meterscript>();
+        mt.R = R("dial", g.transform);
+        mt.mutatok = new List<meterscript.meterstuff>();
+        foreach (string t in new[] { "temp", "fuel" }) {
+            var mu = T(t, g.transform).gameObject.AddComponent<mutatoscript>();
+            mu.R = R("n", mu.transform); mu.mutato = mu.transform; mu.Z = true;
+            mu.minValue = 0; mu.maxValue = 200; mu.minAngle = -90; mu.maxAngle = 90;
+            mt.mutatok.Add(new meterscript.meterstuff { tipus = t, mutato = mu });
+        }
+        odo = T("odo", g.transform).gameObject.AddComponent<forgoszamlap>();
+        odo.szamok = new List<forgoszamlap.C>();
+        for (int i = 0; i < 3; i++) odo.szamok.Add(new forgoszamlap.C { T = T("d" + i, odo.transform), r = R("r", odo.transform) });
+        mt.szamlapok = new List<meterscript.szamlap> { new meterscript.szamlap { name = "kilometerszamlalo", forgo = odo } };
+        led = T("led", g.transform).gameObject.AddComponent<ledkijelzoscript>();
+        led.vname = "fuel"; led.leds = new List<ledkijelzoscript.led> { new ledkijelzoscript.led { r = R("l"), on = On, off = Off2, minValue = 0.5f, maxValue = 1.5f } };
+        mt.leds = new[] { led };
+        c.kmhmeter = slot;
+        return mt;
+    }
+
+    [Fact]
+    public void DashGaugesFollowEngineTemperatureFuelLedAndOdometer()
+    {
+        var m = Main(); var p = Player(m); var c = Car(m);
+        saveloadmanagerscript.S = Idle<saveloadmanagerscript>(); saveloadmanagerscript.S.save = new mainsaveclass();
+        var mt = Meter(c, out var odo, out var led);
+        p.gameObject.SetActive(true); c.gameObject.SetActive(true);
+        Engine.Frame();
+        c.Tank.F.C = 2; c.ignition = true; c.Engine.temp = 100;
+        Engine.Frames(200);
+        Assert.Equal(100f, mt.mutatok[0].value, 0);
+        Assert.Equal(0f, Mathf.DeltaAngle(0, mt.mutatok[0].mutato.mutato.localEulerAngles.z), 0);
+        Assert.Equal(-88.2f, Mathf.DeltaAngle(0, mt.mutatok[1].mutato.mutato.localEulerAngles.z), 0);
+        Assert.Same(On, led.leds[0].r.material);
+        c.ignition = false; Engine.Frame();
+        Assert.Same(Off2, led.leds[0].r.material);
+        c.RB.velocity = new Vector3(0, 0, 10); Engine.Frame(); c.transform.position += new Vector3(0, 0, 1240);
+        Engine.Frames(300);
+        Assert.Empty(Engine.Exceptions);
+        Assert.Equal(1.24f, mt.szamlapok[0].value, 3);
+        Assert.Equal(new[] { '2', '1', '0' }, odo.szamok.ConvertAll(s => s.c).ToArray());
+        Assert.InRange(odo.szamok[0].T.localEulerAngles.x, 71f, 72f);
+        Assert.InRange(odo.szamok[1].T.localEulerAngles.x, 35f, 36f);
+        Assert.Empty(Engine.Exceptions);
+    }
+}
