@@ -88,4 +88,72 @@ public class CarPartsTests : EngineTest
         Assert.InRange(odo.szamok[1].T.localEulerAngles.x, 35f, 36f);
         Assert.Empty(Engine.Exceptions);
     }
+
+    [Fact]
+    public void RadioStationsAlternateMusicAndTalk_OneKindKeepsPlaying()
+    {
+        var m = Main(); Engine.Frame();
+        AudioClip song = new AudioClip(), talk = new AudioClip();
+        m.FRT = 2;
+        m.radioChs = new List<mainscript.radioCH> {
+            new mainscript.radioCH { FR = 90, music = new List<AudioClip> { song }, talk = new List<AudioClip> { talk }, avaiableMusic = new List<int>(), avaiableTalk = new List<int>() },
+            new mainscript.radioCH { FR = 100, music = new List<AudioClip> { song }, talk = new List<AudioClip>(), avaiableMusic = new List<int>(), avaiableTalk = new List<int>() } };
+        m.RADIO();
+        Assert.Same(song, m.radioChs[0].currentClip);
+        m.radioChs[0].AdvanceRadio(); m.radioChs[1].AdvanceRadio();
+        Assert.Same(talk, m.radioChs[0].currentClip);
+        Assert.Same(song, m.radioChs[1].currentClip);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void BusDoorSignLightsGreen_OpenSwitchTogglesDoorsRedAndClearsSign()
+    {
+        var m = Main(); Engine.Frame();
+        var bd = Idle<busdoorscripts>();
+        bd.greenON = new Material((Shader)null); bd.greenOFF = new Material((Shader)null); bd.redON = new Material((Shader)null); bd.redOFF = new Material((Shader)null);
+        var door = T("door", null).gameObject.AddComponent<busdooropenscript>();
+        door.sounds = new AudioClip[0]; door.opened = new Vector3(0, 90, 0); door.minspeed = door.maxspeed = 5;
+        var b = new busdoorscripts.busdoor { Usign = new[] { U() }, Uopen = new[] { U() }, Rbs = new[] { R("s") }, Rbo = new[] { R("o") }, Rbc = new[] { R("c") }, doors = new[] { door } };
+        bd.doors = new[] { b };
+        bd.gameObject.SetActive(true);
+        b.Usign[0].turned = true; Engine.Frame();
+        Assert.Same(bd.greenON, b.Rbs[0].material);
+        Assert.Same(bd.redOFF, b.Rbc[0].material);
+        Assert.False(door.open);
+        b.Uopen[0].turned = true; Engine.Frames(200);
+        Assert.True(door.open && b.Bopened && !b.Bsigned);
+        Assert.Same(bd.greenOFF, b.Rbs[0].material);
+        Assert.Same(bd.redON, b.Rbc[0].material);
+        Assert.Equal(90f, door.transform.localEulerAngles.y, 0);
+        b.Uopen[0].turned = true; Engine.Frame();
+        Assert.False(door.open);
+        Assert.Same(bd.redOFF, b.Rbc[0].material);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void HeadlightFadesOutBeforeSwitchingState_ThenFadesIn()
+    {
+        var m = Main(); Engine.Frame();
+        var g = new GameObject("hl"); g.SetActive(false);
+        var h = g.AddComponent<headlightscript>();
+        h.MOFF = Off2; h.energyMove = 10; h.energy = 1;
+        h.states = new List<headlightscript.lightState> { new headlightscript.lightState() };
+        for (int i = 1; i < 3; i++) h.states.Add(new headlightscript.lightState { intensity = i, L = T("l" + i, g.transform).gameObject.AddComponent<Light>(), R = R("r" + i, g.transform), M = On });
+        g.SetActive(true);
+        h.SwitchState(1); Engine.Frame();
+        Assert.Equal(0, h.currentState);
+        Engine.Frames(10);
+        Assert.Equal(1, h.currentState);
+        Engine.Frames(10);
+        Assert.Equal(1f, h.states[1].L.intensity);
+        Assert.Same(On, h.states[1].R.material);
+        Assert.False(h.enabled);
+        h.SwitchState(); h.SwitchState(); Engine.Frames(20);
+        Assert.Equal(0, h.currentState);
+        Assert.False(h.states[1].L.enabled);
+        Assert.Same(Off2, h.states[1].R.material);
+        Assert.Empty(Engine.Exceptions);
+    }
 }
