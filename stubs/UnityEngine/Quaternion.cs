@@ -108,7 +108,8 @@ namespace UnityEngine
 
         /// <summary>Euler angles in degrees, each in 0..360, such that Euler(eulerAngles) gives this rotation.</summary>
         [Obsolete("Use eulerAngles (degrees) instead.")]
-        public Vector3 ToEuler() { return eulerAngles * Mathf.Deg2Rad; }
+        /// <summary>The same angles in radians, each signed (-pi..pi) rather than made positive.</summary>
+        public Vector3 ToEuler() { Vector3 e = eulerAngles; return new Vector3(Mathf.DeltaAngle(0, e.x), Mathf.DeltaAngle(0, e.y), Mathf.DeltaAngle(0, e.z)) * Mathf.Deg2Rad; }
         public Vector3 eulerAngles
         {
             get
