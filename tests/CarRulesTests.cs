@@ -72,4 +72,75 @@ public class CarRulesTests : EngineTest
         Assert.Equal(1f, c.isteer);
         Assert.Empty(Engine.Exceptions);
     }
+
+    [Fact]
+    public void SledSwapsCollidersForWheelsWhenRidden_SteerFlipsBackward_TrailerRollsFree()
+    {
+        var m = Main(); Engine.Frame();
+        var g = new GameObject("sled"); g.SetActive(false);
+        var sz = g.AddComponent<szankoscript>();
+        sz.RB = g.AddComponent<Rigidbody>(); sz.Source = g.AddComponent<AudioSource>();
+        Parts(sz, "Colliders", "Wheels"); sz.Wheels.SetActive(false);
+        sz.wheelColliders = new[] { T("w", g.transform).gameObject.AddComponent<WheelCollider>() };
+        sz.seats = new[] { T("seat", g.transform).gameObject.AddComponent<seatscript>() };
+        g.SetActive(true);
+        m.isteer = 0.5f; m.ithrottle = 1; m.ibrake = 0.25f;
+        Engine.Frame();
+        Assert.Equal(10f, sz.RB.mass); Assert.Equal(0f, sz.push);
+        sz.seats[0].GetIn();
+        sz.RB.velocity = -g.transform.forward;
+        Engine.Frame();
+        Assert.True(sz.Wheels.activeSelf && !sz.Colliders.activeSelf);
+        Assert.Equal(80f, sz.RB.mass); Assert.Equal(0.75f, sz.push); Assert.Equal(-0.5f, sz.rot);
+        Assert.Equal(0.01f, sz.wheelColliders[0].motorTorque);
+        sz.seats[0].GetOut(); Engine.Frame();
+        Assert.True(sz.Colliders.activeSelf && !sz.Wheels.activeSelf);
+
+        var tg = new GameObject("trailer"); tg.SetActive(false);
+        var tr = tg.AddComponent<utanfutoscript>();
+        tr.RB = tg.AddComponent<Rigidbody>(); tr.CenterOfMass = T("com", tg.transform, new Vector3(0, -0.5f, 1));
+        tr.wheels = new List<WheelCollider> { T("w", tg.transform).gameObject.AddComponent<WheelCollider>() };
+        tr.wheels[0].brakeTorque = 500;
+        tg.transform.position = new Vector3(5, 0, 0); tg.SetActive(true);
+        Engine.Frame();
+        Assert.Equal(new Vector3(0, -0.5f, 1), tr.RB.centerOfMass);
+        Assert.Equal(0f, tr.wheels[0].brakeTorque); Assert.Equal(0.01f, tr.wheels[0].motorTorque);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void UseLeavesTheSeatUnlessFacingTooFarAhead_IndicatorsToggleAndHornSounds()
+    {
+        var m = Main();
+        var c = Ready(m, out var p);
+        p.CanGetOutDist = 2; p.GetOutStepTimesH = p.GetOutStepTimesV = 2; p.GetOutStepH = p.GetOutStepV = 0.5f;
+        var col = c.driverSeat.GetComponent<Collider>();
+        Physics.RaycastHost = (r, max, mask) => new RaycastHit { collider = col, point = col.transform.position, distance = 1 };
+        Input.Press("use"); Engine.Frame();
+        Physics.RaycastHost = null;
+        Assert.True(p.Bsitting && c.driving);
+        Engine.Frames(2);
+        c.driverSeat.minGetUpAnlge = 45;
+        Input.Press("use"); Engine.Frames(2);
+        Assert.True(p.Bsitting);
+
+        c.lampOn = new Material((Shader)null); c.lampOff = new Material((Shader)null);
+        var ind = T("Index L", c.transform).gameObject.AddComponent<MeshRenderer>();
+        Input.Press("Comma"); Engine.Frame();
+        Assert.Equal(c.lampOn.name, ind.material.name);
+        Engine.Frames(60);
+        Assert.Equal(c.lampOff.name, ind.material.name);
+        Input.Press("Period"); Engine.Frame(); Input.Press("Period"); Engine.Frame();
+        var f = typeof(carscript).GetField("indicator", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        Assert.Equal(0f, f.GetValue(c));
+        m.ihorn = 1; c.GetPlayerInput(); Engine.Frame();
+        Assert.True(c.SHornSound.isPlaying);
+
+        c.driverSeat.minGetUpAnlge = 0; c.RB.velocity = new Vector3(0, 0, 10);
+        Input.Press("use"); Engine.Frames(2);
+        Assert.False(p.Bsitting || c.driving);
+        Assert.Null(p.Car);
+        Assert.Equal(3f, p.RB.velocity.z, 3);
+        Assert.Empty(Engine.Exceptions);
+    }
 }
