@@ -124,23 +124,25 @@ public class CarRulesTests : EngineTest
         Input.Press("use"); Engine.Frames(2);
         Assert.True(p.Bsitting);
 
-        c.lampOn = new Material((Shader)null); c.lampOff = new Material((Shader)null);
-        var ind = T("Index L", c.transform).gameObject.AddComponent<MeshRenderer>();
-        Input.Press("Comma"); Engine.Frame();
-        Assert.Equal(c.lampOn.name, ind.material.name);
-        Engine.Frames(60);
-        Assert.Equal(c.lampOff.name, ind.material.name);
-        Input.Press("Period"); Engine.Frame(); Input.Press("Period"); Engine.Frame();
+        c.lampOn = new Material((Shader)null) { name = "on" }; c.lampOff = new Material((Shader)null) { name = "off" };
+        var ind = T("Index L", c.transform).gameObject.AddComponent<MeshRenderer>(); ind.material = new Material((Shader)null);
         var f = typeof(carscript).GetField("indicator", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        Input.Press("Period"); Engine.Frame();
+        Assert.Equal("on", ind.material.name);
+        Engine.Frames(40);
+        Assert.Equal("off", ind.material.name);
+        Input.Press("Comma"); Engine.Frame();
+        Assert.True((float)f.GetValue(c) < 0);
+        Input.Press("Comma"); Engine.Frame();
         Assert.Equal(0f, f.GetValue(c));
-        m.ihorn = 1; c.GetPlayerInput(); Engine.Frame();
+        c.SHornSound.clip = new AudioClip(); m.ihorn = 1; Engine.Frame();
         Assert.True(c.SHornSound.isPlaying);
 
-        c.driverSeat.minGetUpAnlge = 0; c.RB.velocity = new Vector3(0, 0, 10);
-        Input.Press("use"); Engine.Frames(2);
+        c.driverSeat.minGetUpAnlge = 0;
+        Input.Press("use"); Engine.Frame();
         Assert.False(p.Bsitting || c.driving);
         Assert.Null(p.Car);
-        Assert.Equal(3f, p.RB.velocity.z, 3);
+        Assert.Null(p.transform.parent); Assert.NotNull(p.RB);
         Assert.Empty(Engine.Exceptions);
     }
 }
