@@ -37,7 +37,7 @@ public class CarRulesTests : EngineTest
         Engine.Send(c, "OnCollisionEnter", new Collision(wall, new Vector3(0, 0, 0.4f), at));
         Assert.Equal(n, Shots().Count);
 
-        Parts(c, "blood1", "blood2"); c.SBlood01 = k[0]; c.blood1.SetActive(false); c.blood2.SetActive(false);
+        Parts(c, "blood1", "blood2"); c.SBlood01 = k[0]; c.EngineSlot.cantUnCraft = true; c.interiorLightswitch.SSource = c.interiorLightswitch.gameObject.AddComponent<AudioSource>(); c.blood1.SetActive(false); c.blood2.SetActive(false);
         c.driving = true;
         c.RB.velocity = new Vector3(0, 0, 10); Engine.Frame();
         c.RB.velocity = Vector3.zero; Engine.Frame();
@@ -143,6 +143,64 @@ public class CarRulesTests : EngineTest
         Assert.False(p.Bsitting || c.driving);
         Assert.Null(p.Car);
         Assert.Null(p.transform.parent); Assert.NotNull(p.RB);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void WheelTakesTyreOrRimData_GroundSoundAndSkidFollowSurface_MirrorsAndCenterOfMass()
+    {
+        var m = Main();
+        m.WheelSlip1 = 1; m.WheelSlip2 = 2; m.WheelSlip1Min = 0.2f; m.WheelSlip1Max = 0.6f; m.WheelSlip2Min = 1; m.WheelSlip2Max = 3;
+        var c = Ready(m, out var p);
+        var w = T("wheel", c.transform).gameObject.AddComponent<wheelscript>();
+        w.data = w.gameObject.AddComponent<dataonmountscript>(); w.felniRadius = 0.25f;
+        w.gumi = T("tyreslot", w.transform).gameObject.AddComponent<partslotscript>(); w.gumi.enabled = false;
+        w.Refresh();
+        Assert.Equal(0.25f, w.data.GetFloat("radius")); Assert.Equal(2f, w.data.GetFloat("s2"));
+        var tg = T("tyre", w.gumi.transform).gameObject;
+        w.gumi.part = tg.AddComponent<partscript>(); w.gumi.part.p = tg.AddComponent<pickupable>();
+        var g = w.gumi.part.p.gumi = tg.AddComponent<gumiscript>(); g.radius = 0.35f;
+        g.pc = Idle<partconditionscript>(); g.pc.state = 2; g.Refresh();
+        w.Refresh();
+        Assert.Equal(0.35f, w.data.GetFloat("radius")); Assert.Equal(0.4f, w.data.GetFloat("s1"), 4); Assert.Equal(2f, w.data.GetFloat("s2"), 4);
+
+        m.SSkidRoad = new AudioClip(); m.SSkidDirt = new AudioClip(); m.SkidRoadVolume = m.SkidDirtVolume = 1;
+        c.groundSoundM = 1; c.slideAngle = 10; c.maxSlideVolumeSpeed = 10;
+        var tn = T("tn", c.transform).gameObject.AddComponent<talajnezo>();
+        tn.Car = c; tn.rayDist = 1; tn.sandLayer = tn.sandLayer2 = 9; tn.grasss = new List<ParticleSystem>();
+        tn.GroundSource = tn.gameObject.AddComponent<AudioSource>(); tn.GroundSource.clip = new AudioClip();
+        tn.SlideSource = tn.gameObject.AddComponent<AudioSource>();
+        var sand = T("sand", null).gameObject.AddComponent<BoxCollider>(); sand.gameObject.layer = 9;
+        var road = T("road", null).gameObject.AddComponent<BoxCollider>();
+        Collider under = sand;
+        Physics.RaycastHost = (r, max, mask) => new RaycastHit { collider = under, point = r.origin + r.direction * 0.5f, distance = 0.5f };
+        c.RB.velocity = new Vector3(2.5f, 0, 0);
+        Engine.Frames(3);
+        Assert.True(tn.ground && !tn.road);
+        Assert.Equal(0.5f, tn.GroundSource.volume, 4);
+        Assert.Same(m.SSkidDirt, tn.SlideSource.clip);
+        under = road; Engine.Frame();
+        Assert.Equal(0.25f, tn.GroundSource.volume, 4);
+        Assert.Same(m.SSkidRoad, tn.SlideSource.clip);
+        Physics.RaycastHost = null;
+
+        var cm = T("com", null).gameObject; cm.SetActive(false);
+        var rb = cm.AddComponent<Rigidbody>(); cm.AddComponent<setcenterofmass>().T = T("at", cm.transform, new Vector3(0, -0.3f, 0.2f));
+        m.defMirrorTexture = new RenderTexture(64, 64, 16); m.defMirrorMaterial = new Material((Shader)null); m.noMirrorMaterial = new Material((Shader)null);
+        m.Mirrors = new List<mainscript.mirror>(); m.Settings.BMirrors = false;
+        var mr = cm.AddComponent<mirrorscript>();
+        mr.M = new mainscript.mirror { R = T("glass", cm.transform).gameObject.AddComponent<MeshRenderer>(), C = T("mcam", cm.transform).gameObject.AddComponent<Camera>() };
+        mr.M.C.gameObject.AddComponent<camscript>();
+        cm.SetActive(true); Engine.Frame();
+        Assert.Equal(new Vector3(0, -0.3f, 0.2f), rb.centerOfMass);
+        Assert.Same(m.noMirrorMaterial, mr.M.R.material);
+        Assert.False(mr.M.C.gameObject.activeSelf);
+        Assert.Single(m.Mirrors);
+        mr.M.Turn(true);
+        Assert.Same(mr.M.mat, mr.M.R.material); Assert.Same(mr.M.rt, mr.M.C.targetTexture);
+        Assert.True(mr.M.C.gameObject.activeSelf);
+        Object.Destroy(cm); Engine.Frame();
+        Assert.Empty(m.Mirrors);
         Assert.Empty(Engine.Exceptions);
     }
 }
