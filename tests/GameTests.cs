@@ -58,9 +58,11 @@ public class GameTests : EngineTest
         ng.roadDrawDist = 0;
         Until(() => ng.roads.All(r => r.g == null));
         foreach (newGenScript.road r in ng.roads.Skip(ng.roads.Count - 3)) r.g = new GameObject("Road") { transform = { position = ng.transform.TransformPoint(r.ct.pos) } };
-        for (int i = 0; i < 30 && UnityEngine.Object.FindObjectOfType<roadscript>() == null; i++) { ng.roadDrawDist = 0; Run("key F11"); }
+        // the road pieces hold a roadscript too: the AI car is the one that saves itself
+        Func<roadscript> AI = () => UnityEngine.Object.FindObjectsOfType<roadscript>().FirstOrDefault(r => r.GetComponent<tosaveitemscript>() != null);
+        for (int i = 0; i < 30 && AI() == null; i++) { ng.roadDrawDist = 0; Run("key F11"); }
         Assert.Empty(Engine.Exceptions);
-        roadscript ai = UnityEngine.Object.FindObjectOfType<roadscript>();
+        roadscript ai = AI();
         Assert.Contains(ng.roads, r => r.g != null && r.g.transform.position + Vector3.up * 3 == ai.transform.position);
         Assert.True(ai.GetComponent<tosaveitemscript>().removeFromMemory);
     }
