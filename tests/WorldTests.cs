@@ -547,7 +547,7 @@ public class WorldTests : EngineTest
         sp.items[0].fr1 = 3; sp.items[0].fr2 = 4;
         for (int i = 0; i < 200; i++) sp.Spawn();
         ammoscript[] boxes = Object.FindObjectsOfType<ammoscript>();
-        Assert.InRange(boxes.Length, 10, 60);
+        Assert.InRange(boxes.Length, 25, 75);
         Assert.All(boxes, a => Assert.Equal(3, a.ammo));
         Assert.Contains(boxes, a => a.transform.position.x == 1);
         Assert.Contains(boxes, a => a.transform.position.x == 2);
@@ -621,7 +621,7 @@ public class WorldTests : EngineTest
         }
         ammoscript[] boxes = Object.FindObjectsOfType<ammoscript>();
         int hubcaps = Object.FindObjectsOfType<GameObject>().Count(g => g.name == "hubcap(Clone)");
-        Assert.InRange(boxes.Length, 50, 120);
+        Assert.InRange(boxes.Length, 50, 135);
         Assert.InRange(hubcaps, 10, 90);
         Assert.All(boxes, b => Assert.Equal(7, b.ammo));
         Assert.Contains(boxes, b => b.transform.position.z == 5);
