@@ -55,6 +55,7 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (GameObject go in live.ToArray()) if (go.transform.parent == null) DestroyNow(go);
+            PlayerPrefs.Save();
             live.Clear(); behaviours.Clear(); pending.Clear(); destroyQueue.Clear(); coroutines.Clear(); invokes.Clear();
             builders.Clear(); sceneOrder.Clear(); loadedScenes.Clear(); Exceptions.Clear();
             pendingScene = null; QuitRequested = false; inFrame = false; loading = 0;

@@ -103,7 +103,7 @@ namespace UnityEngine
         public static int targetFrameRate { get; set; } = -1;
         public static bool isPlaying { get { return true; } }
         public static bool isEditor { get { return false; } }
-        public static void Quit() { Debug.Log("Application.Quit"); Engine.QuitRequested = true; }
+        public static void Quit() { Debug.Log("Application.Quit"); PlayerPrefs.Save(); Engine.QuitRequested = true; }
         public static void OpenURL(string url) { Debug.Log("Application.OpenURL " + url); }
     }
 
@@ -111,6 +111,7 @@ namespace UnityEngine
     {
         static Dictionary<string, string> values;
         static string loadedFrom;
+        static bool dirty;
         static string FilePath { get { return Path.Combine(Application.persistentDataPath, "playerprefs.txt"); } }
 
         static Dictionary<string, string> Values
@@ -119,6 +120,7 @@ namespace UnityEngine
             {
                 if (values == null || loadedFrom != FilePath)
                 {
+                    Save();
                     values = new Dictionary<string, string>();
                     loadedFrom = FilePath;
                     if (File.Exists(FilePath))
@@ -131,11 +133,14 @@ namespace UnityEngine
                 return values;
             }
         }
-        static void Set(string key, string v) { Values[key] = v; Save(); }
+        static void Set(string key, string v) { Values[key] = v; dirty = true; }
+        /// <summary>Writes changed prefs to their file, as the player does on quit (Application.Quit, Engine.Reset).</summary>
         public static void Save()
         {
-            Directory.CreateDirectory(Application.persistentDataPath);
-            File.WriteAllLines(FilePath, Values.Select(p => Uri.EscapeDataString(p.Key) + "=" + Uri.EscapeDataString(p.Value)));
+            if (!dirty) return;
+            dirty = false;
+            Directory.CreateDirectory(Path.GetDirectoryName(loadedFrom));
+            File.WriteAllLines(loadedFrom, values.Select(p => Uri.EscapeDataString(p.Key) + "=" + Uri.EscapeDataString(p.Value)));
         }
         public static void SetInt(string key, int value) { Set(key, "i" + value.ToString(CultureInfo.InvariantCulture)); }
         public static void SetFloat(string key, float value) { Set(key, "f" + value.ToString("R", CultureInfo.InvariantCulture)); }
@@ -145,8 +150,8 @@ namespace UnityEngine
         public static float GetFloat(string key, float defaultValue = 0f) { string v = Get(key, 'f'); return v == null ? defaultValue : float.Parse(v, CultureInfo.InvariantCulture); }
         public static string GetString(string key, string defaultValue = "") { return Get(key, 's') ?? defaultValue; }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
+        public static void DeleteKey(string key) { if (Values.Remove(key)) dirty = true; }
+        public static void DeleteAll() { Values.Clear(); dirty = true; }
     }
 
     public static class Debug

@@ -62,7 +62,7 @@ namespace UnityEngine
             if (parentT != null) parentT.children.Remove(this);
             parentT = p;
             if (p != null) { p.children.Add(this); gameObject.scene_ = p.root.gameObject.scene_; }
-            else gameObject.scene_ = Engine.CurrentScene.IsValid() && !gameObject.scene_.IsValid() ? Engine.CurrentScene : gameObject.scene_;
+            else if (!gameObject.scene_.IsValid()) gameObject.scene_ = Engine.CurrentScene;
             if (worldPositionStays)
             {
                 position = pos; rotation = rot;
