@@ -25,6 +25,15 @@ public abstract class EngineTest : IDisposable
     /// <summary>Starts the program as the start does: the menu scene is loaded.</summary>
     protected static void StartGame() { Program.Start(Application.dataPath); }
 
+    /// <summary>The one-shot sound pool that mainscript.FStart makes, and the prefab its sounds are copied from.</summary>
+    public static void OneShots(mainscript m)
+    {
+        m.Audio = new GameObject("OneShot");
+        m.Audio.AddComponent<AudioSource>();
+        m.Audio.AsPrefab();
+        typeof(mainscript).GetField("OneShotAudios", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, new System.Collections.Generic.List<AudioSource>());
+    }
+
     protected static void Run(params string[] lines) { foreach (string l in lines) Program.Command(l); }
 
     /// <summary>Runs frames (the generators work on their threads meanwhile) until done holds.</summary>

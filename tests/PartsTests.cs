@@ -14,10 +14,7 @@ static class Rig
         mainscript.M = m;
         m.Settings = new settingsscript.setting();
         m.crsrLocked = true;
-        var a = new GameObject("Audio");
-        a.AddComponent<AudioSource>();
-        m.Audio = a.AsPrefab();
-        typeof(mainscript).GetField("OneShotAudios", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new List<AudioSource>());
+        EngineTest.OneShots(m);
         return m;
     }
 

@@ -32,8 +32,7 @@ static class PlayerKit
             CFSteerMax = 1, CFGasMax = 1, CFBrakeMax = 1, CFClutchMax = 1, CFHandBrakeMax = 1 };
         m.crsrLocked = true; m.noRandom = true; m.showcrosshair2 = true;
         m.nG = Idle<newGenScript>(); m.nG.firstTerrain = true;
-        typeof(mainscript).GetField("OneShotAudios", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, new List<AudioSource>());
-        m.Audio = new GameObject("audio"); m.Audio.AddComponent<AudioSource>(); m.Audio.AsPrefab();
+        EngineTest.OneShots(m);
         m.Mixer = new AudioMixer(); m.defGroup = new AudioMixerGroup();
         m.napszak = Idle<napszakvaltakozas>(); m.napszak.temp = 20; m.napszak.tempNight = 10; m.napszak.tempDay = 30;
         m.menu = Idle<menuhandler>();

@@ -22,10 +22,7 @@ public class WorldTests : EngineTest
         m.player.Th = p.transform;
         m.napszak = m.gameObject.AddComponent<napszakvaltakozas>();
         m.napszak.enabled = false;
-        m.Audio = new GameObject("OneShot");
-        m.Audio.AddComponent<AudioSource>();
-        m.Audio.AsPrefab();
-        typeof(mainscript).GetField("OneShotAudios", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, new List<AudioSource>());
+        OneShots(m);
         return m;
     }
 
