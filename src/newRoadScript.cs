@@ -84,7 +84,7 @@ public class newRoadScript : MonoBehaviour
         if (ToSpawn.Count > 0)
         {
             // One road piece is instantiated per frame, as a child of this object.
-            Instantiate(ToSpawn[0].prefab, transform.TransformPoint(ToSpawn[0].pos), ToSpawn[0].rot, transform);
+            ToSpawn[0].placed = Instantiate(ToSpawn[0].prefab, transform.TransformPoint(ToSpawn[0].pos), ToSpawn[0].rot, transform);
             ToSpawn.RemoveAt(0);
         }
     }
@@ -113,24 +113,19 @@ public class newRoadScript : MonoBehaviour
         //making sure that spawmining is limited between selected nodes around and the nodes that are too far away can be deleted around this limit (around that node generated road will not be deleted)
         for (int i = 0; i < roads.Count; i++)
         {
-            // These checks mix i and selectedRoad+i; both the i window and the index bounds must
-            // hold for a node to be spawned or removed.
-            if ((i + selectedRoad) > -1 && (i + selectedRoad) < roads.Count)
+            if ((i) > (selectedRoad - halfMakeCount) && (i) < (selectedRoad + halfMakeCount))
             {
-                if ((i) > (selectedRoad - halfMakeCount) && (i) < (selectedRoad + halfMakeCount))
+                if (roads[i].placed == null && !ToSpawn.Contains(roads[i])) //next node spawned or not
                 {
-                    if (roads[selectedRoad + i].placed == null) //next node spawned or not
-                    {
-                        ToSpawn.Add(roads[selectedRoad + i]);
-                    }
+                    ToSpawn.Add(roads[i]);
                 }
-                else
+            }
+            else
+            {
+                if (roads[i].placed != null) //circumvent error
                 {
-                    if (roads[selectedRoad + i].placed != null) //circumvent error
-                    {
-                        Destroy(roads[selectedRoad + i].placed);
-                        roads[selectedRoad + i].placed = null;
-                    }
+                    Destroy(roads[i].placed);
+                    roads[i].placed = null;
                 }
             }
         }

@@ -214,6 +214,18 @@ public class GeneratorTests : EngineTest
     {
         List<string> a = NewMap(12.5f);
         Assert.Contains(a, s => s.StartsWith("stone"));
+        var road = GameObject.Find("NewMapGenerator").GetComponent<newRoadScript>();
+        for (int k = 1; k <= 40; k++) // the player walks along the road, node by node
+        {
+            mainscript.M.player.transform.position = road.transform.TransformPoint(road.roads[k].pos);
+            Engine.Frames(3);
+        }
+        Engine.Frames(20);
+        var placed = Enumerable.Range(0, road.roads.Count).Where(i => road.roads[i].placed != null);
+        Assert.InRange(road.selectedRoad, 35, 40);
+        Assert.Equal(Enumerable.Range(road.selectedRoad - 9, 19), placed); // the window around the player's node
+        Assert.Equal(19, road.GetComponentsInChildren<roadscript>().Select(r => r.transform.position).Distinct().Count());
+        Assert.Equal(19, road.GetComponentsInChildren<roadscript>().Length); // each placed once
         Object.Destroy(GameObject.Find("NewMapGenerator"));
         Engine.Frame();
         Assert.Equal(a, NewMap(12.5f));
