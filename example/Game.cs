@@ -86,8 +86,25 @@ public static partial class Scenes
         pl.AddComponent<visszarako>().rb = true;
         fp.Cam = Add<Camera>("Cam", pl.transform);
         fp.Cam.tag = "MainCamera";
-        Fill(fp, pl.transform, typeof(sens), typeof(sens2), typeof(screenshotscript), typeof(camscript), typeof(tankcapscript), typeof(postprocessingscript), typeof(postprocesscontrol));
-        foreach (camscript c in pl.GetComponentsInChildren<camscript>()) c.cam = c.gameObject.AddComponent<Camera>();
+        Fill(fp, pl.transform, typeof(sens), typeof(sens2), typeof(screenshotscript), typeof(camscript), typeof(tankcapscript), typeof(postprocessingscript), typeof(postprocesscontrol), typeof(talajnezo));
+        // each camera holds its depth post effect, off until the screenshot turns it on
+        foreach (camscript c in pl.GetComponentsInChildren<camscript>())
+        {
+            c.cam = c.gameObject.AddComponent<Camera>();
+            c.depth = c.gameObject.AddComponent<postprocessingscript>();
+            c.depth.enabled = false;
+        }
+        // four inventory slots (keys i1-i4), blank step sounds, and the walking, carrying and throwing values
+        fp.inventory.AddRange(new pickupable[4]);
+        fp.RoadWalk = fp.SandWalk = new[] { AudioClip.Create("Step", 1f) };
+        fp.tnezo.rayDist = 2;
+        fp.mass = 80; fp.FdefMaxSpeed = 3; fp.FspeedM = 1; fp.FrunM = 2; fp.FduckM = 0.5f; fp.FProneM = 0.2f; fp.FGripM = 0.5f;
+        fp.FairM = 100; fp.FjumpForce = 250; fp.FinverseDuck = 0.5f; fp.FmaxFall = 50; fp.deathVelocityChange = 15;
+        fp.ctrlDuckValue = 0.5f; fp.duckValue = 1; fp.FleanDist = 0.5f; fp.FHeadLerp = 10; fp.FduckLerp = 5;
+        fp.walkBobSpeed = 10; fp.walkBobSpeedRB = 1; fp.maxWalkBob = 0.05f; fp.walkbobSoundF = 0.04f; fp.stepSound = 1;
+        fp.FrayRange = 3; fp.CanGetOutDist = 3; fp.interiorLerpM = 5; fp.defInteriorM = 0.3f; fp.inventorySwapGain = 5;
+        fp.maxWeight = 50; fp.minWeight = 1; fp.pickupForceM = 10; fp.maxPickupForce = 20; fp.maxPickupDist = 1; fp.dropDist = 2;
+        fp.minThrowForce = 0.1f; fp.maxThrowForce = 1; fp.throwForceM = 10; fp.throwForceGain = 2;
         var profile = ScriptableObject.CreateInstance<UnityEngine.Rendering.PostProcessing.PostProcessProfile>();
         profile.AddSettings<UnityEngine.Rendering.PostProcessing.DepthOfField>();
         profile.AddSettings<UnityEngine.Rendering.PostProcessing.MotionBlur>();
@@ -143,6 +160,13 @@ public static partial class Scenes
         ng.TerrainParent = Obj("Terrains").transform;
         ng.FarTerrainParent = Obj("FarTerrains").transform;
 
+        // the tropical sea, shown by the mod (itemdatabase.Start) once its tiles are made water
+        GameObject sea = Obj("newMapSea");
+        sea.SetActive(false);
+        newNewRandomMapGenRegi regi = sea.AddComponent<newNewRandomMapGenRegi>();
+        regi.TerrainPrefab = Prefab("SeaTile", typeof(MeshFilter), typeof(MeshRenderer), typeof(BoxCollider));
+        regi.gridSize = 500; regi.genDistance = 2; regi.genDist2 = 2; regi.controlDist = 250 * 250;
+
         // the main script
         mainscript m = Obj("mainscript").AddComponent<mainscript>();
         m.gameObject.AddComponent<UnityEngine.Rendering.PostProcessing.PostProcessVolume>();
@@ -150,8 +174,16 @@ public static partial class Scenes
         m.nG = ng;
         m.player = fp;
         typeof(carscript).GetField("m", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(car2, m);
-        m.napszak = Obj("napszak").AddComponent<napszakvaltakozas>();
-        Fill(m.napszak, m.napszak.transform);
+        // the day cycle, in seconds: dawn 1, day 4 (dusk its last 1), night 2
+        m.napszak = m.gameObject.AddComponent<napszakvaltakozas>();
+        Fill(m.napszak, Obj("napszak").transform);
+        napszakvaltakozas nap = m.napszak;
+        nap.reggelTime = 1; nap.daytime = 4; nap.esteTime = 1; nap.nighttime = 2;
+        nap.midnightAngleR = -20; nap.dayAngleMin = 10; nap.dayAngleMax = 170; nap.midnightAngleE = 200; nap.minMoonAngle = 20; nap.maxMoonAngle = 160;
+        nap.dayIntensity = 1; nap.noonIntensity = 1.2f; nap.nightIntensity = 0.1f; nap.dayAmbient = 1; nap.nightAmbient = 0.1f;
+        nap.minExposure = 0.2f; nap.maxExposure = 1; nap.minReflection = 0.2f; nap.maxReflection = 1; nap.fogDensityDay = 0.001f; nap.fogDensityNight = 0.01f;
+        nap.tempDay = 25; nap.tempNight = 10; nap.tempAddNoon = 5; nap.heatHazeTempMin = 40; nap.heatHazeTempMax = 80;
+        nap.dayAmbientSoundVolumeDay = nap.nightAmbientSoundVolumeNight = 1;
         m.Audio = Prefab("Audio", typeof(AudioSource));
         m.Sorry = Prefab("Sorry");
         Material mat = new Material(Shader.Find("Standard"));

@@ -66,6 +66,7 @@ public static class Program
             case "key": Input.Press(rest); Engine.Frame(); break;
             case "click": Click(rest); Engine.Frame(); break;
             case "type":
+                if (!rest.Contains(" ")) rest += " "; // no text: the field is emptied
                 int i = rest.LastIndexOf(' ');
                 Find<InputField>(rest.Substring(0, i)).Type(rest.Substring(i + 1));
                 Engine.Frame();

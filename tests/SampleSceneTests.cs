@@ -52,6 +52,14 @@ public class SampleSceneTests : EngineTest
     }
 
     [Fact]
+    public void ScreenShotKeyInANewGameWritesBothImages()
+    {
+        StartGame();
+        Run("frames 1", "click New Game", "frames 5", "key ScreenShot", "frames 5");
+        Assert.Equal(2, Directory.GetFiles(Persistent, "TLDSCRNSHT_*.png").Length);
+    }
+
+    [Fact]
     public void ScreenShotWaitsForAPostEffectAndKeepsItDuringACapture()
     {
         var shot = Make<screenshotscript>();
