@@ -165,7 +165,6 @@ public class GeneratorTests : EngineTest
         var gen = go.AddComponent<newNewRandomMapGenRegi>();
         gen.TerrainPrefab = Tile(); gen.gridSize = 100; gen.genDistance = 1; gen.genDist2 = 1; gen.controlDist = 100 * 100;
         go.SetActive(true);
-        threads.Add(() => gen.TH1);
         Run(3000, () => gen.Terrains.Count == 4);
         Assert.Equal(new[] { -100f, 0f }, gen.Terrains.Select(t => t.position.x).Distinct().OrderBy(x => x));
         m.player.transform.position = new Vector3(0, 0, 1000);
