@@ -37,6 +37,20 @@ public static partial class Scenes
         return Prefab(name, typeof(MeshFilter), typeof(MeshRenderer), typeof(MeshCollider));
     }
 
+    /// <summary>The player's four inventory slots (keys i1-i4), blank step sounds, and its walking, carrying and throwing values.</summary>
+    public static void PlayerValues(fpscontroller fp)
+    {
+        fp.inventory = new System.Collections.Generic.List<pickupable>(new pickupable[4]);
+        fp.RoadWalk = fp.SandWalk = new[] { AudioClip.Create("Step", 1f) };
+        fp.mass = 80; fp.FdefMaxSpeed = 3; fp.FspeedM = 1; fp.FrunM = 2; fp.FduckM = 0.5f; fp.FProneM = 0.2f; fp.FGripM = 0.5f;
+        fp.FairM = 100; fp.FjumpForce = 250; fp.FinverseDuck = 0.5f; fp.FmaxFall = 50; fp.deathVelocityChange = 15;
+        fp.ctrlDuckValue = 0.5f; fp.duckValue = 1; fp.FleanDist = 0.5f; fp.FHeadLerp = 10; fp.FduckLerp = 5;
+        fp.walkBobSpeed = 10; fp.walkBobSpeedRB = 1; fp.maxWalkBob = 0.05f; fp.walkbobSoundF = 0.04f; fp.stepSound = 1;
+        fp.FrayRange = 3; fp.CanGetOutDist = 3; fp.interiorLerpM = 5; fp.defInteriorM = 0.3f; fp.inventorySwapGain = 5;
+        fp.maxWeight = 50; fp.minWeight = 1; fp.pickupForceM = 10; fp.maxPickupForce = 20; fp.maxPickupDist = 1; fp.dropDist = 2;
+        fp.minThrowForce = 0.1f; fp.maxThrowForce = 1; fp.throwForceM = 10; fp.throwForceGain = 2;
+    }
+
     public static void BuildGame()
     {
         AirPlaneSpawnScript planes = Obj("AirPlanes").AddComponent<AirPlaneSpawnScript>();
@@ -94,17 +108,8 @@ public static partial class Scenes
             c.depth = c.gameObject.AddComponent<postprocessingscript>();
             c.depth.enabled = false;
         }
-        // four inventory slots (keys i1-i4), blank step sounds, and the walking, carrying and throwing values
-        fp.inventory.AddRange(new pickupable[4]);
-        fp.RoadWalk = fp.SandWalk = new[] { AudioClip.Create("Step", 1f) };
+        PlayerValues(fp);
         fp.tnezo.rayDist = 2;
-        fp.mass = 80; fp.FdefMaxSpeed = 3; fp.FspeedM = 1; fp.FrunM = 2; fp.FduckM = 0.5f; fp.FProneM = 0.2f; fp.FGripM = 0.5f;
-        fp.FairM = 100; fp.FjumpForce = 250; fp.FinverseDuck = 0.5f; fp.FmaxFall = 50; fp.deathVelocityChange = 15;
-        fp.ctrlDuckValue = 0.5f; fp.duckValue = 1; fp.FleanDist = 0.5f; fp.FHeadLerp = 10; fp.FduckLerp = 5;
-        fp.walkBobSpeed = 10; fp.walkBobSpeedRB = 1; fp.maxWalkBob = 0.05f; fp.walkbobSoundF = 0.04f; fp.stepSound = 1;
-        fp.FrayRange = 3; fp.CanGetOutDist = 3; fp.interiorLerpM = 5; fp.defInteriorM = 0.3f; fp.inventorySwapGain = 5;
-        fp.maxWeight = 50; fp.minWeight = 1; fp.pickupForceM = 10; fp.maxPickupForce = 20; fp.maxPickupDist = 1; fp.dropDist = 2;
-        fp.minThrowForce = 0.1f; fp.maxThrowForce = 1; fp.throwForceM = 10; fp.throwForceGain = 2;
         var profile = ScriptableObject.CreateInstance<UnityEngine.Rendering.PostProcessing.PostProcessProfile>();
         profile.AddSettings<UnityEngine.Rendering.PostProcessing.DepthOfField>();
         profile.AddSettings<UnityEngine.Rendering.PostProcessing.MotionBlur>();

@@ -223,8 +223,9 @@ public class GeneratorTests : EngineTest
         var placed = Enumerable.Range(0, road.roads.Count).Where(i => road.roads[i].placed != null);
         Assert.InRange(road.selectedRoad, 35, 40);
         Assert.Equal(Enumerable.Range(road.selectedRoad - 9, 19), placed); // the window around the player's node
-        Assert.Equal(19, road.GetComponentsInChildren<roadscript>().Select(r => r.transform.position).Distinct().Count());
-        Assert.Equal(19, road.GetComponentsInChildren<roadscript>().Length); // each placed once
+        roadscript[] pieces = road.GetComponentsInChildren<roadscript>();
+        Assert.Equal(19, pieces.Select(r => r.transform.position).Distinct().Count());
+        Assert.Equal(19, pieces.Length); // each placed once
         Object.Destroy(GameObject.Find("NewMapGenerator"));
         Engine.Frame();
         Assert.Equal(a, NewMap(12.5f));

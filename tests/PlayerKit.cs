@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.Rendering.PostProcessing;
@@ -74,20 +73,14 @@ static class PlayerKit
         p.grasstrail = T("grass", p.Tb).gameObject.AddComponent<ParticleSystem>();
         p.SwindSource = g.AddComponent<AudioSource>();
         p.tnezo = Idle<talajnezo>();
-        p.RoadWalk = p.SandWalk = new[] { new AudioClip() };
         p.Feet2 = T("feet2", p.Tb).gameObject.AddComponent<SphereCollider>();
         p.CBody = T("body", p.Tb).gameObject.AddComponent<CapsuleCollider>();
         p.C = new Collider[] { p.CBody };
         p.DeadV = T("dead", p.Tb).gameObject.AddComponent<PostProcessVolume>();
-        p.inventory = new List<pickupable> { null, null, null, null };
         p.TInv = T("inv", p.Tb); p.RH = T("righthand", p.Th, new Vector3(0.3f, -0.3f, 0.5f));
         p.TpickedUpPos = T("pickpos", p.Th, new Vector3(0, 0, 1.2f));
         p.TpickedUpParent = T("pickparent", null); p.TpickedUpParent2 = T("pickparent2", null);
-        p.FdefMaxSpeed = 3; p.FspeedM = 1; p.FrunM = 2; p.FduckM = 0.5f; p.FProneM = 0.2f; p.ctrlDuckValue = 0.5f;
-        p.duckValue = 1; p.FmaxFall = 50; p.FjumpForce = 250; p.deathVelocityChange = 15; p.FleanDist = 0.5f;
-        p.FrayRange = 3; p.interiorLerpM = 5; p.defInteriorM = 0.3f; p.FHeadLerp = 10; p.FduckLerp = 5;
-        p.maxWeight = 50; p.minWeight = 1; p.pickupForceM = 10; p.maxPickupForce = 20; p.dropDist = 2; p.maxPickupDist = 1;
-        p.minThrowForce = 0.1f; p.throwForceM = 10; p.throwForceGain = 2; p.inventorySwapGain = 5;
+        Scenes.PlayerValues(p); // as the start's player holds them
         p.mind = true;
         m.player = p;
         return p;
