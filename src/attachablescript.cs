@@ -222,10 +222,10 @@ public class attachablescript : MonoBehaviour
 
         if (snapYtoNormal)
         {
-            // Starts from this object's rotation, then tilts it until its up axis matches world
-            // up.
+            // Starts from this object's rotation, then tilts it until its up axis matches the hit
+            // surface's normal.
             Ppoint.rotation = transform.rotation;
-            Ppoint.up = Vector3.up;
+            Ppoint.up = hit.normal;
         }
 
         Attach(Ppoint);
@@ -312,10 +312,15 @@ public class attachablescript : MonoBehaviour
         {
             Destroy(J);
         }
-        // With ConnectCars, point is stayInPlace, which must survive detaching.
+        // With ConnectCars, point is stayInPlace, which must survive detaching; the given point
+        // was kept as originalTarget and goes instead.
         if (point != null && !ConnectCars)
         {
             Destroy(point.gameObject);
+        }
+        else if (ConnectCars && originalTarget != null)
+        {
+            Destroy(originalTarget.gameObject);
         }
 
         // Restores collisions with the collider that was ignored while attached.

@@ -36,7 +36,7 @@ public class attachgripscript : MonoBehaviour
             // tosaveitem's attachs so it is kept with the item.
             Grip = Instantiate(GripPrefab, GripPos.position, GripPos.rotation) as GameObject;
             J.connectedAnchor = Vector3.zero;
-            J.anchor = fixGripPos ? VgripPos : GripPos.position - transform.position;
+            J.anchor = fixGripPos ? VgripPos : J.transform.InverseTransformPoint(GripPos.position);
             J.connectedBody = Grip.GetComponent<Rigidbody>();
             if (tosaveitem.attachs == null)
             {

@@ -1877,15 +1877,13 @@ public class fpscontroller : MonoBehaviour {
 		float newx = 0f;
 		float newy = 0f;
 		for(int j = 0; j < GetOutStepTimesH && newx < distance; j++) {
+			newy = 0f;
 			for(int i = 0; i < GetOutStepTimesV; i++) {
 				hpoint = Th.position + Vector3.up*newy + Th.forward*newx;
 				if(!overlap(hpoint, lr,h-0.05f)) {
 					return true;
 					
 				}
-				// newy is never reset between forward steps, so each column starts higher than the
-				// last. Example: with 3 vertical steps, the second column tests heights 3 to 5 ×
-				// GetOutStepV.
 				newy += GetOutStepV;
 				
 			}

@@ -230,20 +230,20 @@ public class usablescript : MonoBehaviour
             }
         }
 
-        // Leaving an end plays the start clip; both checks can be true in one call if the value
-        // jumps straight from 0 to 1.
+        // Leaving an end plays the start clip and passes endPos=false, as Rot does; both checks
+        // can be true in one call if the value jumps straight from 0 to 1.
         if (slideValue > 0 && lastSlideValue == 0)
         {
             if (startPosStart != null)
             {
-                StartEndStuff(startPosStart, value, true);
+                StartEndStuff(startPosStart, value, false);
             }
         }
         if (slideValue < 1 && lastSlideValue == 1)
         {
             if (endPosStart != null)
             {
-                StartEndStuff(endPosStart, value, true);
+                StartEndStuff(endPosStart, value, false);
             }
         }
     }
@@ -389,8 +389,15 @@ public class usablescript : MonoBehaviour
             }
         }
 
-        MoveSound(lastXrot, xRot);
-        MoveSound(lastYrot, yRot);
+        // One call for both axes, so an axis that did not move cannot stop the other's sound.
+        if (xRot != lastXrot)
+        {
+            MoveSound(lastXrot, xRot);
+        }
+        else
+        {
+            MoveSound(lastYrot, yRot);
+        }
         lastXrot = xRot;
         lastYrot = yRot;
         RefreshBuilding();

@@ -135,6 +135,21 @@ public class ItemTests : EngineTest
     }
 
     [Fact]
+    public void LeverTurnedAlongOneAxisKeepsItsMoveSoundUntilItStops()
+    {
+        var m = Main(); m.rotSens = 1;
+        var lever = Make<usablescript>("lever");
+        lever.rotateAble = true; lever.minX = -90; lever.maxX = 0; lever.Xto1Y = true;
+        lever.RT1 = lever.RT2 = lever.transform;
+        lever.moveSound = true; lever.SMove = new AudioClip(); lever.SSource = lever.gameObject.AddComponent<AudioSource>();
+        Engine.Frame();
+        lever.Rot(30, 0);
+        Assert.True(lever.SSource.isPlaying);
+        lever.Rot(0, 0);
+        Assert.False(lever.SSource.isPlaying);
+    }
+
+    [Fact]
     public void PresentsOpenCheatedItemsGoInOnePassScaleReadsZeroOnAMiss()
     {
         var m = Main();

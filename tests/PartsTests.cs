@@ -400,6 +400,48 @@ public class AttachTests : EngineTest
     }
 
     [Fact]
+    public void GripOnATurnedAndScaledItemIsJoinedAtItsPosition()
+    {
+        Rig.Main();
+        var prefab = new GameObject("grip");
+        prefab.AddComponent<Rigidbody>();
+        prefab.AddComponent<attachablescript>();
+        prefab.AsPrefab();
+        var item = new GameObject("ladder");
+        item.SetActive(false);
+        var save = item.AddComponent<tosaveitemscript>();
+        save.manualStart = true;
+        var g = Rig.Child<attachgripscript>(item.transform, "g");
+        g.GripPrefab = prefab;
+        g.GripPos = Rig.Point(g, "pos", new Vector3(0, 1, 0));
+        g.J = g.gameObject.AddComponent<ConfigurableJoint>();
+        g.tosaveitem = save;
+        item.transform.rotation = Quaternion.Euler(0, 0, 90);
+        item.transform.localScale = new Vector3(2, 2, 2);
+        g.FStart();
+        Assert.True((g.Grip.transform.position - new Vector3(-2, 0, 0)).magnitude < 1e-4f);
+        Assert.True((g.J.anchor - new Vector3(0, 1, 0)).magnitude < 1e-4f);
+        Assert.True((g.J.transform.TransformPoint(g.J.anchor) - g.Grip.transform.position).magnitude < 1e-4f);
+    }
+
+    [Fact]
+    public void HitAttachWithSnapTurnsThePointUpToTheSurfaceNormal()
+    {
+        Rig.Main();
+        var wall = new GameObject("wall").AddComponent<BoxCollider>();
+        var lamp = new GameObject("lamp").AddComponent<attachablescript>();
+        lamp.gameObject.AddComponent<Rigidbody>();
+        lamp.snapYtoNormal = true;
+        lamp.faceDir = true;
+        Engine.Frame();
+        var p = Rig.Point(wall, "attachPoint", new Vector3(0.5f, 1, 0));
+        lamp.Attach(p, new RaycastHit { collider = wall, point = p.position, normal = Vector3.right });
+        Assert.True((lamp.point.up - Vector3.right).magnitude < 1e-4f);
+        Assert.True((lamp.transform.up - Vector3.right).magnitude < 1e-4f);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void JointGetsItsBodyBackUntilTheTargetIsGone()
     {
         var j = new GameObject("j").AddComponent<ConfigurableJoint>();
