@@ -261,13 +261,13 @@ public class newGenScript : MonoBehaviour
     public void CalcGenCoords()
     {
         CGenCoords.Clear();
-        for (int y = 0; y < genDist2; y++)
+        for (int y = 0; y <= genDist2; y++)
         {
-            for (int x = 0; x < genDist2; x++)
+            for (int x = 0; x <= genDist2; x++)
             {
                 // With genDist=3 and genSize=100, genDist2=6 and genOffset=(300,0,300), so the
-                // offsets run from -300 to +200 on each axis. That grid is 6x6=36 tiles and is not
-                // centred on zero.
+                // offsets run from -300 to +300 on each axis. That grid is 7x7=49 tiles, centred
+                // on zero.
                 Vector3 v = new Vector3(x * genSize, 0, y * genSize) - genOffset;
                 CGenCoords.Add(v);
             }
@@ -330,7 +330,7 @@ public class newGenScript : MonoBehaviour
             ctrlDist = Mathf.Lerp(50.0f, 500.0f, Mathf.InverseLerp(200.0f, 3000.0f, drawDistance));
             roadDrawDist = drawDistance * 2.0f;
             // The number of tiles from the centre to the edge. It is never below 1, so the grid is
-            // always at least 2x2.
+            // always at least 3x3.
             genDist = (int)(Mathf.Clamp((drawDistance / genSize), 1, 3000));
             destroyDist = drawDistance+genSize;
             sqrDestroyDist=destroyDist*destroyDist;
@@ -548,7 +548,7 @@ public class newGenScript : MonoBehaviour
             foreach(Transform t in PlacedGenTerrains)
             {
                 Mesh m = t.GetComponent<MeshFilter>().mesh;
-                toDig.Add(new mesh2(transform.InverseTransformPoint(t.position), m.vertices, m.uv, m.normals, m.triangles));
+                lock (toDig) toDig.Add(new mesh2(transform.InverseTransformPoint(t.position), m.vertices, m.uv, m.normals, m.triangles));
             }
         }
 
@@ -626,8 +626,11 @@ public class newGenScript : MonoBehaviour
 						bg.GetComponent<buildingscript>().RefreshFromMemory(b.id);
                     }
                 }
-				nearRoads[0].placed=true;
-                nearRoads.RemoveAt(0);
+                lock (nearRoads)
+                {
+                    nearRoads[0].placed=true;
+                    nearRoads.RemoveAt(0);
+                }
             }
         }
         else
@@ -639,8 +642,11 @@ public class newGenScript : MonoBehaviour
             if (ToRemoveRoad[0] != null)
             {
                 Destroy(ToRemoveRoad[0].g);
-                ToRemoveRoad[0].placed=false;
-                ToRemoveRoad.RemoveAt(0);
+                lock (ToRemoveRoad)
+                {
+                    ToRemoveRoad[0].placed=false;
+                    ToRemoveRoad.RemoveAt(0);
+                }
             }
         }
         // The tile queue is rebuilt only when the snapped position moves more than ctrlDist. The
@@ -648,7 +654,7 @@ public class newGenScript : MonoBehaviour
         if ((snap - prevPlayerPos).magnitude > ctrlDist)
         {
             prevPlayerPos = snap;
-            ToGenCoords.Clear();
+            lock (ToGenCoords) ToGenCoords.Clear();
             CGenCoords2.Clear();
             CGenCoords2.Add(snap);
             foreach (Vector3 v in CGenCoords)
@@ -665,7 +671,7 @@ public class newGenScript : MonoBehaviour
             CGenCoords2.RemoveAt(0);
             if (!ContainsVector(v, PlacedGenTerrains))
             {
-                ToGenCoords.Add(v);
+                lock (ToGenCoords) ToGenCoords.Add(v);
                 break;
             }
         }
@@ -698,8 +704,8 @@ public class newGenScript : MonoBehaviour
                 mesh.triangles = readyTerrain[0].t;
                 mesh.uv = readyTerrain[0].u;
                 mc.sharedMesh = mesh;
-                readyTerrain.RemoveAt(0);
             }
+            lock (readyTerrain) readyTerrain.RemoveAt(0);
         }
     }
     public void UpdSpawnStuff()
@@ -709,6 +715,7 @@ public class newGenScript : MonoBehaviour
         float sm2 = float.MaxValue;
         // Cached props beyond destroyDist are dropped. Of those still in range, only the nearest
         // is spawned, one per frame.
+        lock (spawnStuffCache)
         for (int i = 0; i < cnt; i++)
         {
             if (spawnStuffCache[i]!=null)
@@ -751,7 +758,7 @@ public class newGenScript : MonoBehaviour
                         }
                 }catch{Debug.Log("distant building loot failed");}
             }
-            spawnStuffCache.RemoveAt(in2);
+            lock (spawnStuffCache) spawnStuffCache.RemoveAt(in2);
         }
     }
     public void UpdPlaceTerrains()
@@ -759,6 +766,7 @@ public class newGenScript : MonoBehaviour
         int l4 = TerrainCache.Count;
         float m4 = float.MaxValue;
         int in4 = -1;
+        lock (TerrainCache)
         for (int i = 0; i < l4; i++)
         {
             float m2 = (playerPosH - TerrainCache[i].p).sqrMagnitude;
@@ -783,7 +791,7 @@ public class newGenScript : MonoBehaviour
                 m.RecalculateNormals();
                 if(nwgh.stuffGenerateEnabled)
                 {
-                    ToGenerateStuff.Add(new spawnstuff(TerrainCache[in4].p,m.vertices,go.transform));
+                    lock (ToGenerateStuff) ToGenerateStuff.Add(new spawnstuff(TerrainCache[in4].p,m.vertices,go.transform));
                 }
                 go.GetComponent<MeshFilter>().mesh = m;
                 if(go.GetComponent<MeshCollider>()!=null)
@@ -793,7 +801,7 @@ public class newGenScript : MonoBehaviour
                 PlacedGenTerrains.Add(go.transform);
             }
             firstTerrain = true;
-            TerrainCache.RemoveAt(in4);
+            lock (TerrainCache) TerrainCache.RemoveAt(in4);
         }
     }
     public void UpdDestroyTerrains()
@@ -862,7 +870,7 @@ public class newGenScript : MonoBehaviour
                                 okk &&
                                 (s.chance2==0&&s.maxChance2==0 || (rndStuff.Next(s.maxChance2) < s.chance2)))
                             {
-                                spawnStuffCache.Add(new calcspawnstuff(s ,(ToGenerateStuff[0].p + ToGenerateStuff[0].v[i]), Quaternion.Euler(0f, rot, 0f),ToGenerateStuff[0].t));
+                                lock (spawnStuffCache) spawnStuffCache.Add(new calcspawnstuff(s ,(ToGenerateStuff[0].p + ToGenerateStuff[0].v[i]), Quaternion.Euler(0f, rot, 0f),ToGenerateStuff[0].t));
                                 break;
                             }
                             // The roll fell into this bucket, so the search stops even when the
@@ -872,7 +880,7 @@ public class newGenScript : MonoBehaviour
                     }
                 }
             }
-            ToGenerateStuff.RemoveAt(0);
+            lock (ToGenerateStuff) ToGenerateStuff.RemoveAt(0);
         }
     }
     public bool ContainsVector(Vector3 V, List<Transform> T)
@@ -966,7 +974,7 @@ public class newGenScript : MonoBehaviour
 						// Near the player the far horizon is pulled down by up to farTerrainDepth
 						// so it stays below the detailed tiles. Past farTerrainDepthDistance it
 						// rises toward farTerrainHeight at farTerrainDistance.
-						m.v[vicache].y+=Mathf.Lerp(-farTerrainDepth,m.v[vicache].y,Mathf.InverseLerp(0,farTerrainDepthDistance,mag));
+						m.v[vicache].y+=Mathf.Lerp(-farTerrainDepth,0,Mathf.InverseLerp(0,farTerrainDepthDistance,mag));
 					}
 					else
 					{
@@ -1002,10 +1010,14 @@ public class newGenScript : MonoBehaviour
             Thread.Sleep(10);
             try
             {
-                // The coordinate is removed only after success. On an exception it stays at the
-                // front and is retried on the next pass.
-                TerrainCache.Add(GenerateTerrain(genRes,genVertDist,genHalfSize,genRres,ToGenCoords[0],1));
-                ToGenCoords.RemoveAt(0);
+                // The coordinate is removed only after success. On an exception it stays queued
+                // and is retried on the next pass. It is removed by value, as Update may have
+                // rebuilt the queue meanwhile.
+                Vector3 v;
+                lock (ToGenCoords) v = ToGenCoords[0];
+                mesh2 m = GenerateTerrain(genRes,genVertDist,genHalfSize,genRres,v,1);
+                lock (TerrainCache) TerrainCache.Add(m);
+                lock (ToGenCoords) ToGenCoords.Remove(v);
             }
             catch
             {
@@ -1041,10 +1053,11 @@ public class newGenScript : MonoBehaviour
         {
             if((playerPosH - r.ct.pos).magnitude<roadDrawDist)
             {
-                if (!nearRoads.Contains(r)&&!r.placed)
-                    nearRoads.Add(r);
+                lock (nearRoads)
+                    if (!nearRoads.Contains(r)&&!r.placed)
+                        nearRoads.Add(r);
             }
-            else if(r.placed&&!ToRemoveRoad.Contains(r))ToRemoveRoad.Add(r);
+            else lock (ToRemoveRoad) if(r.placed&&!ToRemoveRoad.Contains(r))ToRemoveRoad.Add(r);
         }
     }
 
@@ -1130,6 +1143,7 @@ public class newGenScript : MonoBehaviour
 						rnd = NearRoadBuildingTypes[i + 1].chance - 1;
 					}
 				}
+				break;
 			}
 		}
         foreach(nearRoadBuildingType n in NearRoadBuildingTypes)
@@ -1189,8 +1203,8 @@ public class newGenScript : MonoBehaviour
         {
             Thread.Sleep(100);
             Lukvagas(toDig[0].p, ref toDig[0].v, ref toDig[0].t, ref toDig[0].u);
-            readyTerrain.Add(toDig[0]);
-            toDig.RemoveAt(0);
+            lock (readyTerrain) readyTerrain.Add(toDig[0]);
+            lock (toDig) toDig.RemoveAt(0);
         }
         // Holes queued in RholeCoords are removed here, on the worker that reads holeCoords.
         int l = RholeCoords.Count;

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -77,6 +79,39 @@ public class GameTests : EngineTest
         Assert.Equal(4000f, ng.farTerrainDepthDistance);
         ng.RefReshDist(300, 20, 200);
         Assert.Equal(1000f, ng.farTerrainDepthDistance);
+    }
+
+    [Fact]
+    public void BuildingAfterTheLastTypeIsAnyOtherTypeAndHoleCutsGoOnPastADestroyedTile()
+    {
+        // three building types of equal weight, chances cumulative as FStart leaves them; the last one was Barn
+        newGenScript g = PlayerKit.Idle<newGenScript>();
+        g.nwgh = g.gameObject.AddComponent<newgenhelperscript>();
+        foreach (string s in new[] { "House", "Shop", "Barn" })
+            g.NearRoadBuildingTypes.Add(new newGenScript.nearRoadBuildingType { s = s, chance = g.NearRoadBuildingTypes.Count + 1, helpPos = new List<Vector3>() });
+        typeof(newGenScript).GetField("maxNearRoadBuilding", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(g, 3);
+        g.rndNearBuilding = new System.Random(1);
+        List<string> picks = new List<string>();
+        for (int i = 0; i < 30; i++)
+        {
+            g.lastNearBuilding = g.NearRoadBuildingTypes[2];
+            newGenScript.road r = new newGenScript.road(null, null);
+            g.GenerateOneNearRoadBuilding(r);
+            picks.Add(r.buildings.Single().t.s);
+        }
+        Assert.Contains("House", picks);
+        Assert.Contains("Shop", picks);
+        Assert.DoesNotContain("Barn", picks);
+
+        // every placed tile goes back for hole cutting; one of them is destroyed before its result returns
+        newGenScript ng = NewGame(3);
+        ng.nwgh.refreshholes = true;
+        Engine.Frame();
+        Transform gone = ng.PlacedGenTerrains[1];
+        UnityEngine.Object.Destroy(gone.gameObject);
+        ng.PlacedGenTerrains.Remove(gone);
+        Until(() => ng.toDig.Count == 0 && ng.readyTerrain.Count == 0, 600);
+        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
