@@ -34,8 +34,8 @@ public class AirPlaneSpawnScript : MonoBehaviour
         {
             plane.position += plane.forward * speed * Time.deltaTime;
             // Distance is measured from the moving reference point, so planes that fall far behind
-            // the player get queued for removal.
-            if (Vector3.Distance(plane.position, PlaneCustomSpace.position) > destroyDistance)
+            // the player get queued for removal, each once.
+            if (Vector3.Distance(plane.position, PlaneCustomSpace.position) > destroyDistance && !ToDestroy.Contains(plane))
             {
                 ToDestroy.Add(plane);
             }

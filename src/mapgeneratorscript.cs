@@ -55,7 +55,6 @@ public class mapgeneratorscript : MonoBehaviour
         if (chance <= straightChance)//straight road
         {
             selected = RF;
-            dbegyenes++;
         }
         else
         {
@@ -95,8 +94,6 @@ public class mapgeneratorscript : MonoBehaviour
     {
         if (selected == null) { return; }
 
-        // dbegyenes is counted here and again in RandomDecide, so straights are tallied twice in
-        // the statistics.
         if (selected == RF) { dbegyenes++; }
         else if (selected == RL)
         {
@@ -146,6 +143,7 @@ public class mapgeneratorscript : MonoBehaviour
             DestroyAll();
             i = 0;
             generate = true;
+            generated = false;
             startGenerate = false;
             LRT = startRoads[0];
             if (terrain)
@@ -160,8 +158,8 @@ public class mapgeneratorscript : MonoBehaviour
                 }
             }
         }
-        // km * 10 pieces, e.g. km = 5 stops after 50; terrain is built only once, when the count
-        // is first reached.
+        // km * 10 pieces, e.g. km = 5 stops after 50; terrain is built once per generation, when
+        // the count is first reached.
         if (i >= km * 10)
         {
             generate = false;

@@ -43,9 +43,9 @@ public class newRandomStuffSpawnScript : MonoBehaviour
     {
         // The roll lies in [0.001, 1], so a chanceToSpawn of 1 always passes and 0 never does.
         if (Random.Range(0.001f,1) > chanceToSpawn) { return; }
-        // InitSpawn turns the chances into running totals in place, and spawned is set after the
-        // first spawn, so this must not run twice.
-        if (!spawned) { InitSpawn(); } //random chance calculating
+        // InitSpawn turns the chances into running totals in place, so spawned is set as soon as
+        // they are built: this must not run twice.
+        if (!spawned) { InitSpawn(); spawned = true; } //random chance calculating
         SelectSpawn(); //one item selecting
         SpawnItem(V);
     }
@@ -72,9 +72,8 @@ public class newRandomStuffSpawnScript : MonoBehaviour
 
     public void SelectSpawn()
     {
-        // The upper bound is exclusive, so r1 runs from 0 to ci; 0 and 1 both fall to the first
-        // item, which gives it one extra share.
-        int r1 = Random.Range(0, ci + 1); //generating random number from the total chance for all items
+        // The upper bound is exclusive, so r1 runs from 1 to ci, one value per share.
+        int r1 = Random.Range(1, ci + 1); //generating random number from the total chance for all items
         // If no item matches, selectedi stays "error" and the spawn ends in the parse catch below.
         selectedi = "error";
         selectedp = Vector3.zero;
@@ -91,7 +90,7 @@ public class newRandomStuffSpawnScript : MonoBehaviour
                 isitem = items[a].isitem;
                 // If no place matches, selectedp stays at the spawner's origin and selectedr at
                 // its rotation.
-                int r2 = Random.Range(0, items[a].cp + 1); //generating a random number from the total chance from all places
+                int r2 = Random.Range(1, items[a].cp + 1); //generating a random number from the total chance from all places
                 for (int b = 0; b < items[a].places.Length; b++) //iterating thru places
                 {
                     if (debugspawn)
@@ -242,8 +241,6 @@ public class newRandomStuffSpawnScript : MonoBehaviour
                 Gt.GetComponent<childunparent>().g.GetComponent<tosaveitemscript>().Fstart();
             }
         }
-        // This flag is set even when the selection came out empty, so the running totals are never
-        // rebuilt.
         spawned = true;
     }
 

@@ -63,7 +63,7 @@ public class newRoadScript : MonoBehaviour
         QRR = Quaternion.Euler(ERR);
         QRU = Quaternion.Euler(ERU);
         QRD = Quaternion.Euler(ERD);        
-        // Squared once here, because the distances it is compared with are squared.
+        // Squared once here, because the change of distance it is compared with is squared.
         controlDist *= controlDist;
         // Node 0 sits at the origin; its next pose uses the forward rotation.
         roads.Add(GenetareNextRoad(Vector3.zero, Vector3.zero, Quaternion.Euler(0, 0, 0), QRF, 0));
@@ -74,11 +74,10 @@ public class newRoadScript : MonoBehaviour
     {
         //refreshes if player reached proper distance
         playerpos = transform.InverseTransformPoint(mainscript.M.player.transform.position);
-        // Squared flat distance to the selected node; y is dropped by projecting onto the ground
-        // plane.
-        currentRDist = Vector3.ProjectOnPlane(playerpos - roads[selectedRoad].pos, Vector3.up).sqrMagnitude; //projectonplanes values are the same on y as player
+        // Flat distance to the selected node; y is dropped by projecting onto the ground plane.
+        currentRDist = Vector3.ProjectOnPlane(playerpos - roads[selectedRoad].pos, Vector3.up).magnitude; //projectonplanes values are the same on y as player
         // Refreshes when the distance has changed by controlDist, either closer or farther.
-        if (Mathf.Abs(lastRDist - currentRDist) >= controlDist) { lastRDist = currentRDist; Refresh(); }
+        if ((lastRDist - currentRDist) * (lastRDist - currentRDist) >= controlDist) { lastRDist = currentRDist; Refresh(); }
 
         //spawns the next node in the tolist
         if (ToSpawn.Count > 0)

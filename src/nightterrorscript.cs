@@ -66,10 +66,7 @@ public class nightterrorscript : MonoBehaviour
 	void Start(){
 		m = mainscript.M;
 
-		// Squared here and squared again below for the non-evil branch, so a range of 10 ends up
-		// compared as 10000 against a squared distance.
 		currentchasedist2=Random.Range(minchasedist2,maxchasedist2);
-		currentchasedist2 *= currentchasedist2;
 
 		currentchasevolume=Random.Range(minchasevolume,maxchasevolume);
 
@@ -106,7 +103,7 @@ public class nightterrorscript : MonoBehaviour
 			currentchasespeed = maxchasespeed;
 
 			Source.volume = 1;
-			Source.maxDistance = 5;
+			Source.minDistance = 5;
 			Source.maxDistance = 5000;
 		} else {
 			def.SetActive (true);

@@ -69,7 +69,7 @@ public class randomStuffSpawnScript : MonoBehaviour {
             return;
         }
         foreach (stuff s in stuffs) {
-            if (i<=s.chance) {
+            if (i<s.chance) {
                 if (useP) {
                     s.r = true;
                     s.r1 = r1;
@@ -112,7 +112,7 @@ public class randomStuffSpawnScript : MonoBehaviour {
             int i = Random.Range(0, maxPlaceChane);
             Transform t = null;
             foreach (place p in places) {
-                if (i<=p.chance) {
+                if (i<p.chance) {
                     t = p.t;
                     break;
                 }

@@ -103,9 +103,13 @@ public class vultureAI : MonoBehaviour
                 GetInputs();
             }
         }
+        else
+        {
+            go = turn = fly = false;
+        }
         
-        // Move and Animate still run when dead, so existing momentum, clamping and wing easing
-        // continue.
+        // Move and Animate still run when dead, with no push, turn or flap, so existing momentum,
+        // clamping and wing easing continue.
         Move();
         Animate();
 
@@ -366,9 +370,9 @@ public class vultureAI : MonoBehaviour
             if (grounded)
             {
                 // On the ground, a target close to level is walked to along the flat direction,
-                // but only once facing within Angle of it; a steep target takes the full 3D
-                // direction.
-                if (Vector3.Angle(projectedDir, dir) < Angle)
+                // but only once facing within Angle of it; a steep target, or one straight above or
+                // below, takes the full 3D direction.
+                if (projectedDir != Vector3.zero && Vector3.Angle(projectedDir, dir) < Angle)
                 {
                     
                     if ( Vector3.Angle(transform.forward,projectedDir) < Angle)

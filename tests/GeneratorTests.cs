@@ -99,7 +99,7 @@ public class GeneratorTests : EngineTest
         Assert.False(mg.generate);
         Assert.InRange(mg.T, mg.minT, mg.maxT);
         Assert.InRange(mg.E, mg.minE, mg.maxE);
-        Assert.Equal(10, mg.dbegyenes / 2 + mg.dbbal + mg.dbjobb + mg.dbfel + mg.dble);
+        Assert.Equal(10, mg.dbegyenes + mg.dbbal + mg.dbjobb + mg.dbfel + mg.dble);
         int tiles = rt.terrainsPos.Count;
         Assert.True(tiles > 0);
         SampleSceneTests.Logged(() => Engine.Frames(tiles + 1));
@@ -111,6 +111,11 @@ public class GeneratorTests : EngineTest
         Engine.Frame();
         Assert.Same(copy.filter1.mesh, copy.filter2.mesh);
         Assert.False(copy.enabled);
+        mg.startGenerate = true; // a second road gets its own terrain
+        SampleSceneTests.Logged(() => Engine.Frames(100));
+        Assert.Equal(10, mg.roads.Count);
+        Assert.True(rt.terrains.Count > 0);
+        Assert.Equal(rt.terrainsPos.Count, rt.terrains.Count);
         Assert.Empty(Engine.Exceptions);
     }
 

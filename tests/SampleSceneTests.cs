@@ -189,4 +189,23 @@ public class SampleSceneTests : EngineTest
         Assert.Single(sp.Planes);
         Assert.Empty(Engine.Exceptions);
     }
+
+    [Fact]
+    public void AirPlanesPastTheDestroyDistanceTogetherAreEachQueuedOnce()
+    {
+        Main();
+        var s = new GameObject("planes");
+        s.SetActive(false);
+        var sp = s.AddComponent<AirPlaneSpawnScript>();
+        sp.AirPlanePrefab = new[] { new GameObject("plane").AsPrefab() };
+        sp.height = 300; sp.spawnDistance = 10; sp.destroyDistance = 100; sp.minSpawnTime = sp.maxSpawnTime = 1000;
+        s.SetActive(true);
+        Engine.Frame();
+        for (int i = 0; i < 2; i++)
+            sp.Planes.Add(Object.Instantiate(sp.AirPlanePrefab[0], new Vector3(500, 300, i), Quaternion.identity, sp.PlaneCustomSpace).transform);
+        Engine.Frames(2); // one removed a frame
+        Assert.Single(sp.Planes);
+        Assert.Empty(sp.ToDestroy); // no removed plane left in the queue
+        Assert.Empty(Engine.Exceptions);
+    }
 }

@@ -361,6 +361,26 @@ public class WorldTests : EngineTest
         Assert.Empty(Engine.Exceptions);
     }
 
+    [Fact]
+    public void RiddenVultureTakesOffOnJumpAloneAndStopsPushingOnceDead()
+    {
+        Main();
+        Ground();
+        vultureAI v = Vulture();
+        v.AION = false; v.Cam = new GameObject("VultureCam"); v.Angle = 30;
+        Input.Hold("jump");
+        Engine.Frames(2);
+        Assert.True(v.go && v.fly);
+        Assert.True(v.RB.velocity.y > 0); // pushed straight up off the ground
+        v.alive = false;
+        Engine.Frame();
+        Vector3 dead = v.RB.velocity;
+        Engine.Frames(3);
+        Assert.False(v.go || v.turn || v.fly);
+        Assert.Equal(dead, v.RB.velocity);
+        Assert.Empty(Engine.Exceptions);
+    }
+
     static nightterrorscript Terror(Vector3 at)
     {
         GameObject g = new GameObject("NightTerror");
@@ -395,8 +415,10 @@ public class WorldTests : EngineTest
         Assert.True(t.def.activeSelf && !t.angry.activeSelf);
         Assert.Same(t.defgib, t.breakable.Gib);
 
+        Assert.False(t.upd()); // 20 away: beyond its chase range of 10
+        t.transform.position = new Vector3(0, 0, -8);
         Assert.True(t.upd());
-        Assert.True(t.transform.position.z > -20 && t.transform.position.y == 0);
+        Assert.True(t.transform.position.z > -8 && t.transform.position.y == 0);
         Assert.True(t.Source.isPlaying);
         Vector3 was = t.transform.position;
         m.player.Th.rotation = Quaternion.Euler(0, 180, 0);
@@ -623,6 +645,35 @@ public class WorldTests : EngineTest
         Assert.All(boxes, b => Assert.Equal(7, b.ammo));
         Assert.Contains(boxes, b => b.transform.position.z == 5);
         Assert.Contains(boxes, b => b.transform.position.z == 0);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void SpawnersGiveEachWeightShareOneRollValue()
+    {
+        Main();
+        GameObject[] db = Catalogue();
+        Transform p1 = new GameObject("p1").transform, p2 = new GameObject("p2").transform;
+        p2.position = new Vector3(0, 0, 5);
+        for (int i = 0; i < 40; i++) // equal weights: the last entry and the last place come up too
+        {
+            randomStuffSpawnScript r = Make<randomStuffSpawnScript>("Old");
+            r.stuffs.Add(new randomStuffSpawnScript.stuff { prefab = db[1], chance = 1 });
+            r.stuffs.Add(new randomStuffSpawnScript.stuff { prefab = db[4], chance = 1 });
+            r.places.Add(new randomStuffSpawnScript.place { t = p1, chance = 1 });
+            r.places.Add(new randomStuffSpawnScript.place { t = p2, chance = 1 });
+            r.Spawn();
+        }
+        GameObject[] made = Object.FindObjectsOfType<GameObject>().Where(g => g.name.EndsWith("(Clone)")).ToArray();
+        Assert.Contains(made, g => g.name == "hubcap(Clone)");
+        Assert.Contains(made, g => g.transform.position.z == 5);
+
+        int boxes = Object.FindObjectsOfType<ammoscript>().Length;
+        newRandomStuffSpawnScript sp = Make<newRandomStuffSpawnScript>("Spot");
+        sp.chanceToSpawn = 1;
+        sp.items = new[] { Loot(db[1], 1), Loot(db[4], 1) };
+        for (int i = 0; i < 600; i++) sp.Spawn();
+        Assert.InRange(Object.FindObjectsOfType<ammoscript>().Length - boxes, 240, 350); // half of 600
         Assert.Empty(Engine.Exceptions);
     }
 
