@@ -429,6 +429,8 @@ public class carscript : MonoBehaviour {
         if (CustomSpace != null) {
             Destroy(CustomSpace.gameObject);
         }
+        Destroy(indicatorMat);
+        Destroy(indicatorMatOn);
         m.Cars.Remove(this);
     }
 
@@ -708,12 +710,6 @@ public class carscript : MonoBehaviour {
                             iupshiftDown = true;
                             autoLastShifted = Time.time;
                         }
-
-                        // In reverse the pedals swap roles: the brake pedal drives backwards and
-                        // the throttle pedal brakes.
-                        float ts = ithrottle;
-                        ithrottle = ibrake;
-                        ibrake = ts;
                     } else if (gear == 0) {
                         if (ithrottle > 0) {
                             // Starting from neutral, it searches from the highest gear down for
@@ -754,6 +750,14 @@ public class carscript : MonoBehaviour {
                             autoLastShifted = Time.time;
                         }
                     }
+                }
+
+                // In reverse the pedals swap roles, also within autoShiftMinTime of a shift: the
+                // brake pedal drives backwards and the throttle pedal brakes.
+                if (gear == -1) {
+                    float ts = ithrottle;
+                    ithrottle = ibrake;
+                    ibrake = ts;
                 }
             }
         }
@@ -1066,6 +1070,7 @@ public class carscript : MonoBehaviour {
     /// <summary>Turn indicator state.</summary>
     private float indicator;
     private Material indicatorMat;
+    private Material indicatorMatOn;
 
     private void Update() {
         try {
@@ -1080,34 +1085,33 @@ public class carscript : MonoBehaviour {
             }
 
             if (indicator != 0) {
-                if (indicator >= 2) {
-                    if (indicator >= 3) {
-                        indicator = 1;
+                if (Mathf.Abs(indicator) >= 2) {
+                    if (Mathf.Abs(indicator) >= 3) {
+                        indicator = Mathf.Sign(indicator);
                         mainscript.PlayClipAtPoint(turnedRadioSOund, SSounds.transform.position, .25f, 1.25f);
-                    } else if (indicator <= 2.1f && !SSounds.isPlaying) {
+                    } else if (Mathf.Abs(indicator) <= 2.1f && !SSounds.isPlaying) {
                         SSounds.PlayOneShot(turnedRadioSOund, .25f);
                     }
 
-                    // The blink materials are only swapped for positive values. A fresh material
-                    // is built each tick, keeping each renderer's own texture.
-                    indicatorMat = new Material(lampOff);
+                    // Both sides blink alike. Each blink material is built once and reused.
+                    if (indicatorMat == null) indicatorMat = new Material(lampOff);
 
                     foreach (MeshRenderer r in GetComponentsInChildren<MeshRenderer>()) {
                         if ((r.gameObject.name.ToLower().Contains("index") && r != Lamp1 && r != Lamp2 && r != HLamp2 && r != RLamp1 && r != RLamp2)
                             || (r.gameObject.name.ToLower().Contains("plane") && r.transform.parent.GetComponent<tosaveitemscript>() != null && r.transform.parent.GetComponent<tosaveitemscript>().id == 7)) {
-                            indicatorMat.mainTexture = r.material.mainTexture;
+                            indicatorMat.mainTexture = r.sharedMaterial.mainTexture;
                             r.material = indicatorMat;
                         }
                     }
-                } else if (indicator > 0) {
-                    indicatorMat = new Material(lampOn);
+                } else {
+                    if (indicatorMatOn == null) indicatorMatOn = new Material(lampOn);
 
                     foreach (MeshRenderer r in GetComponentsInChildren<MeshRenderer>()) {
                         if ((r.gameObject.name.ToLower().Contains("index") && r != Lamp1 && r != Lamp2 && r != HLamp2 && r != RLamp1 && r != RLamp2)
                             || (r.gameObject.name.ToLower().Contains("plane") && r.transform.parent.GetComponent<tosaveitemscript>() != null && r.transform.parent.GetComponent<tosaveitemscript>().id == 7)) {
-                            indicatorMat.mainTexture = r.material.mainTexture;
-                            indicatorMat.SetTexture("_EmissionMap", r.material.mainTexture);
-                            r.material = indicatorMat;
+                            indicatorMatOn.mainTexture = r.sharedMaterial.mainTexture;
+                            indicatorMatOn.SetTexture("_EmissionMap", r.sharedMaterial.mainTexture);
+                            r.material = indicatorMatOn;
                         }
                     }
                 }
@@ -1313,7 +1317,7 @@ public class carscript : MonoBehaviour {
                     v -= starting ? .4f : 0;
                     v -= (lampak) * .2f;
                     v -= interiorLight ? .1f : 0;
-                    v -= indicator < 2 && indicator > 1 ? .1f : 0;
+                    v -= Mathf.Abs(indicator) < 2 && Mathf.Abs(indicator) > 1 ? .1f : 0;
                     v -= SHornSound.isPlaying ? .1f : 0;
 
                     if (Engine != null && !starting) {

@@ -289,7 +289,7 @@ public class enginescript : MonoBehaviour
         if (start)
         {
             // Starter torque fades from startNm at standstill to zero at startSpeed.
-            output = Mathf.Lerp(0, startNm, Mathf.InverseLerp(startSpeed, 0, speed))*clutch;
+            output = Mathf.Lerp(0, startNm, Mathf.InverseLerp(startSpeed, 0, speed));
             brakePower = 0;
 
             // The start clip is replayed only after the previous one has finished.

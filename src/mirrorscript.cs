@@ -33,9 +33,11 @@ public class mirrorscript : MonoBehaviour
     }
     private void OnDestroy()
     {
-        // Frees the GPU texture and drops the mirror from the global list so it is no longer
-        // updated.
+        // Frees the GPU texture, destroys this mirror's texture and material copies, and drops the
+        // mirror from the global list so it is no longer updated.
         M.rt.Release();
+        Destroy(M.rt);
+        Destroy(M.mat);
         m.Mirrors.Remove(M);
     }
 }

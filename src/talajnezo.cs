@@ -165,7 +165,7 @@ public class talajnezo : MonoBehaviour
                     {
                         // Dust scales with speed, and the shape is pointed opposite the motion.
                         em.rateOverTime = RB.velocity.magnitude * rateM;
-                        shape.rotation = -RB.velocity;
+                        shape.rotation = Quaternion.FromToRotation(Vector3.forward, ps.transform.InverseTransformDirection(-RB.velocity)).eulerAngles;
                     }
                 }
 
@@ -218,7 +218,7 @@ public class talajnezo : MonoBehaviour
         }
         if (GroundSource != null)
         {
-            if (ground && RB != null)
+            if (ground && RB != null && Car != null)
             {
                 if (RB.velocity.magnitude > 1)
                 {
@@ -228,7 +228,7 @@ public class talajnezo : MonoBehaviour
                         // Starting at a random sample stops several wheels from sounding in phase.
                         GroundSource.timeSamples = Random.Range(0, GroundSource.clip.samples);
                     }
-                    // Volume reaches full at 5 m/s, is halved on road, and Car must be set here.
+                    // Volume reaches full at 5 m/s and is halved on road; without a Car no sound plays.
                     GroundSource.volume = Mathf.InverseLerp(0, 5, RB.velocity.magnitude) * (road ? 0.5f : 1) * Car.groundSoundM;
                 }
                 else
@@ -244,7 +244,7 @@ public class talajnezo : MonoBehaviour
 
         if (SpringSource != null)
         {
-            if (ground)
+            if (ground && Car != null)
             {
                 // ground can still be true from the grace counter when this frame's ray missed, so
                 // hit may be empty.
@@ -277,7 +277,7 @@ public class talajnezo : MonoBehaviour
 
         if (SlideSource != null)
         {
-            if (ground && RB != null)
+            if (ground && RB != null && Car != null)
             {
                 float v2 = 0;
                 float v3 = 0;

@@ -7,6 +7,8 @@ public class tankcapparticledetectionscript : MonoBehaviour
     public List<ParticleCollisionEvent> pc = new List<ParticleCollisionEvent>();
     private void OnParticleCollision(GameObject g)
     {
+        // The events are those of the object hit, read before a child is redirected to its tank.
+        T.ps.GetCollisionEvents(g, pc);
         // Accepts a hit on the tank itself or on its direct child, redirecting to the parent.
         if (g.GetComponent<tankscript>() == null)
         {
@@ -19,7 +21,6 @@ public class tankcapparticledetectionscript : MonoBehaviour
                 return;
             }
         }
-        T.ps.GetCollisionEvents(g, pc);
         // This test only runs after g is already known to carry a tankscript, so the layerScript
         // redirect does not fire.
         if (g.GetComponent<tankscript>() == null && g.GetComponent<layerScript>() != null)

@@ -39,7 +39,9 @@ public class tavcsoscript : MonoBehaviour
     private void OnDestroy() {
         if(rt != null) {
             rt.Release();
+            Destroy(rt);
         }
+        Destroy(M);
     }
 
     void Update() {

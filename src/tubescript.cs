@@ -141,7 +141,9 @@ public class tubescript : MonoBehaviour {
 	}
 	void OnDestroy(){
 		for (int i = 0; i < tubes.Count; i++){
-			Destroy(tubes[i]);
+			if (tubes[i] != null){
+				Destroy(tubes[i].gameObject);
+			}
 		}
 		Destroy(Graphic);
 	}

@@ -129,10 +129,18 @@ public class CarRulesTests : EngineTest
         var f = typeof(carscript).GetField("indicator", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
         Input.Press("Period"); Engine.Frame();
         Assert.Equal("on", ind.material.name);
+        var lit = ind.material; Engine.Frame();
+        Assert.Same(lit, ind.material);
         Engine.Frames(40);
         Assert.Equal("off", ind.material.name);
         Input.Press("Comma"); Engine.Frame();
         Assert.True((float)f.GetValue(c) < 0);
+        Assert.Same(lit, ind.material);
+        Engine.Frames(40);
+        Assert.Equal("off", ind.material.name);
+        Engine.Frames(30);
+        Assert.Same(lit, ind.material);
+        Assert.InRange((float)f.GetValue(c), -2f, -1f);
         Input.Press("Comma"); Engine.Frame();
         Assert.Equal(0f, f.GetValue(c));
         c.SHornSound.clip = new AudioClip(); m.ihorn = 1; Engine.Frame();
@@ -143,6 +151,34 @@ public class CarRulesTests : EngineTest
         Assert.False(p.Bsitting || c.driving);
         Assert.Null(p.Car);
         Assert.Null(p.transform.parent); Assert.NotNull(p.RB);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void WheelDustPointsAgainstTheMotion_GroundSensorWithoutCarMakesNoWheelSounds()
+    {
+        var m = Main();
+        m.Settings.BSmoke = true;
+        new GameObject("CustomSpace");
+        var body = new GameObject("body"); body.SetActive(false);
+        var rb = body.AddComponent<Rigidbody>();
+        body.transform.rotation = Quaternion.Euler(0, 90, 0);
+        var tn = T("tn", body.transform).gameObject.AddComponent<talajnezo>();
+        tn.rayDist = 1; tn.sandLayer = tn.sandLayer2 = 9; tn.rateM = 1;
+        tn.ps = T("dust", tn.transform).gameObject.AddComponent<ParticleSystem>();
+        tn.GroundSource = tn.gameObject.AddComponent<AudioSource>(); tn.GroundSource.clip = new AudioClip();
+        tn.SpringSource = tn.gameObject.AddComponent<AudioSource>(); tn.SpringSource.clip = new AudioClip();
+        tn.SlideSource = tn.gameObject.AddComponent<AudioSource>();
+        var sand = T("sand", null).gameObject.AddComponent<BoxCollider>(); sand.gameObject.layer = 9;
+        Physics.RaycastHost = (r, max, mask) => new RaycastHit { collider = sand, point = r.origin + r.direction * 0.5f, distance = 0.5f };
+        rb.velocity = new Vector3(3, 0, 1);
+        body.SetActive(true);
+        Engine.Frames(3);
+        Physics.RaycastHost = null;
+        Assert.True(tn.ground && !tn.road);
+        Vector3 dust = tn.ps.transform.rotation * Quaternion.Euler(tn.ps.shape.rotation) * Vector3.forward;
+        Assert.InRange(Vector3.Angle(-rb.velocity, dust), 0f, 0.5f);
+        Assert.False(tn.GroundSource.isPlaying || tn.SpringSource.isPlaying || tn.SlideSource.isPlaying);
         Assert.Empty(Engine.Exceptions);
     }
 

@@ -141,7 +141,7 @@ public class FluidTests : EngineTest
     }
 
     [Fact]
-    public void HoseEndsLetGoWhenTheirJointIsGoneAndWhenStowed()
+    public void HoseEndsLetGoWhenTheirJointIsGoneOrStowedAndGoWithTheHose()
     {
         var m = Rig.Main();
         World(m);
@@ -167,6 +167,9 @@ public class FluidTests : EngineTest
         hose.GetComponent<pickupable>().UnStored();
         Assert.True(hose.Graphic.activeSelf);
         Assert.Null(hose.T1.transform.parent);
+        GameObject end1 = hose.T1.gameObject, end2 = hose.T2.gameObject;
+        Object.Destroy(hose.gameObject); Engine.Frame();
+        Assert.True(end1 == null && end2 == null);
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -220,7 +223,7 @@ public class FluidTests : EngineTest
         can.ps.SetCollisionEvents(can.Tank.gameObject, new ParticleCollisionEvent { intersection = can.transform.position });
         Engine.Send(det, "OnParticleCollision", can.Tank.gameObject);
         Assert.Equal(10f, can.Tank.F.C);
-        can.ps.SetCollisionEvents(tank.Tank.gameObject, new ParticleCollisionEvent { intersection = tank.transform.position }, new ParticleCollisionEvent { intersection = tank.transform.position });
+        can.ps.SetCollisionEvents(body, new ParticleCollisionEvent { intersection = tank.transform.position }, new ParticleCollisionEvent { intersection = tank.transform.position });
         Engine.Send(det, "OnParticleCollision", body);
         Assert.Equal(6f, tank.Tank.F.C, 4);
         tank.SetValve(0);
