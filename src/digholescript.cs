@@ -32,7 +32,8 @@ public class digholescript : MonoBehaviour {
                     vS += CV[i].y + "_";
                     vS += CV[i].z + "|";
                 }
-                t.DigHole.Add(vS);
+                // The generator's worker copies DigHole, so the Add takes its lock.
+                lock (t.DigHole) t.DigHole.Add(vS);
             }
             finished = true;
         }

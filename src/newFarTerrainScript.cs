@@ -29,7 +29,7 @@ public class newFarTerrainScript : MonoBehaviour {
         // The 3x3 grid spans two far view distances, e.g. 3000 gives 2000-unit tiles.
         gridSize = farViewDistance / 3f * 2f;
         halfGridSize = gridSize / 2f;
-        Rresolution = 1f / resolution;
+        Rresolution = 1f / (resolution - 1);
         vertexDist = gridSize / (resolution - 1);
         // Squared once here so the per-vertex test needs no square root.
         fromPlayerDist *= fromPlayerDist;
@@ -47,7 +47,8 @@ public class newFarTerrainScript : MonoBehaviour {
                 if (g[i])
                 {
                     szam++;
-                    m[i] = nrmg.GenerateOne(resolution, vertexDist, halfGridSize, Rresolution, V2[i]);
+                    Vector3 p = V2[i];
+                    m[i] = nrmg.GenerateOne(resolution, vertexDist, halfGridSize, Rresolution, p);
 
                     for (int k = 0; k < m[i].v.Length; k++)
                     {
@@ -57,9 +58,11 @@ public class newFarTerrainScript : MonoBehaviour {
                         if (t < fromPlayerDist)
                             m[i].v[k] += Vector3.down * nearDownPush * Mathf.InverseLerp(fromPlayerDist, 0, t);
                     }
-                            // Marks the tile done only after its vertices are final, so Update on
-                            // the main thread never uploads a half-built mesh.
-                            g[i] = false;
+                            // Marks the tile done only after its vertices are final, and only if upd
+                            // asked for no new position meanwhile, so Update on the main thread never
+                            // uploads a half-built or stale mesh.
+                            lock (g)
+                                if (V2[i] == p) g[i] = false;
                 }
         }
     }
@@ -76,9 +79,8 @@ public class newFarTerrainScript : MonoBehaviour {
                     // frames.
                     break;
                 }
-                // Tile 8 is the last one uploaded, so once it is built and applied, every tile of
-                // this move is finished.
-                if (!g[8] && g2[8])
+                // Once every tile is built and applied, this move is finished.
+                if (System.Array.IndexOf(g2, false) < 0)
                     moved = false;
         }
     }
@@ -93,12 +95,23 @@ public class newFarTerrainScript : MonoBehaviour {
             InitTerrains();
         }
         moved = true;
-        for (int i = 0; i < 9; i++)
+        lock (g)
         {
-            V2[i] = nrmg.playerPos + V[i];
-            g[i] = true;
-            g2[i] = false;
+            for (int i = 0; i < 9; i++)
+            {
+                V2[i] = nrmg.playerPos + V[i];
+                g[i] = true;
+                g2[i] = false;
+            }
         }
+    }
+    private void OnDestroy()
+    {
+        try
+        {
+            TH1.Abort();
+        }
+        catch { Debug.Log("CLOG mag abort hiba: far terrain", gameObject); }
     }
     public void InitTerrains()
     {

@@ -29,7 +29,7 @@ public class newNewRandomMapGen : MonoBehaviour
     public int genDistance; //terrain generation distance controller, if genDistance is 3, then the generator will make sure that 6x6=36 terrains are on the scene
     public Thread TH2; //special threads
     public Thread TH3; 
-    public bool mag2disable = false; 
+    public volatile bool mag2disable = false; 
     public float controlDist; //for coord generation sorting
     public int genDist2; //meshgeneration
     float vertexDist; //length between mesh vertices
@@ -51,6 +51,20 @@ public class newNewRandomMapGen : MonoBehaviour
         TH2.Start();
         TH3 = new Thread(Mag3);
         TH3.Start();
+    }
+
+    private void OnDestroy()
+    {
+        try
+        {
+            TH2.Abort();
+        }
+        catch { Debug.Log("CLOG mag abort hiba: coords", gameObject); }
+        try
+        {
+            TH3.Abort();
+        }
+        catch { Debug.Log("CLOG mag abort hiba: meshes", gameObject); }
     }
 
     // Start is called before the first frame update
@@ -83,7 +97,7 @@ public class newNewRandomMapGen : MonoBehaviour
                 // work over frames.
                 if (!VanOlyan(TerrainCoords[0]))
                 {
-                    ToGenerate.Add(TerrainCoords[0]);
+                    lock (ToGenerate) ToGenerate.Add(TerrainCoords[0]);
                 }
                 TerrainCoords.RemoveAt(0);
             }
@@ -117,7 +131,7 @@ public class newNewRandomMapGen : MonoBehaviour
             }
             // One mesh is applied per frame, and its cache entry is removed only after it is
             // applied.
-            GenerateCache.RemoveAt(0);
+            lock (GenerateCache) GenerateCache.RemoveAt(0);
         }
     }
 
@@ -244,9 +258,8 @@ public class newNewRandomMapGen : MonoBehaviour
 
     public void Init()
     {
-        // Rresolution = 1/resolution, so the last UV is (resolution-1)/resolution and never quite
-        // reaches 1.
-        Rresolution = 1 / (float)resolution;
+        // Rresolution = 1/(resolution-1), so the UVs run from 0 to 1 across the tile.
+        Rresolution = 1 / (float)(resolution - 1);
         // resolution vertices span gridSize with resolution-1 gaps, e.g. 100 over 11 vertices
         // gives 10 apart; resolution must be at least 2.
         vertexDist = gridSize / (resolution - 1);
@@ -262,9 +275,10 @@ public class newNewRandomMapGen : MonoBehaviour
             {
                 Thread.Sleep(10);
                 // Results are appended in the same order as ToGenerate, nearest first.
-                GenerateCache.Add(GenerateOne(resolution, vertexDist, halfGridSize, Rresolution, ToGenerate[0]));
+                MeshToGenerate m = GenerateOne(resolution, vertexDist, halfGridSize, Rresolution, ToGenerate[0]);
+                lock (GenerateCache) GenerateCache.Add(m);
                 
-                ToGenerate.RemoveAt(0);
+                lock (ToGenerate) ToGenerate.RemoveAt(0);
                 continue;
             }
         }

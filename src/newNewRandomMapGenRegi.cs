@@ -19,17 +19,25 @@ public class newNewRandomMapGenRegi : MonoBehaviour
     public float gridSize;
     public int genDistance;
     public Thread TH1;
-    public bool mag2disable;
+    public volatile bool mag2disable;
     public float controlDist;
     public int genDist2;
 
     /// <summary>
-    /// The thread loops forever and has no exit condition in this class.
+    /// The thread loops forever; OnDestroy aborts it.
     /// </summary>
     private void InitNewThreads()
     {
         TH1 = new Thread(new ThreadStart(MasikMag));
         TH1.Start();
+    }
+    private void OnDestroy()
+    {
+        try
+        {
+            TH1.Abort();
+        }
+        catch { Debug.Log("CLOG mag abort hiba: regi", gameObject); }
     }
     private void Start()
     {

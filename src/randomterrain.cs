@@ -220,6 +220,8 @@ public class randomterrain : MonoBehaviour
     {
         foreach(GameObject G in terrains)
         {
+            // The tile's mesh was made at runtime, so it goes with the tile.
+            Destroy(G.GetComponent<MeshFilter>().sharedMesh);
             Destroy(G);
         }
         terrains.Clear();

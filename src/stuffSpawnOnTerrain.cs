@@ -30,15 +30,24 @@ public class stuffSpawnOnTerrain : MonoBehaviour
         if (kesz.Count > 0)
         {
             Spawn(kesz[0]);
-            kesz.RemoveAt(0);
+            lock (kesz) kesz.RemoveAt(0);
         }
+    }
+
+    void OnDestroy()
+    {
+        try
+        {
+            th.Abort();
+        }
+        catch { Debug.Log("CLOG mag abort hiba: stuff", gameObject); }
     }
 
     public void NewTerrain(Vector3 p, Vector3[] v, Transform parent)
     {
-        // Queues terrain for the worker loop in masik. The List is shared across threads without a
-        // lock.
-        terrains.Add(new cterrain(p, v, parent));
+        // Queues terrain for the worker loop in masik. The List is shared across threads, so both
+        // lock it.
+        lock (terrains) terrains.Add(new cterrain(p, v, parent));
     }
 
     public void Spawn(computed p)
@@ -61,20 +70,20 @@ public class stuffSpawnOnTerrain : MonoBehaviour
                 }
                 // Removes the head only after all of its vertices are processed, so NewTerrain
                 // must only append.
-                terrains.RemoveAt(0);
+                lock (terrains) terrains.RemoveAt(0);
             }
         }
     }
     public void CalcStuff(Vector3 v, Transform t)
     {
-        // Uses x and y, not x and z, as the noise coordinates.
-        float fohh = Mathf.PerlinNoise(fs + v.x * 367.125f, fs + v.y * 367.125f);
+        // Uses x and z, the ground plane, as the noise coordinates.
+        float fohh = Mathf.PerlinNoise(fs + v.x * 367.125f, fs + v.z * 367.125f);
         if (fohh < maxChance)
         {
             // Distinct frequencies and offsets keep the choice noise decorrelated from the density
             // noise above.
             float szor = rns.FSeed * 0.395f;
-            float ran = Mathf.PerlinNoise(szor + v.x * 7367.125f, szor + v.y * 7367.125f);
+            float ran = Mathf.PerlinNoise(szor + v.x * 7367.125f, szor + v.z * 7367.125f);
 
             // A weighted pick. With weights 1 and 3, ran below 0.25 picks the first and below 1
             // picks the second.
@@ -92,9 +101,8 @@ public class stuffSpawnOnTerrain : MonoBehaviour
                 if (ran < sz + sSzoras)
                     {
                         
-                        // Rotation is based on fohh relative to the total weight, so large totals
-                        // give small yaw angles.
-                        kesz.Add(new computed(ns.prefab, v, Quaternion.Euler(0, Mathf.InverseLerp(0, Chances, fohh) * 360, 0), t));
+                        // Rotation is based on fohh relative to maxChance, so yaw spans a full turn.
+                        lock (kesz) kesz.Add(new computed(ns.prefab, v, Quaternion.Euler(0, Mathf.InverseLerp(0, maxChance, fohh) * 360, 0), t));
                     
                     // At most one object per vertex. If ran is at least the summed weights,
                     // nothing spawns.

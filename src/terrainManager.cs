@@ -91,7 +91,7 @@ public class terrainManager : MonoBehaviour {
 
 	public Thread mapCucc;
 	public Thread mapCucc2;
-	public bool roadFinished;
+	public volatile bool roadFinished;
 	public bool allFinished;
 
 	public List<Vector3> terrainsToControl;
@@ -157,7 +157,7 @@ public class terrainManager : MonoBehaviour {
 		while (true) {
             // Drops the oldest remembered tile position once the history exceeds terrainfelejtes,
             // so a cell far behind can be queued and built again later.
-            if (terrainsToControl.Count > terrainfelejtes) {
+            lock (terrainsToControl) if (terrainsToControl.Count > terrainfelejtes) {
 				terrainsToControl.RemoveAt (0);
 			}
 
@@ -174,15 +174,15 @@ public class terrainManager : MonoBehaviour {
 							dist = Vector3.Distance (gen, lastPlayerPos);
 						}
 					}
-					// Snapshots of roadV and DigHole are taken here so Generate2 and Randomize2
-					// read lists the main thread is not appending to.
-					inputRoadV = new List<Vector3> (roadV);
-                    InputDigHole = new List<string>(DigHole);
+					// Snapshots of roadV and DigHole are taken under their locks here so Generate2 and
+					// Randomize2 read lists the main thread is not appending to.
+					lock (roadV) inputRoadV = new List<Vector3> (roadV);
+                    lock (DigHole) InputDigHole = new List<string>(DigHole);
 					Generate2 (chosenOne);
 					// The cell is recorded as built before it leaves the cache; GridCalc checks
 					// this list, so it will not queue the cell again.
-					terrainsToControl.Add (chosenOne);
-					generateChache.Remove (chosenOne);
+					lock (terrainsToControl) terrainsToControl.Add (chosenOne);
+					lock (generateChache) generateChache.Remove (chosenOne);
 				}
 				inputRoadV.Clear ();
 			}
@@ -224,11 +224,11 @@ public class terrainManager : MonoBehaviour {
                 // Rolls one item per vertex with a value in 0..1 at 1/10000 steps; a null result
                 // means nothing is placed there.
                 GameObject gg = SPAWN.randomItem((float)r.Next(0, 10001) / 10000);
-                // itemsToSpawn is also read and trimmed by Update on the main thread; an exception
-                // from the Add is swallowed and that item is lost.
+                // itemsToSpawn is also read and trimmed by Update on the main thread, so both lock
+                // it.
                 try {
                     if (gg != null) {
-                        itemsToSpawn.Add(new stuffs(gg, pv + verts[vert]));
+                        lock (itemsToSpawn) itemsToSpawn.Add(new stuffs(gg, pv + verts[vert]));
                     }
                 }
                 catch {
@@ -360,7 +360,7 @@ public class terrainManager : MonoBehaviour {
         m2.triangles = tris;
         m2.uv = uv;
         m2.pos = pv;
-        output.Add(m2);
+        lock (output) output.Add(m2);
 	}
 
 	/// <summary>
@@ -484,9 +484,9 @@ public class terrainManager : MonoBehaviour {
         roads.Add(RS.gameObject);
 		// Positions are stored in this object's local space; the worker threads compare everything
 		// in that space.
-		roadsToControl.Add (transform.InverseTransformPoint(RS.transform.position));
+		lock (roadsToControl) roadsToControl.Add (transform.InverseTransformPoint(RS.transform.position));
 		foreach (Transform pos in RS.helperObjs) {
-			roadV.Add (transform.InverseTransformPoint(pos.position));
+			lock (roadV) roadV.Add (transform.InverseTransformPoint(pos.position));
 		}
 		LRT = RS;
 		ebbolkesz += 0.1f;
@@ -579,12 +579,12 @@ public class terrainManager : MonoBehaviour {
 		// collider cost over frames.
 		if (output.Count > 0) {
 			placeTerrain(output [0]);
-			output.RemoveAt (0);
+			lock (output) output.RemoveAt (0);
 		}
-		if (roadV.Count > roadHelpObjCount + 10) {
+		lock (roadV) if (roadV.Count > roadHelpObjCount + 10) {
 			roadV.RemoveAt (0);
 		}
-		if (roadsToControl.Count > roadfelejtes) {
+		lock (roadsToControl) if (roadsToControl.Count > roadfelejtes) {
 			roadsToControl.RemoveAt (0);
 		}
         // The worker threads start on the first Update that gets this far, after Start has filled
@@ -602,11 +602,24 @@ public class terrainManager : MonoBehaviour {
             if (itemsToSpawn[0] != null && itemsToSpawn[0].prefab != null) {
                 spawnedStuff.Add(SPAWN.Generate(itemsToSpawn[0].prefab, transform.TransformPoint(itemsToSpawn[0].pos), stuffParent));
             }
-            itemsToSpawn.RemoveAt(0);
+            lock (itemsToSpawn) itemsToSpawn.RemoveAt(0);
         }
     }
 	public void Upd(){
         lastPlayerPos = transform.InverseTransformPoint(Player.position);
+    }
+    private void OnDestroy()
+    {
+        try
+        {
+            mapCucc.Abort();
+        }
+        catch { Debug.Log ("CLOG mag abort hiba: terrain", gameObject); }
+        try
+        {
+            mapCucc2.Abort();
+        }
+        catch { Debug.Log ("CLOG mag abort hiba: grid", gameObject); }
     }
 
 	/// <summary>
@@ -630,7 +643,7 @@ public class terrainManager : MonoBehaviour {
                             isIn = true;
                         }
                     }
-                if (generateNew & isIn && !generateChache.Contains(newPos)) {
+                lock (generateChache) if (generateNew & isIn && !generateChache.Contains(newPos)) {
 					generateChache.Add(newPos);
 				}
 			}
@@ -638,15 +651,17 @@ public class terrainManager : MonoBehaviour {
 	}
 
     /// <summary>
-    /// Copies index by index in order, with bounds checks, because other threads may change the
-    /// source list during the copy.
+    /// Copies index by index in order, under the source list's lock, because other threads change
+    /// the source list and lock it to do so.
     /// </summary>
     public List<Vector3> CopyListToList(List<Vector3> a) {
         List<Vector3> toSend = new List<Vector3>();
-        int sizeOfTerrain = a.Count - 1;
-        for (int x = sizeOfTerrain; x >= 0; x--) {
-            if (sizeOfTerrain - x >= 0 && sizeOfTerrain - x < a.Count) {
-                toSend.Add(a[sizeOfTerrain - x]);
+        lock (a) {
+            int sizeOfTerrain = a.Count - 1;
+            for (int x = sizeOfTerrain; x >= 0; x--) {
+                if (sizeOfTerrain - x >= 0 && sizeOfTerrain - x < a.Count) {
+                    toSend.Add(a[sizeOfTerrain - x]);
+                }
             }
         }
         return toSend;

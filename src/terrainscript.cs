@@ -9,7 +9,7 @@ public class terrainscript : MonoBehaviour {
 	/// Copies the mesh once filter1 has one, then disables itself so the check stops.
 	/// </summary>
 	void Update () {
-		if (filter1.mesh != null) {
+		if (filter1.sharedMesh != null) {
 			filter2.mesh = filter1.mesh;
 			enabled = false;
 		}

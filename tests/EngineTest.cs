@@ -67,8 +67,6 @@ public abstract class EngineTest : IDisposable
 
     public virtual void Dispose()
     {
-        // the tropical sea's worker (a new game shows it) has no end of its own
-        foreach (newNewRandomMapGenRegi g in Resources.FindObjectsOfTypeAll<newNewRandomMapGenRegi>()) g.TH1?.Abort();
         Engine.Reset();
         try { Directory.Delete(Persistent, true); } catch (IOException) { }
     }

@@ -43,6 +43,19 @@ public class GeneratorTests : EngineTest
         for (int i = 0; i < frames && !done(); i++) { Engine.Frame(); Thread.Sleep(2); }
     }
 
+    /// <summary>Destroys a generator's objects: their endless workers end with them.</summary>
+    static void StopsWith(Thread[] workers, params Object[] objects)
+    {
+        foreach (Object o in objects) Object.Destroy(o);
+        Engine.Frame();
+        Assert.All(workers, t => Assert.True(t.Join(5000)));
+    }
+
+    static Thread FarWorker(newFarTerrainScript far)
+    {
+        return (Thread)typeof(newFarTerrainScript).GetField("TH1", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(far);
+    }
+
     [Fact]
     public void TerrainManagerBuildsRoadTilesHolesAndScenery()
     {
@@ -76,6 +89,7 @@ public class GeneratorTests : EngineTest
         Assert.NotEmpty(tm.spawnedStuff);
         Assert.Same(tm.stuffParent, tm.spawnedStuff[0].transform.parent);
         Assert.Empty(Engine.Exceptions);
+        StopsWith(new[] { tm.mapCucc, tm.mapCucc2 }, go);
     }
 
     [Fact]
@@ -154,6 +168,31 @@ public class GeneratorTests : EngineTest
         Assert.Equal(4, gen.Terrains.Count); // moved, not added
         Assert.All(gen.Terrains, t => Assert.DoesNotContain(t.position, cells));
         Assert.Equal(9, far.mf[8].mesh.vertices.Length); // 9 / 3 a side
+        StopsWith(new[] { gen.TH2, gen.TH3, spawn.th, FarWorker(far) }, go, far.gameObject, spawn.gameObject);
+    }
+
+    [Fact]
+    public void FarTerrainUploadsEveryTileOfAMoveMadeWhileItsWorkerBuilds()
+    {
+        var go = new GameObject("gen");
+        go.SetActive(false);
+        var gen = go.AddComponent<newNewRandomMapGen>();
+        gen.rnd = Noise(3.3f);
+        var far = new GameObject("far").AddComponent<newFarTerrainScript>();
+        far.nrmg = gen; far.farViewDistance = 3000; far.resolution = 900; far.fromPlayerDist = 100; far.nearDownPush = 10;
+        far.T = new Transform[9]; far.mf = new MeshFilter[9];
+        for (int i = 0; i < 9; i++) { far.mf[i] = new GameObject("far" + i, typeof(MeshFilter)).GetComponent<MeshFilter>(); far.T[i] = far.mf[i].transform; }
+        far.upd();
+        threads.Add(() => FarWorker(far));
+        SpinWait.SpinUntil(() => far.szam >= 3, 10000); // the worker builds tile 2
+        gen.playerPos = new Vector3(500, 0, 0);
+        far.upd();
+        Run(3000, () => !far.moved);
+        for (int i = 0; i < 9; i++)
+        {
+            Assert.Equal(far.V2[i], far.m[i].p); // built for the new place
+            Assert.Equal(far.m[i].v, far.mf[i].mesh?.vertices); // and uploaded
+        }
     }
 
     [Fact]
@@ -172,6 +211,7 @@ public class GeneratorTests : EngineTest
         Assert.Equal(4, gen.Terrains.Count);
         Assert.Equal(new[] { 900f, 1000f }, gen.Terrains.Select(t => t.position.z).Distinct().OrderBy(z => z));
         Assert.Empty(Engine.Exceptions);
+        StopsWith(new[] { gen.TH1 }, go);
     }
 
     static List<string> NewMap(float seed)
