@@ -17,7 +17,10 @@ public partial class saveloadmanagerscript
             preSave();
             using (FileStream w = File.Create(path))
             {
-                new BinaryFormatter().Serialize(w, save);
+                lock (itemsLock)
+                {
+                    new BinaryFormatter().Serialize(w, save);
+                }
             }
         }
         finally

@@ -44,7 +44,11 @@ public partial class saveloadmanagerscript : MonoBehaviour
 
     public Vector3 playerPos;
     public List<itemclass> toSpawn;
-    public bool masikmag;
+    public volatile bool masikmag;
+    /// <summary>
+    /// Guards save.items and toDeleteItems, which the worker thread and the main thread both use.
+    /// </summary>
+    public readonly object itemsLock = new object();
     private GameObject G0;
 
     /// <summary>
@@ -84,6 +88,7 @@ public partial class saveloadmanagerscript : MonoBehaviour
             {
                 minDist = dist;
                 index = mainscript.M.nG.roads.IndexOf(R);
+                Cimit = 0;
             }
             else
             {
@@ -111,9 +116,12 @@ public partial class saveloadmanagerscript : MonoBehaviour
     {
         // Marks every loaded item as not spawned, so the worker thread queues items again as the
         // player nears them.
-        foreach(itemclass i in save.items)
+        lock (itemsLock)
         {
-            i.spawned = false;
+            foreach(itemclass i in save.items)
+            {
+                i.spawned = false;
+            }
         }
         mainscript.M.napszak.tekeres = save.time;
         PlayerStuffLoad();
@@ -146,7 +154,10 @@ public partial class saveloadmanagerscript : MonoBehaviour
         if (File.Exists(pP))
         {
             preLoad();
-            save = ReadSave(pP);
+            lock (itemsLock)
+            {
+                save = ReadSave(pP);
+            }
             postLoad();
         }
         else
@@ -220,45 +231,51 @@ public partial class saveloadmanagerscript : MonoBehaviour
         {
             // Always removes the first element. Because i grows while Count shrinks, only about
             // half of the pending deletions are handled per pass.
-            for (int i = 0; i < toDeleteItems.Count; i++)
+            lock (itemsLock)
             {
-                save.items.Remove(toDeleteItems[0]);
-                toDeleteItems.RemoveAt(0);
+                for (int i = 0; i < toDeleteItems.Count; i++)
+                {
+                    save.items.Remove(toDeleteItems[0]);
+                    toDeleteItems.RemoveAt(0);
+                }
             }
             if (masikmag)
             {
                 // Counts the items once. Items added while the scan runs are picked up on the next
                 // pass.
-                int count = save.items.Count;
                 Thread.Sleep(10);
-                for (int i = 0; i < count; i++)
+                lock (itemsLock)
                 {
-                    if (!save.items[i].spawned)
+                    int count = save.items.Count;
+                    for (int i = 0; i < count; i++)
                     {
-                        Vector3 pos = new Vector3(save.items[i].t.pos[0], save.items[i].t.pos[1], save.items[i].t.pos[2]);
-                        // Items within 60% of the draw distance, or held in the inventory, are
-                        // queued.
-                        if (Vector3.Distance(playerPos, pos) < mainscript.M.Settings.FDrawDistance*0.6f || save.items[i].inInventory != 0)
+                        if (!save.items[i].spawned)
                         {
-                            if (!toSpawn.Contains(save.items[i]))
+                            Vector3 pos = new Vector3(save.items[i].t.pos[0], save.items[i].t.pos[1], save.items[i].t.pos[2]);
+                            // Items within 60% of the draw distance, or held in the inventory, are
+                            // queued.
+                            if (Vector3.Distance(playerPos, pos) < mainscript.M.Settings.FDrawDistance*0.6f || save.items[i].inInventory != 0)
                             {
-                                toSpawn.Add(save.items[i]);
-                            }
-                            // Also queues unspawned items within 250 of a queued item, so attached
-                            // parts spawn together with their parent.
-                            for (int j = 0; j < count; j++)
-                            {
-                                if (!save.items[j].spawned)
+                                if (!toSpawn.Contains(save.items[i]))
                                 {
-                                    Vector3 pos2 = new Vector3(save.items[j].t.pos[0], save.items[j].t.pos[1], save.items[j].t.pos[2]);
-                                    if (Vector3.Distance(pos, pos2) < 250 && !toSpawn.Contains(save.items[j]))
+                                    toSpawn.Add(save.items[i]);
+                                }
+                                // Also queues unspawned items within 250 of a queued item, so attached
+                                // parts spawn together with their parent.
+                                for (int j = 0; j < count; j++)
+                                {
+                                    if (!save.items[j].spawned)
                                     {
-                                        toSpawn.Add(save.items[j]);
+                                        Vector3 pos2 = new Vector3(save.items[j].t.pos[0], save.items[j].t.pos[1], save.items[j].t.pos[2]);
+                                        if (Vector3.Distance(pos, pos2) < 250 && !toSpawn.Contains(save.items[j]))
+                                        {
+                                            toSpawn.Add(save.items[j]);
+                                        }
                                     }
                                 }
                             }
-                        }
 
+                        }
                     }
                 }
                 // Gives control back to Update, which spawns the queued items and then sets this
@@ -299,6 +316,11 @@ public partial class saveloadmanagerscript : MonoBehaviour
             // one another.
             foreach(parentinf p in parents)
             {
+                // An item whose prefab could not be spawned has no object to restore into.
+                if (p.g == null)
+                {
+                    continue;
+                }
                 try
                 {                    
                     if (p.i.c.partslots != null)

@@ -140,8 +140,8 @@ public class saveloadscreenscript : MonoBehaviour
     {
         // The cache is filled once on first open; later opens reuse allsaves until Refresh rereads
         // a slot.
-        if (!loaded) { LoadSaves(); }
         FStart();
+        if (!loaded) { LoadSaves(); }
         if (menu != null) { menu.Menu.SetActive(false); }
         if(pB != null) { ButtonLoadToHide = pB; pB.SetActive(false); }
         for (int a = 0; a < 11; a++)

@@ -91,7 +91,9 @@ public class tosaveitemscript : MonoBehaviour {
 		// it gets written out.
 		if (item == null){
 			item = new itemclass();
-			saveloadmanagerscript.S.save.items.Add(item);
+			lock (saveloadmanagerscript.S.itemsLock){
+				saveloadmanagerscript.S.save.items.Add(item);
+			}
 		}
 		item.spawned = true;
 		RefreshItem();
@@ -110,7 +112,7 @@ public class tosaveitemscript : MonoBehaviour {
 				if (RB != null){
 					RB.isKinematic = true;
 				}
-				transform.position = mainscript.M.nG.transform.position + startPos;
+				transform.position = mainscript.M.nG.transform.TransformPoint(startPos);
 			}
 			else if (RB != null){
 				if (P == null || (P != null && !P.pickedUp)){
@@ -181,7 +183,9 @@ public class tosaveitemscript : MonoBehaviour {
 			foreach (tosaveitemscript maradek in GetComponentsInChildren<tosaveitemscript>()){
 				maradek.removeFromMemory = true;
 			}
-			saveloadmanagerscript.S.toDeleteItems.Add(item);
+			lock (saveloadmanagerscript.S.itemsLock){
+				saveloadmanagerscript.S.toDeleteItems.Add(item);
+			}
 		}
 		else{
 			RefreshItem();

@@ -84,6 +84,10 @@ public class SaveTests : EngineTest
         Assert.False(File.Exists(Path.Combine(Persistent, "save01.tlds")));
         Assert.Equal(" 01. ____.__.__. __:__      ____ km", s.ButtonTexts[0].text);
         Assert.Equal("ERROR", s.ITS(11));
+        // a screen opened before its Start ran reads the saves from the same folder
+        saveloadscreenscript fresh = Scenes.SaveScreen(s.transform.parent, null, null);
+        fresh.PressedOpen(null);
+        Assert.Equal(" 11. 2026.01.02. 03:04      0037 km", fresh.ButtonTexts[10].text);
     }
 
     [Fact]
@@ -100,5 +104,15 @@ public class SaveTests : EngineTest
         Assert.NotNull(first);
         var unknown = new itemclass { Id = 999, t = known.t };
         Assert.Null(saveloadmanagerscript.S.SpawnItem(unknown, Vector3.zero));
+
+        // a loaded batch with an unknown item first still restores the items after it
+        ItemPrefab().AddComponent<ammoscript>();
+        var saved = new itemclass { Id = 5, t = known.t, c = new scriptholder { ammo = new ammoscript.saveclass { ammo = 7 } } };
+        var lost = new itemclass { Id = 999, t = known.t, c = new scriptholder { ammo = new ammoscript.saveclass { ammo = 3 } } };
+        Until(() => !saveloadmanagerscript.S.masikmag);
+        saveloadmanagerscript.S.toSpawn.AddRange(new[] { lost, saved });
+        Engine.Frame();
+        Assert.Empty(Engine.Exceptions);
+        Assert.Equal(7, UnityEngine.Object.FindObjectsOfType<tosaveitemscript>().Single(t => t.item == saved).GetComponent<ammoscript>().ammo);
     }
 }
