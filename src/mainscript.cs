@@ -769,7 +769,7 @@ public class mainscript : MonoBehaviour {
         }
     }
     public float calcTempChange(float currentTemp, float heatTransfer) {
-        return calcTempChange(0, currentTemp, heatTransfer);
+        return calcTempChange(currentTemp, 0, heatTransfer);
     }
     /// <summary>
     /// Moves the temperature toward napszak.temp by deltaTime per step, scaled by heatTransfer/60.
@@ -894,7 +894,7 @@ public class mainscript : MonoBehaviour {
     /// anything at or below 0.001 gives the -60 dB floor, which avoids Log(0).
     /// </summary>
     public static float SetVolume(float v) {
-        return Mathf.Log(Mathf.Clamp(v, 0.001f, 1f)) * 20;
+        return Mathf.Log10(Mathf.Clamp(v, 0.001f, 1f)) * 20;
     }
     public void Died() {
         sleeping = false;
@@ -1240,10 +1240,10 @@ public class mainscript : MonoBehaviour {
             }
             // Master volume fades from the setting to silence over the same 14 s as the death
             // effect. The -60 dB floor still applies.
-            Mixer.SetFloat("MasterVolume", Mathf.Log(Mathf.Clamp(Mathf.Lerp(Settings.FSound, 0f, t), 0.001f, 1f)) * 20);
+            Mixer.SetFloat("MasterVolume", Mathf.Log10(Mathf.Clamp(Mathf.Lerp(Settings.FSound, 0f, t), 0.001f, 1f)) * 20);
         } else {
             if (crsrLocked) {
-                Mixer.SetFloat("MasterVolume", Mathf.Log(Mathf.Clamp(Settings.FSound, 0.001f, 1f)) * 20);
+                Mixer.SetFloat("MasterVolume", Mathf.Log10(Mathf.Clamp(Settings.FSound, 0.001f, 1f)) * 20);
                 if (!Settings.BDisableAutoSave && !player.Bsitting && player.lastGrounded && player.pickedUp == null && !Input.GetButton("Pickup") && player.vterror < 1) {
                     // Autosave needs the player to have met all the conditions above continuously
                     // for canAutosaveTime; any frame that breaks them resets the timer at 1164.
@@ -1272,7 +1272,7 @@ public class mainscript : MonoBehaviour {
                 }
             } else {
                 menu.GAutoSaving.SetActive(false);
-                Mixer.SetFloat("MasterVolume", Mathf.Log(0.001f) * 20);
+                Mixer.SetFloat("MasterVolume", Mathf.Log10(0.001f) * 20);
             }
             if (sleeping) {
                 if (Time.time >= sleepEndTime) {
@@ -2050,6 +2050,10 @@ public class mainscript : MonoBehaviour {
                         break;
                     }
                 }
+            }
+            // No loaded road, nowhere to spawn.
+            if (min == -1) {
+                return;
             }
             // The int Range excludes max, so choice is a loaded road. choice + 1 is used for the
             // facing at 1897, and any failure there is handled by the catch.

@@ -36,6 +36,9 @@ public class CarPartsTests : EngineTest
         Assert.Equal(9.98f, ct.coolant.F.C, 4);
         ct.condition.state = 0; ct.coolant.F.C = 2.5f; e.temp = 100; ct.Cool(0, e);
         Assert.Equal(good * 0.5f, 100 - e.temp, 4);
+        // the helper without speed: a hot part at rest cools toward the air
+        Assert.True(m.calcTempChange(100, 60) < 0);
+        Assert.Equal(m.calcTempChange(100, 0, 60), m.calcTempChange(100, 60));
     }
 
     static meterscript Meter(carscript c, out forgoszamlap odo, out ledkijelzoscript led)

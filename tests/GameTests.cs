@@ -57,6 +57,9 @@ public class GameTests : EngineTest
         // only the last roads of the list loaded: their run reaches the end of the list
         ng.roadDrawDist = 0;
         Until(() => ng.roads.All(r => r.g == null));
+        // no road loaded: F11 has nowhere to spawn
+        Run("key F11");
+        Assert.Empty(Engine.Exceptions);
         foreach (newGenScript.road r in ng.roads.Skip(ng.roads.Count - 3)) r.g = new GameObject("Road") { transform = { position = ng.transform.TransformPoint(r.ct.pos) } };
         // the road pieces hold a roadscript too: the AI car is the one that saves itself
         Func<roadscript> AI = () => UnityEngine.Object.FindObjectsOfType<roadscript>().FirstOrDefault(r => r.GetComponent<tosaveitemscript>() != null);

@@ -89,12 +89,22 @@ public class SettingsTests : EngineTest
         settingsscript s = Object.FindObjectOfType<settingsscript>();
         Assert.False(s.STerrainSize.interactable);
         s.SDrawDistance.value = 1000f;
+        s.SSound.value = 0.5f;
         Program.Command("click TAutoShift");
         Program.Command("click Back");
         Assert.Equal(1000f, mainscript.M.Settings.FDrawDistance);
         Assert.Equal(2000f, mainscript.M.nG.roadDrawDist);
         Assert.Same(mainscript.M.carHelpAutoShift, mainscript.M.selectedCarHelp);
         Assert.True(mainscript.M.menu.Menu.activeSelf);
+        // the sound setting reaches the mixer in decibels: paused at the -60 dB floor, half volume -6 dB
+        float db;
+        Program.Command("frames 1");
+        mainscript.M.Mixer.GetFloat("MasterVolume", out db);
+        Assert.Equal(-60f, db, 2);
+        Program.Command("click Continue");
+        Program.Command("frames 1");
+        mainscript.M.Mixer.GetFloat("MasterVolume", out db);
+        Assert.Equal(-6.02f, db, 2);
         Assert.Empty(Engine.Exceptions);
     }
 }
