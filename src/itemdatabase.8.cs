@@ -143,7 +143,7 @@ public partial class itemdatabase : MonoBehaviour
                             go.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.AddComponent<water>();
                             // Sets the layer of the prefab, so every tile spawned from it
                             // afterwards uses that layer.
-                            go.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.layer = 8612;
+                            go.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.layer = 1;
                             go.SetActive(true);
                         }
                     }
@@ -203,7 +203,7 @@ public partial class itemdatabase : MonoBehaviour
                             go.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<BoxCollider>().center = new Vector3(0f, -50000f, 0f);
                             go.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.transform.localScale = new Vector3(go.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.transform.localScale.x, 0.001f, go.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.transform.localScale.z);
                             go.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.AddComponent<water>();
-                            go.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.layer = -1;
+                            go.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.layer = 1;
                             go.SetActive(true);
                         }
                     }

@@ -248,6 +248,28 @@ public class ContentTests : EngineTest
     }
 
     [Fact]
+    public void DownloadTestsPutTheTerrainOnTheTropicalMapsLayer()
+    {
+        var m = Game();
+        mainmenuscript.tropical = false;
+        UnityWebRequest.WebRoot = WebRoot;
+        var regi = TropicalScene(m);
+        var d = Catalogue();
+        SampleSceneTests.Logged(() => Start(d));
+        try
+        {
+            foreach (string routine in new[] { "downTest2", "downTest3" })
+            {
+                regi.TerrainPrefab.layer = 0;
+                d.StartCoroutine((System.Collections.IEnumerator)typeof(itemdatabase).GetMethod(routine, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(d, null));
+                Engine.Frame();
+                Assert.Equal(1, regi.TerrainPrefab.layer);
+            }
+        }
+        finally { regi.TH1?.Abort(); }
+    }
+
+    [Fact]
     public void TropicalMapOfflineKeepsTheSnowyMap()
     {
         var m = Game();
