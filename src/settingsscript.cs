@@ -1678,7 +1678,7 @@ public partial class settingsscript:MonoBehaviour
 		// Setting isOn can fire the toggle's own callback, which writes S and calls
 		// OnChangedAnything again.
 		TRealTime.isOn = TReflection.isOn ? S.BRealTime : false;
-		THighRate.isOn = TReflection.isOn ? S.BHighRate : false;
+		THighRate.isOn = TReflection.isOn && TRealTime.isOn ? S.BHighRate : false;
 		TDof.isOn = TPostProcessing.isOn ? S.BDof : false;
 		TAutoShift.isOn = TAutoClutch.isOn ? S.BAutoShift : false;
 	}
