@@ -177,38 +177,34 @@ public class ContentTests : EngineTest
         var regi = TropicalScene(m);
         var d = Catalogue();
         string log = SampleSceneTests.Logged(() => { Start(d); Engine.Frames(60); });
-        try
-        {
-            Assert.Same(d, itemdatabase.d);
-            Assert.Equal(137, d.items.Length);
-            Assert.NotNull(d.categories[44]);
-            Assert.Equal("Tesla Cybertruck", d.items[127].name);
-            Transform truck = d.items[127].transform.Find("cybertruck");
-            Assert.Equal(4, truck.GetComponent<MeshFilter>().mesh.vertices.Length); // Data/Managed/tesla.obj
-            Assert.Equal("Bass Guitar", d.items[130].name);
-            Assert.Equal("Lawn Mower", d.items[131].name);
-            Assert.Equal("GAZ 24 Volga", d.items[132].name);
-            Assert.Equal("Ikarus 280 Bus", d.items[133].name);
-            Assert.False(d.transform.GetChild(0).gameObject.activeSelf);
-            // the tropical map: the downloaded sand texture on the flattened, watery terrain
-            var terrain = regi.TerrainPrefab;
-            Assert.Equal(1, terrain.GetComponent<MeshRenderer>().material.mainTexture.width);
-            Assert.Equal(new Vector2(250, 250), terrain.GetComponent<MeshRenderer>().material.mainTextureScale);
-            Assert.True(terrain.GetComponent<BoxCollider>().isTrigger);
-            Assert.Equal(new Vector3(100, 0.001f, 100), terrain.transform.localScale);
-            Assert.NotNull(terrain.GetComponent<water>());
-            Assert.True(regi.gameObject.activeSelf);
-            Assert.NotEmpty(regi.Terrains);
-            Assert.False(m.Settings.BSnow || m.SettingObj.S.BSnow || m.SettingObj.TSnow.isOn);
-            Assert.False(m.nG.spawnAbles[0].prefab.activeSelf);
-            Assert.Equal(Color.green, m.nG.spawnAbles[1].prefab.GetComponentInChildren<MeshRenderer>(true).sharedMaterial.color);
-            Assert.Equal(new Color(0.46f, 0.35f, 0.275f), m.nG.spawnAbles[2].prefab.GetComponent<randomRock>().materials[0].color);
-            Assert.Equal(Color.white, m.nG.spawnAbles[2].prefab.GetComponent<randomRock>().materials[1].color);
-            Assert.Equal(new Color(1.5f, 1f, 0.5f), m.nG.terrainMaterial.color);
-            // a second later the Volga is spawned by the house and registered for saving
-            Assert.Single(saveloadmanagerscript.S.save.items);
-        }
-        finally { regi.TH1?.Abort(); }
+        Assert.Same(d, itemdatabase.d);
+        Assert.Equal(137, d.items.Length);
+        Assert.NotNull(d.categories[44]);
+        Assert.Equal("Tesla Cybertruck", d.items[127].name);
+        Transform truck = d.items[127].transform.Find("cybertruck");
+        Assert.Equal(4, truck.GetComponent<MeshFilter>().mesh.vertices.Length); // Data/Managed/tesla.obj
+        Assert.Equal("Bass Guitar", d.items[130].name);
+        Assert.Equal("Lawn Mower", d.items[131].name);
+        Assert.Equal("GAZ 24 Volga", d.items[132].name);
+        Assert.Equal("Ikarus 280 Bus", d.items[133].name);
+        Assert.False(d.transform.GetChild(0).gameObject.activeSelf);
+        // the tropical map: the downloaded sand texture on the flattened, watery terrain
+        var terrain = regi.TerrainPrefab;
+        Assert.Equal(1, terrain.GetComponent<MeshRenderer>().material.mainTexture.width);
+        Assert.Equal(new Vector2(250, 250), terrain.GetComponent<MeshRenderer>().material.mainTextureScale);
+        Assert.True(terrain.GetComponent<BoxCollider>().isTrigger);
+        Assert.Equal(new Vector3(100, 0.001f, 100), terrain.transform.localScale);
+        Assert.NotNull(terrain.GetComponent<water>());
+        Assert.True(regi.gameObject.activeSelf);
+        Assert.NotEmpty(regi.Terrains);
+        Assert.False(m.Settings.BSnow || m.SettingObj.S.BSnow || m.SettingObj.TSnow.isOn);
+        Assert.False(m.nG.spawnAbles[0].prefab.activeSelf);
+        Assert.Equal(Color.green, m.nG.spawnAbles[1].prefab.GetComponentInChildren<MeshRenderer>(true).sharedMaterial.color);
+        Assert.Equal(new Color(0.46f, 0.35f, 0.275f), m.nG.spawnAbles[2].prefab.GetComponent<randomRock>().materials[0].color);
+        Assert.Equal(Color.white, m.nG.spawnAbles[2].prefab.GetComponent<randomRock>().materials[1].color);
+        Assert.Equal(new Color(1.5f, 1f, 0.5f), m.nG.terrainMaterial.color);
+        // a second later the Volga is spawned by the house and registered for saving
+        Assert.Single(saveloadmanagerscript.S.save.items);
     }
 
     [Fact]
@@ -238,13 +234,9 @@ public class ContentTests : EngineTest
         regi.TerrainPrefab.transform.localScale = new Vector3(100, 2, 300);
         var d = Catalogue();
         SampleSceneTests.Logged(() => Start(d));
-        try
-        {
-            d.StartCoroutine((System.Collections.IEnumerator)typeof(itemdatabase).GetMethod("LoadTerrainTextureAlphaBlended", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(d, null));
-            Engine.Frame();
-            Assert.Equal(new Vector3(100, 0.001f, 300), regi.TerrainPrefab.transform.localScale);
-        }
-        finally { regi.TH1?.Abort(); }
+        d.StartCoroutine((System.Collections.IEnumerator)typeof(itemdatabase).GetMethod("LoadTerrainTextureAlphaBlended", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(d, null));
+        Engine.Frame();
+        Assert.Equal(new Vector3(100, 0.001f, 300), regi.TerrainPrefab.transform.localScale);
     }
 
     [Fact]
@@ -256,17 +248,13 @@ public class ContentTests : EngineTest
         var regi = TropicalScene(m);
         var d = Catalogue();
         SampleSceneTests.Logged(() => Start(d));
-        try
+        foreach (string routine in new[] { "downTest2", "downTest3" })
         {
-            foreach (string routine in new[] { "downTest2", "downTest3" })
-            {
-                regi.TerrainPrefab.layer = 0;
-                d.StartCoroutine((System.Collections.IEnumerator)typeof(itemdatabase).GetMethod(routine, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(d, null));
-                Engine.Frame();
-                Assert.Equal(1, regi.TerrainPrefab.layer);
-            }
+            regi.TerrainPrefab.layer = 0;
+            d.StartCoroutine((System.Collections.IEnumerator)typeof(itemdatabase).GetMethod(routine, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(d, null));
+            Engine.Frame();
+            Assert.Equal(1, regi.TerrainPrefab.layer);
         }
-        finally { regi.TH1?.Abort(); }
     }
 
     [Fact]

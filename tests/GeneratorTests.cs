@@ -9,14 +9,6 @@ using Object = UnityEngine.Object;
 /// <summary>Job 17: the older world generators, each from its own Start/Update around the player.</summary>
 public class GeneratorTests : EngineTest
 {
-    readonly List<Func<Thread>> threads = new List<Func<Thread>>();
-
-    public override void Dispose()
-    {
-        foreach (var t in threads) t()?.Abort();
-        base.Dispose();
-    }
-
     /// <summary>A road piece prefab: 10 long, its end marker turned by yaw, one helper point midway.</summary>
     static GameObject Road(string name, float yaw, float climb = 0, float len = 10)
     {
@@ -75,7 +67,6 @@ public class GeneratorTests : EngineTest
         var hole = new GameObject("hole", typeof(MeshRenderer), typeof(MeshFilter)).AddComponent<digholescript>();
         hole.GetComponent<MeshFilter>().mesh = new Mesh { vertices = new[] { new Vector3(-2, -1, 2), new Vector3(2, -1, 2), new Vector3(-2, -1, -2), new Vector3(2, -1, -2) } };
         go.SetActive(true);
-        threads.Add(() => tm.mapCucc); threads.Add(() => tm.mapCucc2);
         Run(3000, () => tm.terrains.Count >= 4 && tm.spawnedStuff.Count > 0);
         Assert.Contains(tm, m.terrainGenerators);
         Assert.Equal(29, tm.roads.Count); // up to twice the draw grid ahead, 10 a frame
@@ -161,7 +152,6 @@ public class GeneratorTests : EngineTest
         spawn.SpawnableObjects.Add(new stuffSpawnOnTerrain.newSpawnable { prefab = new GameObject("bush").AsPrefab(), chance = 1 });
         gen.spawnScript = spawn;
         go.SetActive(true);
-        threads.Add(() => gen.TH2); threads.Add(() => gen.TH3); threads.Add(() => spawn.th);
         Run(3000, () => gen.Terrains.Count == 4 && gen.Terrains.All(t => t.childCount == 25));
         Assert.Equal(4, gen.Terrains.Count);
         Assert.Equal(25, gen.Terrains[0].GetComponent<MeshFilter>().mesh.vertices.Length);
@@ -188,7 +178,6 @@ public class GeneratorTests : EngineTest
         far.T = new Transform[9]; far.mf = new MeshFilter[9];
         for (int i = 0; i < 9; i++) { far.mf[i] = new GameObject("far" + i, typeof(MeshFilter)).GetComponent<MeshFilter>(); far.T[i] = far.mf[i].transform; }
         far.upd();
-        threads.Add(() => FarWorker(far));
         SpinWait.SpinUntil(() => far.szam >= 3, 10000); // the worker builds tile 2
         gen.playerPos = new Vector3(500, 0, 0);
         far.upd();

@@ -566,7 +566,7 @@ public class WorldTests : EngineTest
         sp.items[0].fr1 = 3; sp.items[0].fr2 = 4;
         for (int i = 0; i < 200; i++) sp.Spawn();
         ammoscript[] boxes = Object.FindObjectsOfType<ammoscript>();
-        Assert.InRange(boxes.Length, 25, 75);
+        Assert.InRange(boxes.Length, 10, 50); // one share of seven
         Assert.All(boxes, a => Assert.Equal(3, a.ammo));
         Assert.Contains(boxes, a => a.transform.position.x == 1);
         Assert.Contains(boxes, a => a.transform.position.x == 2);
