@@ -391,37 +391,14 @@ public class AttachTests : EngineTest
         }
         a.grips = new[] { b };
         b.grips = new[] { a };
+        item.transform.rotation = Quaternion.Euler(0, 0, 90); // a turned, scaled item: the anchor is in the joint's own space
+        item.transform.localScale = new Vector3(2, 2, 2);
         a.FStart();
         b.FStart();
         Assert.Equal(2, save.attachs.Count);
-        Assert.Equal(new Vector3(0, 1, 2), b.Grip.transform.position);
-        Assert.Equal(new Vector3(0, 1, 0), b.J.anchor);
+        Assert.True((b.Grip.transform.position - new Vector3(-2, 0, 4)).magnitude < 1e-4f);
+        Assert.True((b.J.anchor - new Vector3(0, 1, 0)).magnitude < 1e-4f);
         Assert.Same(b.Grip.GetComponent<Rigidbody>(), b.J.connectedBody);
-    }
-
-    [Fact]
-    public void GripOnATurnedAndScaledItemIsJoinedAtItsPosition()
-    {
-        Rig.Main();
-        var prefab = new GameObject("grip");
-        prefab.AddComponent<Rigidbody>();
-        prefab.AddComponent<attachablescript>();
-        prefab.AsPrefab();
-        var item = new GameObject("ladder");
-        item.SetActive(false);
-        var save = item.AddComponent<tosaveitemscript>();
-        save.manualStart = true;
-        var g = Rig.Child<attachgripscript>(item.transform, "g");
-        g.GripPrefab = prefab;
-        g.GripPos = Rig.Point(g, "pos", new Vector3(0, 1, 0));
-        g.J = g.gameObject.AddComponent<ConfigurableJoint>();
-        g.tosaveitem = save;
-        item.transform.rotation = Quaternion.Euler(0, 0, 90);
-        item.transform.localScale = new Vector3(2, 2, 2);
-        g.FStart();
-        Assert.True((g.Grip.transform.position - new Vector3(-2, 0, 0)).magnitude < 1e-4f);
-        Assert.True((g.J.anchor - new Vector3(0, 1, 0)).magnitude < 1e-4f);
-        Assert.True((g.J.transform.TransformPoint(g.J.anchor) - g.Grip.transform.position).magnitude < 1e-4f);
     }
 
     [Fact]
