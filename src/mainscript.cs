@@ -1240,10 +1240,10 @@ public class mainscript : MonoBehaviour {
             }
             // Master volume fades from the setting to silence over the same 14 s as the death
             // effect. The -60 dB floor still applies.
-            Mixer.SetFloat("MasterVolume", Mathf.Log10(Mathf.Clamp(Mathf.Lerp(Settings.FSound, 0f, t), 0.001f, 1f)) * 20);
+            Mixer.SetFloat("MasterVolume", SetVolume(Mathf.Lerp(Settings.FSound, 0f, t)));
         } else {
             if (crsrLocked) {
-                Mixer.SetFloat("MasterVolume", Mathf.Log10(Mathf.Clamp(Settings.FSound, 0.001f, 1f)) * 20);
+                Mixer.SetFloat("MasterVolume", SetVolume(Settings.FSound));
                 if (!Settings.BDisableAutoSave && !player.Bsitting && player.lastGrounded && player.pickedUp == null && !Input.GetButton("Pickup") && player.vterror < 1) {
                     // Autosave needs the player to have met all the conditions above continuously
                     // for canAutosaveTime; any frame that breaks them resets the timer at 1164.
@@ -1272,7 +1272,7 @@ public class mainscript : MonoBehaviour {
                 }
             } else {
                 menu.GAutoSaving.SetActive(false);
-                Mixer.SetFloat("MasterVolume", Mathf.Log10(0.001f) * 20);
+                Mixer.SetFloat("MasterVolume", SetVolume(0f));
             }
             if (sleeping) {
                 if (Time.time >= sleepEndTime) {
