@@ -225,7 +225,7 @@ public class ContentTests : EngineTest
     }
 
     [Fact]
-    public void AlphaBlendedTropicalTerrainKeepsItsFootprint()
+    public void TropicalMapRoutinesKeepTheFootprintAndUseTheMapsLayer()
     {
         var m = Game();
         mainmenuscript.tropical = false;
@@ -234,26 +234,13 @@ public class ContentTests : EngineTest
         regi.TerrainPrefab.transform.localScale = new Vector3(100, 2, 300);
         var d = Catalogue();
         SampleSceneTests.Logged(() => Start(d));
-        d.StartCoroutine((System.Collections.IEnumerator)typeof(itemdatabase).GetMethod("LoadTerrainTextureAlphaBlended", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(d, null));
-        Engine.Frame();
-        Assert.Equal(new Vector3(100, 0.001f, 300), regi.TerrainPrefab.transform.localScale);
-    }
-
-    [Fact]
-    public void DownloadTestsPutTheTerrainOnTheTropicalMapsLayer()
-    {
-        var m = Game();
-        mainmenuscript.tropical = false;
-        UnityWebRequest.WebRoot = WebRoot;
-        var regi = TropicalScene(m);
-        var d = Catalogue();
-        SampleSceneTests.Logged(() => Start(d));
-        foreach (string routine in new[] { "downTest2", "downTest3" })
+        foreach (string routine in new[] { "LoadTerrainTextureAlphaBlended", "downTest2", "downTest3" })
         {
             regi.TerrainPrefab.layer = 0;
             d.StartCoroutine((System.Collections.IEnumerator)typeof(itemdatabase).GetMethod(routine, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(d, null));
             Engine.Frame();
-            Assert.Equal(1, regi.TerrainPrefab.layer);
+            Assert.Equal(new Vector3(100, 0.001f, 300), regi.TerrainPrefab.transform.localScale);
+            if (routine != "LoadTerrainTextureAlphaBlended") Assert.Equal(1, regi.TerrainPrefab.layer);
         }
     }
 
