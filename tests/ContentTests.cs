@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>Job 15: the item catalogue, the mod's content, the tropical map, water, setURLtexture.</summary>
+/// <summary>The item catalogue, the mod's content, the tropical map, water, setURLtexture.</summary>
 public class ContentTests : EngineTest
 {
     static string WebRoot { get { return Path.Combine(Application.dataPath, "web"); } }

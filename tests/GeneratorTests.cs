@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>Job 17: the older world generators, each from its own Start/Update around the player.</summary>
+/// <summary>The older world generators, each from its own Start/Update around the player.</summary>
 public class GeneratorTests : EngineTest
 {
     /// <summary>A road piece prefab: 10 long, its end marker turned by yaw, one helper point midway.</summary>

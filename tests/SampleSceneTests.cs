@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>Jobs 16 (screenshot) and 18 (sample-scene helpers).</summary>
+/// <summary>The screenshot and the sample-scene helpers.</summary>
 public class SampleSceneTests : EngineTest
 {
     internal static mainscript Main(Vector3 playerPos = default(Vector3))

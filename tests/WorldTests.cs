@@ -4,10 +4,10 @@ using UnityEngine;
 using UnityEngine.Rendering.PostProcessing;
 using Xunit;
 
-/// <summary>Jobs 12-14: day and night with its lights and effects, creatures, buildings and loot.</summary>
+/// <summary>Day and night with its lights and effects, creatures, buildings and loot.</summary>
 public class WorldTests : EngineTest
 {
-    // The few parts of the game's main object that these jobs read; its own Update stays off.
+    // The few parts of the game's main object that these tests read; its own Update stays off.
     static mainscript Main()
     {
         mainscript m = Make<mainscript>("Main");
