@@ -5,7 +5,7 @@ using static PlayerKit;
 
 public class CarPartsTests : EngineTest
 {
-    static Material On = new Material((Shader)null), Off2 = new Material((Shader)null);
+    static Material On = new Material((Shader)null), Off = new Material((Shader)null);
 
     static Renderer R(string n, Transform p = null) { return T(n, p).gameObject.AddComponent<MeshRenderer>(); }
 
@@ -60,7 +60,7 @@ public class CarPartsTests : EngineTest
         for (int i = 0; i < 3; i++) odo.szamok.Add(new forgoszamlap.C { T = T("d" + i, odo.transform), r = R("r", odo.transform) });
         mt.szamlapok = new List<meterscript.szamlap> { new meterscript.szamlap { name = "kilometerszamlalo", forgo = odo } };
         led = T("led", g.transform).gameObject.AddComponent<ledkijelzoscript>();
-        led.vname = "fuel"; led.leds = new List<ledkijelzoscript.led> { new ledkijelzoscript.led { r = R("l"), on = On, off = Off2, minValue = 0.5f, maxValue = 1.5f } };
+        led.vname = "fuel"; led.leds = new List<ledkijelzoscript.led> { new ledkijelzoscript.led { r = R("l"), on = On, off = Off, minValue = 0.5f, maxValue = 1.5f } };
         mt.leds = new[] { led };
         c.kmhmeter = slot;
         return mt;
@@ -81,7 +81,7 @@ public class CarPartsTests : EngineTest
         Assert.Equal(-88.2f, Mathf.DeltaAngle(0, mt.mutatok[1].mutato.mutato.localEulerAngles.z), 0);
         Assert.Same(On, led.leds[0].r.material);
         c.ignition = false; Engine.Frame();
-        Assert.Same(Off2, led.leds[0].r.material);
+        Assert.Same(Off, led.leds[0].r.material);
         c.RB.velocity = new Vector3(0, 0, 10); Engine.Frame(); c.transform.position += new Vector3(0, 0, 1240);
         Engine.Frames(300);
         Assert.Empty(Engine.Exceptions);
@@ -141,7 +141,7 @@ public class CarPartsTests : EngineTest
         var m = Main(); Engine.Frame();
         var g = new GameObject("hl"); g.SetActive(false);
         var h = g.AddComponent<headlightscript>();
-        h.MOFF = Off2; h.energyMove = 10; h.energy = 1;
+        h.MOFF = Off; h.energyMove = 10; h.energy = 1;
         h.states = new List<headlightscript.lightState> { new headlightscript.lightState() };
         for (int i = 1; i < 3; i++) h.states.Add(new headlightscript.lightState { intensity = i, L = T("l" + i, g.transform).gameObject.AddComponent<Light>(), R = R("r" + i, g.transform), M = On });
         g.SetActive(true);
@@ -156,7 +156,7 @@ public class CarPartsTests : EngineTest
         h.SwitchState(); h.SwitchState(); Engine.Frames(20);
         Assert.Equal(0, h.currentState);
         Assert.False(h.states[1].L.enabled);
-        Assert.Same(Off2, h.states[1].R.material);
+        Assert.Same(Off, h.states[1].R.material);
         Assert.Empty(Engine.Exceptions);
     }
 }

@@ -5,8 +5,6 @@ using UnityEngine.Rendering.PostProcessing;
 /// <summary>Small builders for the player, item and car tests: only what those paths read.</summary>
 static class PlayerKit
 {
-    public static GameObject Off = null;
-
     /// <summary>A component on an inactive holder: its own Awake/Update never run.</summary>
     public static T Idle<T>() where T : Component
     {
