@@ -112,7 +112,7 @@ public class CarPartsTests : EngineTest
     [Fact]
     public void BusDoorSignLightsGreen_OpenSwitchTogglesDoorsRedAndClearsSign()
     {
-        var m = Main(); Engine.Frame();
+        Main(); Engine.Frame();
         var bd = Idle<busdoorscripts>();
         bd.greenON = new Material((Shader)null); bd.greenOFF = new Material((Shader)null); bd.redON = new Material((Shader)null); bd.redOFF = new Material((Shader)null);
         var door = T("door", null).gameObject.AddComponent<busdooropenscript>();
@@ -138,7 +138,7 @@ public class CarPartsTests : EngineTest
     [Fact]
     public void HeadlightFadesOutBeforeSwitchingState_ThenFadesIn()
     {
-        var m = Main(); Engine.Frame();
+        Main(); Engine.Frame();
         var g = new GameObject("hl"); g.SetActive(false);
         var h = g.AddComponent<headlightscript>();
         h.MOFF = Off; h.energyMove = 10; h.energy = 1;

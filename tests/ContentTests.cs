@@ -59,8 +59,7 @@ public class ContentTests : EngineTest
 
     internal static GameObject Item(string name, params Type[] comps)
     {
-        var go = new GameObject(name, comps.Concat(new[] { typeof(tosaveitemscript) }).ToArray());
-        return go;
+        return new GameObject(name, comps.Concat(new[] { typeof(tosaveitemscript) }).ToArray());
     }
 
     internal static mainscript Game()
@@ -176,7 +175,7 @@ public class ContentTests : EngineTest
         UnityWebRequest.WebRoot = WebRoot;
         var regi = TropicalScene(m);
         var d = Catalogue();
-        string log = SampleSceneTests.Logged(() => { Start(d); Engine.Frames(60); });
+        SampleSceneTests.Logged(() => { Start(d); Engine.Frames(60); });
         Assert.Same(d, itemdatabase.d);
         Assert.Equal(137, d.items.Length);
         Assert.NotNull(d.categories[44]);

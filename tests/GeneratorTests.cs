@@ -210,7 +210,7 @@ public class GeneratorTests : EngineTest
 
     static List<string> NewMap(float seed)
     {
-        var m = SampleSceneTests.Main();
+        SampleSceneTests.Main();
         var go = new GameObject("NewMapGenerator");
         go.SetActive(false);
         var nm = go.AddComponent<newMapRandomGenerator>();

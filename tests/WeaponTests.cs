@@ -175,7 +175,7 @@ public class WeaponTests : EngineTest
     [Fact]
     public void HitsPunctureTyresNearTheHitAndBreakGlass()
     {
-        var m = Rig.Main();
+        Rig.Main();
         var db = new GameObject("db");
         db.SetActive(false);
         itemdatabase.d = db.AddComponent<itemdatabase>();
@@ -293,7 +293,7 @@ public class WeaponTests : EngineTest
     [Fact]
     public void BreakablesBreakOnEnoughSpeedOrMassAndLeaveGibs()
     {
-        var m = Rig.Main();
+        Rig.Main();
         var gib = Prefab("gib");
         var b = Make<breakablescript>("bottle");
         b.health = 20;

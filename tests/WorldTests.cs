@@ -499,7 +499,7 @@ public class WorldTests : EngineTest
     [Fact]
     public void BuildingRollsLootAndLightsOnFirstVisitAndComesBackFromMemory()
     {
-        mainscript m = Main();
+        Main();
         Save();
         GameObject[] db = Catalogue();
         GameObject house = new GameObject("House");
@@ -622,9 +622,8 @@ public class WorldTests : EngineTest
     [Fact]
     public void OldSpawnerPicksByWeightAtWeightedPlaces()
     {
-        mainscript m = Main();
+        Main();
         GameObject[] db = Catalogue();
-        List<GameObject> made = new List<GameObject>();
         Transform p1 = new GameObject("p1").transform, p2 = new GameObject("p2").transform;
         p2.position = new Vector3(0, 0, 5);
         for (int i = 0; i < 200; i++)
