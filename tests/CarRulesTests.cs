@@ -20,13 +20,13 @@ public class CarRulesTests : EngineTest
     public void ImpactPicksClipTierBySpeed_HardStopBloodiesAndHonks()
     {
         var m = Main();
-        var k = new[] { new AudioClip(), new AudioClip(), new AudioClip(), new AudioClip() };
-        m.collide0 = new[] { k[0] }; m.collide1 = new[] { k[1] }; m.collide2 = new[] { k[2] }; m.collide3 = new[] { k[3] };
+        var clips = new[] { new AudioClip(), new AudioClip(), new AudioClip(), new AudioClip() };
+        m.collide0 = new[] { clips[0] }; m.collide1 = new[] { clips[1] }; m.collide2 = new[] { clips[2] }; m.collide3 = new[] { clips[3] };
         var c = Ready(m, out var p);
         c.collisionSoundM = 0.1f;
         var wall = T("wall", null).gameObject.AddComponent<BoxCollider>();
         var at = new ContactPoint(new Vector3(1, 2, 3), Vector3.up, wall, wall, 0);
-        foreach (var (v, clip, vol) in new[] { (1f, k[0], 1f), (3f, k[1], 0.3f), (6f, k[2], 0.6f), (8f, k[3], 0.8f) }) {
+        foreach (var (v, clip, vol) in new[] { (1f, clips[0], 1f), (3f, clips[1], 0.3f), (6f, clips[2], 0.6f), (8f, clips[3], 0.8f) }) {
             Engine.Send(c, "OnCollisionEnter", new Collision(wall, new Vector3(0, 0, v), at));
             var s = Shots()[Shots().Count - 1];
             Assert.Same(clip, s.clip);
@@ -37,7 +37,7 @@ public class CarRulesTests : EngineTest
         Engine.Send(c, "OnCollisionEnter", new Collision(wall, new Vector3(0, 0, 0.4f), at));
         Assert.Equal(n, Shots().Count);
 
-        Parts(c, "blood1", "blood2"); c.SBlood01 = k[0]; c.EngineSlot.cantUnCraft = true; c.interiorLightswitch.SSource = c.interiorLightswitch.gameObject.AddComponent<AudioSource>(); c.blood1.SetActive(false); c.blood2.SetActive(false);
+        Parts(c, "blood1", "blood2"); c.SBlood01 = clips[0]; c.EngineSlot.cantUnCraft = true; c.interiorLightswitch.SSource = c.interiorLightswitch.gameObject.AddComponent<AudioSource>(); c.blood1.SetActive(false); c.blood2.SetActive(false);
         c.driving = true;
         c.RB.velocity = new Vector3(0, 0, 10); Engine.Frame();
         c.RB.velocity = Vector3.zero; Engine.Frame();
@@ -126,7 +126,7 @@ public class CarRulesTests : EngineTest
 
         c.lampOn = new Material((Shader)null) { name = "on" }; c.lampOff = new Material((Shader)null) { name = "off" };
         var ind = T("Index L", c.transform).gameObject.AddComponent<MeshRenderer>(); ind.material = new Material((Shader)null);
-        var f = typeof(carscript).GetField("indicator", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        var indicator = typeof(carscript).GetField("indicator", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
         Input.Press("Period"); Engine.Frame();
         Assert.Equal("on", ind.material.name);
         var lit = ind.material; Engine.Frame();
@@ -134,15 +134,15 @@ public class CarRulesTests : EngineTest
         Engine.Frames(40);
         Assert.Equal("off", ind.material.name);
         Input.Press("Comma"); Engine.Frame();
-        Assert.True((float)f.GetValue(c) < 0);
+        Assert.True((float)indicator.GetValue(c) < 0);
         Assert.Same(lit, ind.material);
         Engine.Frames(40);
         Assert.Equal("off", ind.material.name);
         Engine.Frames(30);
         Assert.Same(lit, ind.material);
-        Assert.InRange((float)f.GetValue(c), -2f, -1f);
+        Assert.InRange((float)indicator.GetValue(c), -2f, -1f);
         Input.Press("Comma"); Engine.Frame();
-        Assert.Equal(0f, f.GetValue(c));
+        Assert.Equal(0f, indicator.GetValue(c));
         c.SHornSound.clip = new AudioClip(); m.ihorn = 1; Engine.Frame();
         Assert.True(c.SHornSound.isPlaying);
 
