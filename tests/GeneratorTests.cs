@@ -9,7 +9,7 @@ using Object = UnityEngine.Object;
 /// <summary>The older world generators, each from its own Start/Update around the player.</summary>
 public class GeneratorTests : EngineTest
 {
-    /// <summary>A road piece prefab: 10 long, its end marker turned by yaw, one helper point midway.</summary>
+    /// <summary>A road piece prefab: len long, its end marker raised by climb and turned by yaw, one helper point 5 along.</summary>
     static GameObject Road(string name, float yaw, float climb = 0, float len = 10)
     {
         var go = new GameObject(name);
