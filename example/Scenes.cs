@@ -21,8 +21,7 @@ public static partial class Scenes
 
     public static GameObject Prefab(string name, params Type[] components)
     {
-        var g = new GameObject(name, components).AsPrefab();
-        return g;
+        return new GameObject(name, components).AsPrefab();
     }
 
     public static Text Label(string name, Transform parent, string text)
@@ -166,7 +165,6 @@ public static partial class Scenes
         mm.SeedObj.SetActive(false);
         mm.IFseed = mm.IF_Seed = Add<InputField>("SeedField", mm.SeedObj.transform);
         mm.IFseed.onEndEdit.AddListener(v => mm.chSeed());
-        mm.SeedObj.SetActive(false);
         foreach (string biome in new[] { "desert", "grass" })
             Btn(biome, mm.SeedObj.transform, () => mm.chBiome(biome));
         for (int car = 1; car <= 3; car++) { int c = car; Btn("Car " + c, mm.SeedObj.transform, () => mm.chCar(c)); }
