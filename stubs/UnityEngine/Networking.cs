@@ -14,7 +14,7 @@ namespace UnityEngine.Networking
     {
         public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
 
-        /// <summary>Host-side: the local folder standing in for the web servers (default: env WEB_ROOT, else none).</summary>
+        /// <summary>Host side: the local folder standing in for the web servers (default: env WEB_ROOT, else none).</summary>
         public static string WebRoot { get; set; } = Environment.GetEnvironmentVariable("WEB_ROOT");
 
         public string url { get; set; }

@@ -54,7 +54,7 @@ namespace UnityEngine.UI
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
 
-        /// <summary>Host-side: a user's click; runs onClick only when the button is interactable and active.</summary>
+        /// <summary>Host side: a user's click; runs onClick only when the button is interactable and active.</summary>
         public void Click() { if (IsInteractable()) onClick.Invoke(); }
     }
 
@@ -70,7 +70,7 @@ namespace UnityEngine.UI
             set { if (isOnValue == value) return; isOnValue = value; onValueChanged.Invoke(value); }
         }
 
-        /// <summary>Host-side: a user's click flips it when interactable and active.</summary>
+        /// <summary>Host side: a user's click flips it when interactable and active.</summary>
         public void Click() { if (IsInteractable()) isOn = !isOn; }
     }
 
@@ -117,7 +117,7 @@ namespace UnityEngine.UI
             set { value = value ?? ""; if (textValue == value) return; textValue = value; onValueChanged.Invoke(value); }
         }
 
-        /// <summary>Host-side: a user types this text (replacing the old) and ends the edit, when interactable and active.</summary>
+        /// <summary>Host side: a user types this text (replacing the old) and ends the edit, when interactable and active.</summary>
         public void Type(string t)
         {
             if (!IsInteractable()) return;
