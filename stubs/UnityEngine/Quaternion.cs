@@ -106,10 +106,10 @@ namespace UnityEngine
 
         public static Quaternion Euler(Vector3 euler) => Euler(euler.x, euler.y, euler.z);
 
-        /// <summary>Euler angles in degrees, each in 0..360, such that Euler(eulerAngles) gives this rotation.</summary>
+        /// <summary>The angles of eulerAngles in radians, each signed (-pi..pi) rather than made positive.</summary>
         [Obsolete("Use eulerAngles (degrees) instead.")]
-        /// <summary>The same angles in radians, each signed (-pi..pi) rather than made positive.</summary>
         public Vector3 ToEuler() { Vector3 e = eulerAngles; return new Vector3(Mathf.DeltaAngle(0, e.x), Mathf.DeltaAngle(0, e.y), Mathf.DeltaAngle(0, e.z)) * Mathf.Deg2Rad; }
+        /// <summary>Euler angles in degrees, each in 0..360, such that Euler(eulerAngles) gives this rotation.</summary>
         public Vector3 eulerAngles
         {
             get
@@ -223,8 +223,8 @@ namespace UnityEngine
             Vector3 a = fromDirection.normalized, b = toDirection.normalized;
             if (a.sqrMagnitude == 0f || b.sqrMagnitude == 0f) return identity;
             float d = Vector3.Dot(a, b);
-            if (d >= 1f - 1e-6f) return identity;
-            if (d <= -1f + 1e-6f)
+            if (d >= 1f - kEpsilon) return identity;
+            if (d <= -1f + kEpsilon)
             {
                 Vector3 axis = Vector3.Cross(Vector3.right, a);
                 if (axis.sqrMagnitude < 1e-6f) axis = Vector3.Cross(Vector3.up, a);
