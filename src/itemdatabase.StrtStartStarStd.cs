@@ -7,7 +7,6 @@ using UnityEngine.UI;
 
 public partial class itemdatabase : MonoBehaviour
 {
-	// Token: 0x06000C96 RID: 3222 RVA: 0x00088330 File Offset: 0x00086530
 	private IEnumerator Strt()
 	{
 		// This flag decides the whole terrain treatment. The download only happens in tropical
@@ -122,7 +121,6 @@ public partial class itemdatabase : MonoBehaviour
 		yield break;
 	}
 
-	// Token: 0x06000C97 RID: 3223 RVA: 0x0008833C File Offset: 0x0008653C
 	private IEnumerator start()
 	{
 		if (mainmenuscript.tropical)
@@ -207,7 +205,6 @@ public partial class itemdatabase : MonoBehaviour
 		yield break;
 	}
 
-	// Token: 0x06000C98 RID: 3224 RVA: 0x00088370 File Offset: 0x00086570
 	private IEnumerator Star()
 	{
 		if (mainmenuscript.tropical)
@@ -272,7 +269,6 @@ public partial class itemdatabase : MonoBehaviour
 		yield break;
 	}
 
-	// Token: 0x06000C9B RID: 3227 RVA: 0x000883A4 File Offset: 0x000865A4
 	private IEnumerator Std()
 	{
 		if (mainmenuscript.tropical)
