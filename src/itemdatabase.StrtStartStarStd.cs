@@ -33,42 +33,42 @@ public partial class itemdatabase : MonoBehaviour
 					GameObject[] rootGameObjects = SceneManager.GetActiveScene().GetRootGameObjects();
 					for (int i = 0; i < rootGameObjects.Length; i++)
 					{
-						GameObject gameObject = rootGameObjects[i];
+						GameObject root = rootGameObjects[i];
 						// Name matching is case-insensitive, and the component check stops the
 						// chain below from dereferencing a missing map generator.
-						if (gameObject.gameObject.name.ToLower().Contains("newmap") && gameObject.gameObject.GetComponent<newNewRandomMapGenRegi>() != null)
+						if (root.name.ToLower().Contains("newmap") && root.GetComponent<newNewRandomMapGenRegi>() != null)
 						{
 							// The Multiply particle shader darkens whatever is underneath by the
 							// texture. Combined with the 0.25 alpha set below, this makes the
 							// terrain read as a tinted, see-through surface instead of solid
 							// ground.
-							gameObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material = new Material(Shader.Find("Mobile/Particles/Multiply"));
+							root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material = new Material(Shader.Find("Mobile/Particles/Multiply"));
 							// The texture must be read before the using block ends. Leaving the
 							// block disposes the request, and its downloaded data goes with it.
-							gameObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material.mainTexture = DownloadHandlerTexture.GetContent(unityWebRequest);
+							root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material.mainTexture = DownloadHandlerTexture.GetContent(unityWebRequest);
 							// The texture repeats 250 times along each axis, so one small image
 							// tiles across the whole terrain mesh.
-							gameObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material.mainTextureScale = new Vector2(250f, 250f);
-							gameObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material.color = new Color(1f, 1f, 1f, 0.25f);
+							root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material.mainTextureScale = new Vector2(250f, 250f);
+							root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material.color = new Color(1f, 1f, 1f, 0.25f);
 							// As a trigger the terrain no longer blocks anything, so vehicles sink
 							// into it the way they would into water.
-							gameObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<BoxCollider>().isTrigger = true;
+							root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<BoxCollider>().isTrigger = true;
 							// Together with the centre below, the box runs from local y 0 down to
 							// y -100000, so its top face stays at the surface. With the 0.001 Y
 							// scale applied next, that is about 100 units of depth, assuming no
 							// extra parent scaling.
-							gameObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<BoxCollider>().size = new Vector3(1f, 100000f, 1f);
+							root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<BoxCollider>().size = new Vector3(1f, 100000f, 1f);
 							// This is half of the 100000 height, which keeps the top of the box
 							// level with the surface.
-							gameObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<BoxCollider>().center = new Vector3(0f, -50000f, 0f);
+							root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<BoxCollider>().center = new Vector3(0f, -50000f, 0f);
 							// Only Y is flattened. X and Z are read back so the horizontal
 							// footprint of the map is unchanged.
-							gameObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.transform.localScale = new Vector3(gameObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.transform.localScale.x, 0.001f, gameObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.transform.localScale.z);
-							gameObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.AddComponent<water>();
+							root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.transform.localScale = new Vector3(root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.transform.localScale.x, 0.001f, root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.transform.localScale.z);
+							root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.AddComponent<water>();
 							// Layer 1 is Unity's built-in TransparentFX layer. It moves the plane
 							// out of whatever layer-based checks used the default layer.
-							gameObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.layer = 1;
-							gameObject.SetActive(true);
+							root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.layer = 1;
+							root.SetActive(true);
 						}
 					}
 				}
@@ -86,16 +86,16 @@ public partial class itemdatabase : MonoBehaviour
 		// This index must exist in the items array of the instance held in itemdatabase.d. A
 		// shorter array throws here and ends the coroutine before the texture step. The yaw is
 		// random within 0–360 degrees, and the position is fixed.
-		mainscript.M.PostSpawn(Instantiate<GameObject>(itemdatabase.d.items[132], new Vector3(55f, 5f, 50f), Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f)));
+		mainscript.M.PostSpawn(Instantiate(itemdatabase.d.items[132], new Vector3(55f, 5f, 50f), Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f)));
 		// This reads from this instance's items, unlike the spawn above. Index 127 must exist as
 		// well.
-		GameObject gameObject2 = this.items[127];
+		GameObject truck = items[127];
 		int j = 0;
-		while (j < gameObject2.transform.childCount)
+		while (j < truck.transform.childCount)
 		{
 			// Only children whose name contains this text get the texture. Other children are
 			// skipped, and a prefab with none of them does nothing.
-			if (gameObject2.transform.GetChild(j).name.ToLower().Contains("cybertruck"))
+			if (truck.transform.GetChild(j).name.ToLower().Contains("cybertruck"))
 			{
 				// The static texture is shared. It is requested only once and reused by every
 				// later call and every later matching child.
@@ -103,7 +103,7 @@ public partial class itemdatabase : MonoBehaviour
 				{
 					// The file is built from the data path with backslash separators. If
 					// getTexture never sets loadTexture, the loop below waits forever.
-					base.StartCoroutine(mainscript.getTexture("file:///" + Application.dataPath + "\\Managed\\tesla.png"));
+					StartCoroutine(mainscript.getTexture("file:///" + Application.dataPath + "\\Managed\\tesla.png"));
 				}
 				// This polls every 0.1 s until the texture arrives. It uses scaled time, so it
 				// stalls while Time.timeScale is 0.
@@ -113,12 +113,10 @@ public partial class itemdatabase : MonoBehaviour
 				}
 				// Reading .material gives this renderer its own material copy, so only this child
 				// is changed and the shared asset is not.
-				gameObject2.transform.GetChild(j).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
+				truck.transform.GetChild(j).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
 			}
-			int num = j;
-			j = num + 1;
+			j++;
 		}
-		yield break;
 	}
 
 	private IEnumerator start()
@@ -138,25 +136,25 @@ public partial class itemdatabase : MonoBehaviour
 					GameObject[] rootGameObjects = SceneManager.GetActiveScene().GetRootGameObjects();
 					for (int i = 0; i < rootGameObjects.Length; i++)
 					{
-						GameObject gameObject = rootGameObjects[i];
-						if (gameObject.gameObject.name.ToLower().Contains("newmap") && gameObject.gameObject.GetComponent<newNewRandomMapGenRegi>() != null)
+						GameObject root = rootGameObjects[i];
+						if (root.name.ToLower().Contains("newmap") && root.GetComponent<newNewRandomMapGenRegi>() != null)
 						{
-							gameObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material = new Material(Shader.Find("Mobile/Particles/Multiply"));
-							gameObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material.mainTexture = DownloadHandlerTexture.GetContent(unityWebRequest);
-							gameObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material.mainTextureScale = new Vector2(250f, 250f);
-							gameObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material.color = new Color(1f, 1f, 1f, 0.25f);
-							gameObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<BoxCollider>().isTrigger = true;
-							gameObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<BoxCollider>().size = new Vector3(1f, 100000f, 1f);
-							gameObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<BoxCollider>().center = new Vector3(0f, -50000f, 0f);
-							gameObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.transform.localScale = new Vector3(gameObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.transform.localScale.x, 0.001f, gameObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.transform.localScale.z);
-							gameObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.AddComponent<water>();
-							gameObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.layer = 1;
-							gameObject.SetActive(true);
+							root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material = new Material(Shader.Find("Mobile/Particles/Multiply"));
+							root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material.mainTexture = DownloadHandlerTexture.GetContent(unityWebRequest);
+							root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material.mainTextureScale = new Vector2(250f, 250f);
+							root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material.color = new Color(1f, 1f, 1f, 0.25f);
+							root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<BoxCollider>().isTrigger = true;
+							root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<BoxCollider>().size = new Vector3(1f, 100000f, 1f);
+							root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<BoxCollider>().center = new Vector3(0f, -50000f, 0f);
+							root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.transform.localScale = new Vector3(root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.transform.localScale.x, 0.001f, root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.transform.localScale.z);
+							root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.AddComponent<water>();
+							root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.layer = 1;
+							root.SetActive(true);
 							// This runs only after the tropical terrain has been applied. It goes
 							// through every item prefab once per matching map object.
-							foreach (GameObject gameObject2 in this.items)
+							foreach (GameObject item in items)
 							{
-								MeshRenderer[] componentsInChildren = gameObject2.GetComponentsInChildren<MeshRenderer>();
+								MeshRenderer[] componentsInChildren = item.GetComponentsInChildren<MeshRenderer>();
 								int j = 0;
 								while (j < componentsInChildren.Length)
 								{
@@ -182,27 +180,25 @@ public partial class itemdatabase : MonoBehaviour
 			mainscript.M.nG.terrainMaterial.color = Color.white;
 		}
 		yield return new WaitForSecondsRealtime(1f);
-		mainscript.M.PostSpawn(Instantiate<GameObject>(itemdatabase.d.items[132], new Vector3(55f, 5f, 50f), Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f)));
-		GameObject gameObject3 = this.items[127];
+		mainscript.M.PostSpawn(Instantiate(itemdatabase.d.items[132], new Vector3(55f, 5f, 50f), Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f)));
+		GameObject truck = items[127];
 		int k = 0;
-		while (k < gameObject3.transform.childCount)
+		while (k < truck.transform.childCount)
 		{
-			if (gameObject3.transform.GetChild(k).name.ToLower().Contains("cybertruck"))
+			if (truck.transform.GetChild(k).name.ToLower().Contains("cybertruck"))
 			{
 				if (mainscript.loadTexture == null)
 				{
-					base.StartCoroutine(mainscript.getTexture("file:///" + Application.dataPath + "\\Managed\\tesla.png"));
+					StartCoroutine(mainscript.getTexture("file:///" + Application.dataPath + "\\Managed\\tesla.png"));
 				}
 				while (mainscript.loadTexture == null)
 				{
 					yield return new WaitForSeconds(0.1f);
 				}
-				gameObject3.transform.GetChild(k).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
+				truck.transform.GetChild(k).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
 			}
-			int num = k;
-			k = num + 1;
+			k++;
 		}
-		yield break;
 	}
 
 	private IEnumerator Star()
@@ -222,20 +218,20 @@ public partial class itemdatabase : MonoBehaviour
 					GameObject[] rootGameObjects = SceneManager.GetActiveScene().GetRootGameObjects();
 					for (int i = 0; i < rootGameObjects.Length; i++)
 					{
-						GameObject gameObject = rootGameObjects[i];
-						if (gameObject.gameObject.name.ToLower().Contains("newmap") && gameObject.gameObject.GetComponent<newNewRandomMapGenRegi>() != null)
+						GameObject root = rootGameObjects[i];
+						if (root.name.ToLower().Contains("newmap") && root.GetComponent<newNewRandomMapGenRegi>() != null)
 						{
-							gameObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material = new Material(Shader.Find("Mobile/Particles/Multiply"));
-							gameObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material.mainTexture = DownloadHandlerTexture.GetContent(unityWebRequest);
-							gameObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material.mainTextureScale = new Vector2(250f, 250f);
-							gameObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material.color = new Color(1f, 1f, 1f, 0.25f);
-							gameObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<BoxCollider>().isTrigger = true;
-							gameObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<BoxCollider>().size = new Vector3(1f, 100000f, 1f);
-							gameObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<BoxCollider>().center = new Vector3(0f, -50000f, 0f);
-							gameObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.transform.localScale = new Vector3(gameObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.transform.localScale.x, 0.001f, gameObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.transform.localScale.z);
-							gameObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.AddComponent<water>();
-							gameObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.layer = 1;
-							gameObject.SetActive(true);
+							root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material = new Material(Shader.Find("Mobile/Particles/Multiply"));
+							root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material.mainTexture = DownloadHandlerTexture.GetContent(unityWebRequest);
+							root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material.mainTextureScale = new Vector2(250f, 250f);
+							root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material.color = new Color(1f, 1f, 1f, 0.25f);
+							root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<BoxCollider>().isTrigger = true;
+							root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<BoxCollider>().size = new Vector3(1f, 100000f, 1f);
+							root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<BoxCollider>().center = new Vector3(0f, -50000f, 0f);
+							root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.transform.localScale = new Vector3(root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.transform.localScale.x, 0.001f, root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.transform.localScale.z);
+							root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.AddComponent<water>();
+							root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.layer = 1;
+							root.SetActive(true);
 						}
 					}
 				}
@@ -246,27 +242,25 @@ public partial class itemdatabase : MonoBehaviour
 			mainscript.M.nG.terrainMaterial.color = Color.white;
 		}
 		yield return new WaitForSecondsRealtime(1f);
-		mainscript.M.PostSpawn(Instantiate<GameObject>(itemdatabase.d.items[132], new Vector3(55f, 5f, 50f), Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f)));
-		GameObject gameObject2 = this.items[127];
+		mainscript.M.PostSpawn(Instantiate(itemdatabase.d.items[132], new Vector3(55f, 5f, 50f), Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f)));
+		GameObject truck = items[127];
 		int j = 0;
-		while (j < gameObject2.transform.childCount)
+		while (j < truck.transform.childCount)
 		{
-			if (gameObject2.transform.GetChild(j).name.ToLower().Contains("cybertruck"))
+			if (truck.transform.GetChild(j).name.ToLower().Contains("cybertruck"))
 			{
 				if (mainscript.loadTexture == null)
 				{
-					base.StartCoroutine(mainscript.getTexture("file:///" + Application.dataPath + "\\Managed\\tesla.png"));
+					StartCoroutine(mainscript.getTexture("file:///" + Application.dataPath + "\\Managed\\tesla.png"));
 				}
 				while (mainscript.loadTexture == null)
 				{
 					yield return new WaitForSeconds(0.1f);
 				}
-				gameObject2.transform.GetChild(j).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
+				truck.transform.GetChild(j).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
 			}
-			int num = j;
-			j = num + 1;
+			j++;
 		}
-		yield break;
 	}
 
 	private IEnumerator Std()
@@ -286,20 +280,20 @@ public partial class itemdatabase : MonoBehaviour
 					GameObject[] rootGameObjects = SceneManager.GetActiveScene().GetRootGameObjects();
 					for (int i = 0; i < rootGameObjects.Length; i++)
 					{
-						GameObject gameObject = rootGameObjects[i];
-						if (gameObject.gameObject.name.ToLower().Contains("newmap") && gameObject.gameObject.GetComponent<newNewRandomMapGenRegi>() != null)
+						GameObject root = rootGameObjects[i];
+						if (root.name.ToLower().Contains("newmap") && root.GetComponent<newNewRandomMapGenRegi>() != null)
 						{
-							gameObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material = new Material(Shader.Find("Mobile/Particles/Multiply"));
-							gameObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material.mainTexture = DownloadHandlerTexture.GetContent(unityWebRequest);
-							gameObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material.mainTextureScale = new Vector2(250f, 250f);
-							gameObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material.color = new Color(1f, 1f, 1f, 0.25f);
-							gameObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<BoxCollider>().isTrigger = true;
-							gameObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<BoxCollider>().size = new Vector3(1f, 100000f, 1f);
-							gameObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<BoxCollider>().center = new Vector3(0f, -50000f, 0f);
-							gameObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.transform.localScale = new Vector3(gameObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.transform.localScale.x, 0.001f, gameObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.transform.localScale.z);
-							gameObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.AddComponent<water>();
-							gameObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.layer = 1;
-							gameObject.SetActive(true);
+							root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material = new Material(Shader.Find("Mobile/Particles/Multiply"));
+							root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material.mainTexture = DownloadHandlerTexture.GetContent(unityWebRequest);
+							root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material.mainTextureScale = new Vector2(250f, 250f);
+							root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material.color = new Color(1f, 1f, 1f, 0.25f);
+							root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<BoxCollider>().isTrigger = true;
+							root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<BoxCollider>().size = new Vector3(1f, 100000f, 1f);
+							root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<BoxCollider>().center = new Vector3(0f, -50000f, 0f);
+							root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.transform.localScale = new Vector3(root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.transform.localScale.x, 0.001f, root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.transform.localScale.z);
+							root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.AddComponent<water>();
+							root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.layer = 1;
+							root.SetActive(true);
 							// Snow is switched off in tropical mode, both the settings toggle
 							// object and the stored setting.
 							mainscript.M.SettingObj.TSnow.gameObject.SetActive(false);
@@ -326,26 +320,24 @@ public partial class itemdatabase : MonoBehaviour
 			mainscript.M.SettingObj.TSnow.gameObject.SetActive(true);
 		}
 		yield return new WaitForSecondsRealtime(1f);
-		mainscript.M.PostSpawn(Instantiate<GameObject>(itemdatabase.d.items[132], new Vector3(55f, 5f, 50f), Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f)));
-		GameObject gameObject2 = this.items[127];
+		mainscript.M.PostSpawn(Instantiate(itemdatabase.d.items[132], new Vector3(55f, 5f, 50f), Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f)));
+		GameObject truck = items[127];
 		int j = 0;
-		while (j < gameObject2.transform.childCount)
+		while (j < truck.transform.childCount)
 		{
-			if (gameObject2.transform.GetChild(j).name.ToLower().Contains("cybertruck"))
+			if (truck.transform.GetChild(j).name.ToLower().Contains("cybertruck"))
 			{
 				if (mainscript.loadTexture == null)
 				{
-					base.StartCoroutine(mainscript.getTexture("file:///" + Application.dataPath + "\\Managed\\tesla.png"));
+					StartCoroutine(mainscript.getTexture("file:///" + Application.dataPath + "\\Managed\\tesla.png"));
 				}
 				while (mainscript.loadTexture == null)
 				{
 					yield return new WaitForSeconds(0.1f);
 				}
-				gameObject2.transform.GetChild(j).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
+				truck.transform.GetChild(j).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
 			}
-			int num = j;
-			j = num + 1;
+			j++;
 		}
-		yield break;
 	}
 }
