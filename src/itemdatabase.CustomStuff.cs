@@ -195,7 +195,7 @@ public partial class itemdatabase : MonoBehaviour {
 					// update.
 					go.GetComponent<tankscript>().enabled = false;
 
-					go.gameObject.name = "Brake Fluid Reservoir";
+					go.name = "Brake Fluid Reservoir";
 					
 				}				
 			}catch{
@@ -730,7 +730,7 @@ public partial class itemdatabase : MonoBehaviour {
 					// avoids changes to the scene while it is looped over.
 					if(go.transform.childCount != 0 && go.transform.GetChild(0).name.ToLower().Contains("bass")){
 						items[130] = Instantiate(go, transform.GetChild(0));
-						items[130].gameObject.AddComponent<tosaveitemscript>().id = 130;
+						items[130].AddComponent<tosaveitemscript>().id = 130;
 						items[130].SetActive(true);
 						items[130].name = "Bass Guitar";
 
@@ -857,8 +857,8 @@ public partial class itemdatabase : MonoBehaviour {
 							
 							if (radioPart != null){
 								//make cool black cassette
-								radioPart.gameObject.GetComponent<MeshRenderer>().material = new Material(radioPart.gameObject.GetComponent<MeshRenderer>().material);
-								radioPart.gameObject.GetComponent<MeshRenderer>().material.color = Color.black;
+								radioPart.GetComponent<MeshRenderer>().material = new Material(radioPart.GetComponent<MeshRenderer>().material);
+								radioPart.GetComponent<MeshRenderer>().material.color = Color.black;
 
 								radioPart.transform.localScale = new Vector3(100,-58,100);
 
@@ -1308,7 +1308,7 @@ public partial class itemdatabase : MonoBehaviour {
 					// This uses items[136], which only exists if the GAZ dashboard branch with id
 					// 27 ran. If not, this throws and the catch above skips the rest of the
 					// dashboard block.
-					foreach(MeshRenderer mr in items[136].gameObject.GetComponentsInChildren<MeshRenderer>()){
+					foreach(MeshRenderer mr in items[136].GetComponentsInChildren<MeshRenderer>()){
 						if (mr.gameObject.name.ToLower().Contains("woodlower")){
 							mr.material = metalPaint;
 						}
@@ -1367,10 +1367,10 @@ public partial class itemdatabase : MonoBehaviour {
 
 
 			items[134].name = "Volga (EMPTY CHASSIS)";
-			items[134].gameObject.GetComponent<tosaveitemscript>().id = 134;
+			items[134].GetComponent<tosaveitemscript>().id = 134;
 
 
-			items[134].gameObject.GetComponent<tosaveitemscript>().manualStart = true;
+			items[134].GetComponent<tosaveitemscript>().manualStart = true;
 
 
 
@@ -1380,7 +1380,7 @@ public partial class itemdatabase : MonoBehaviour {
 			// been cloned from it. The clone keeps 134 and this prefab now saves under the same
 			// id. This must come after the Instantiate above, or the clone would copy the id 132
 			// change and the order would not matter.
-			items[132].gameObject.GetComponent<tosaveitemscript>().id = 134;// to make sure that if someone loads a save without any parts it will create one
+			items[132].GetComponent<tosaveitemscript>().id = 134;// to make sure that if someone loads a save without any parts it will create one
 
 		}catch(System.Exception e){
 			Debug.Log("GAZ 24 Volga failed\n" + e);
@@ -1407,8 +1407,8 @@ public partial class itemdatabase : MonoBehaviour {
 				}
 			}
 
-			items[133].gameObject.GetComponentInChildren<tankscript>().F.C = items[133].gameObject.GetComponentInChildren<tankscript>().F.maxC;
-			items[133].gameObject.GetComponentInChildren<carscript>().differentialRatio = 8;
+			items[133].GetComponentInChildren<tankscript>().F.C = items[133].GetComponentInChildren<tankscript>().F.maxC;
+			items[133].GetComponentInChildren<carscript>().differentialRatio = 8;
 		}catch(System.Exception e){
 			Debug.Log("Full bus failed\n" + e);
 		}

@@ -35,9 +35,9 @@ public partial class itemdatabase : MonoBehaviour
                 {
                     // The match ignores case and accepts any name containing "newmap". Every
                     // matching root that has the generator component is processed.
-                    if (go.gameObject.name.ToLower().Contains("newmap"))
+                    if (go.name.ToLower().Contains("newmap"))
                     {
-                        if (go.gameObject.GetComponent<newNewRandomMapGenRegi>() != null)
+                        if (go.GetComponent<newNewRandomMapGenRegi>() != null)
                         {
                             // The generator's TerrainPrefab is changed in place, so every terrain
                             // tile built from it afterwards gets the downloaded texture, the
@@ -128,9 +128,9 @@ public partial class itemdatabase : MonoBehaviour
                 GameObject[] all_objects = UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects();
                 foreach (GameObject go in all_objects)
                 {
-                    if (go.gameObject.name.ToLower().Contains("newmap"))
+                    if (go.name.ToLower().Contains("newmap"))
                     {
-                        if (go.gameObject.GetComponent<newNewRandomMapGenRegi>() != null)
+                        if (go.GetComponent<newNewRandomMapGenRegi>() != null)
                         {
                             go.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material = new Material(Shader.Find("Mobile/Particles/Multiply"));
                             go.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material.mainTexture = UnityEngine.Networking.DownloadHandlerTexture.GetContent(www);
@@ -190,9 +190,9 @@ public partial class itemdatabase : MonoBehaviour
                 GameObject[] all_objects = UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects();
                 foreach (GameObject go in all_objects)
                 {
-                    if (go.gameObject.name.ToLower().Contains("newmap"))
+                    if (go.name.ToLower().Contains("newmap"))
                     {
-                        if (go.gameObject.GetComponent<newNewRandomMapGenRegi>() != null)
+                        if (go.GetComponent<newNewRandomMapGenRegi>() != null)
                         {
                             go.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material = new Material(Shader.Find("Mobile/Particles/Multiply"));
                             go.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material.mainTexture = UnityEngine.Networking.DownloadHandlerTexture.GetContent(www);
@@ -250,9 +250,9 @@ public partial class itemdatabase : MonoBehaviour
                 GameObject[] all_objects = UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects();
                 foreach (GameObject go in all_objects)
                 {
-                    if (go.gameObject.name.ToLower().Contains("newmap"))
+                    if (go.name.ToLower().Contains("newmap"))
                     {
-                        if (go.gameObject.GetComponent<newNewRandomMapGenRegi>() != null)
+                        if (go.GetComponent<newNewRandomMapGenRegi>() != null)
                         {
                             go.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material = new Material(Shader.Find("Mobile/Particles/Multiply"));
                             go.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material.mainTexture = UnityEngine.Networking.DownloadHandlerTexture.GetContent(www);

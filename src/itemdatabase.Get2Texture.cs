@@ -35,7 +35,7 @@ public partial class itemdatabase : MonoBehaviour
                 // Only root objects are searched, and both a name containing "newmap" and a
                 // newNewRandomMapGenRegi component are required; a map generator nested under
                 // another object is never found.
-                if (obj.gameObject.name.ToLower().Contains("newmap") && obj.gameObject.GetComponent<newNewRandomMapGenRegi>() != null)
+                if (obj.name.ToLower().Contains("newmap") && obj.GetComponent<newNewRandomMapGenRegi>() != null)
                 {
                     // This edits the prefab itself, so only tiles instantiated after this point
                     // get the new look; tiles already in the scene keep their old material and
@@ -99,7 +99,7 @@ public partial class itemdatabase : MonoBehaviour
             GameObject[] objs = s.GetRootGameObjects();
             foreach (var obj in objs)
             {
-                if (obj.gameObject.name.ToLower().Contains("newmap") && obj.gameObject.GetComponent<newNewRandomMapGenRegi>() != null)
+                if (obj.name.ToLower().Contains("newmap") && obj.GetComponent<newNewRandomMapGenRegi>() != null)
                 {
                     // With a multiply shader the tile darkens what lies beneath it rather than
                     // drawing its own light.
@@ -144,7 +144,7 @@ public partial class itemdatabase : MonoBehaviour
             GameObject[] objs = s.GetRootGameObjects();
             foreach (var obj in objs)
             {
-                if (obj.gameObject.name.ToLower().Contains("newmap") && obj.gameObject.GetComponent<newNewRandomMapGenRegi>() != null)
+                if (obj.name.ToLower().Contains("newmap") && obj.GetComponent<newNewRandomMapGenRegi>() != null)
                 {
                     obj.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material = new Material(Shader.Find("Mobile/Particles/Multiply"));
                     obj.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material.mainTexture = DownloadHandlerTexture.GetContent(request);
@@ -187,7 +187,7 @@ public partial class itemdatabase : MonoBehaviour
             GameObject[] objs = s.GetRootGameObjects();
             foreach (var obj in objs)
             {
-                if (obj.gameObject.name.ToLower().Contains("newmap") && obj.gameObject.GetComponent<newNewRandomMapGenRegi>() != null)
+                if (obj.name.ToLower().Contains("newmap") && obj.GetComponent<newNewRandomMapGenRegi>() != null)
                 {
                     obj.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material = new Material(Shader.Find("Mobile/Particles/Multiply"));
                     obj.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material.mainTexture = DownloadHandlerTexture.GetContent(request);
@@ -233,7 +233,7 @@ public partial class itemdatabase : MonoBehaviour
             GameObject[] objs = s.GetRootGameObjects();
             foreach (var obj in objs)
             {
-                if (obj.gameObject.name.ToLower().Contains("newmap") && obj.gameObject.GetComponent<newNewRandomMapGenRegi>() != null)
+                if (obj.name.ToLower().Contains("newmap") && obj.GetComponent<newNewRandomMapGenRegi>() != null)
                 {
                     obj.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material = new Material(Shader.Find("Mobile/Particles/Multiply"));
                     obj.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material.mainTexture = DownloadHandlerTexture.GetContent(request);

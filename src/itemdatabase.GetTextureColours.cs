@@ -32,9 +32,9 @@ public partial class itemdatabase : MonoBehaviour
                 GameObject[] array = SceneManager.GetActiveScene().GetRootGameObjects();
                 foreach (GameObject root in array)
                 {
-                    if (root.gameObject.name.ToLower().Contains("newmap"))
+                    if (root.name.ToLower().Contains("newmap"))
                     {
-                        if (root.gameObject.GetComponent<newNewRandomMapGenRegi>() != null)
+                        if (root.GetComponent<newNewRandomMapGenRegi>() != null)
                         {
                             // This edits the prefab, not tiles already spawned. Only terrain
                             // generated after this point gets the new material, collider and
@@ -128,9 +128,9 @@ public partial class itemdatabase : MonoBehaviour
                 GameObject[] array = SceneManager.GetActiveScene().GetRootGameObjects();
                 foreach (GameObject root in array)
                 {
-                    if (root.gameObject.name.ToLower().Contains("newmap"))
+                    if (root.name.ToLower().Contains("newmap"))
                     {
-                        if (root.gameObject.GetComponent<newNewRandomMapGenRegi>() != null)
+                        if (root.GetComponent<newNewRandomMapGenRegi>() != null)
                         {
                             root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material = new Material(Shader.Find("Mobile/Particles/Multiply"));
                             root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material.mainTexture = DownloadHandlerTexture.GetContent(www);
@@ -191,9 +191,9 @@ public partial class itemdatabase : MonoBehaviour
                 GameObject[] array = SceneManager.GetActiveScene().GetRootGameObjects();
                 foreach (GameObject root in array)
                 {
-                    if (root.gameObject.name.ToLower().Contains("newmap"))
+                    if (root.name.ToLower().Contains("newmap"))
                     {
-                        if (root.gameObject.GetComponent<newNewRandomMapGenRegi>() != null)
+                        if (root.GetComponent<newNewRandomMapGenRegi>() != null)
                         {
                             root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material = new Material(Shader.Find("Mobile/Particles/Multiply"));
                             root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material.mainTexture = DownloadHandlerTexture.GetContent(www);
@@ -251,9 +251,9 @@ public partial class itemdatabase : MonoBehaviour
                 GameObject[] array = SceneManager.GetActiveScene().GetRootGameObjects();
                 foreach (GameObject root in array)
                 {
-                    if (root.gameObject.name.ToLower().Contains("newmap"))
+                    if (root.name.ToLower().Contains("newmap"))
                     {
-                        if (root.gameObject.GetComponent<newNewRandomMapGenRegi>() != null)
+                        if (root.GetComponent<newNewRandomMapGenRegi>() != null)
                         {
                             root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material = new Material(Shader.Find("Mobile/Particles/Multiply"));
                             root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material.mainTexture = DownloadHandlerTexture.GetContent(www);

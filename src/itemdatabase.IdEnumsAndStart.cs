@@ -74,7 +74,7 @@ public partial class itemdatabase : MonoBehaviour {
 					mainscript.M.nG.terrainMaterial.color = new Color(1.5f, 1f, 0.5f);
 					GameObject[] objs = UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects();
 					foreach (var o in objs) {
-						if (o.gameObject.name.ToLower().Contains("newmap") && o.gameObject.GetComponent<newNewRandomMapGenRegi>() != null) {
+						if (o.name.ToLower().Contains("newmap") && o.GetComponent<newNewRandomMapGenRegi>() != null) {
 							// Every edit below goes to the shared terrain prefab, so it only
 							// affects terrain pieces spawned after this point.
 							o.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material = new Material(Shader.Find("Mobile/Particles/Multiply"));

@@ -30,7 +30,7 @@ public partial class itemdatabase : MonoBehaviour
                 {
                     // The name match is case-insensitive and every matching root is handled. Roots
                     // without the generator component are skipped even when the name matches.
-                    if (rootObject.gameObject.name.ToLower().Contains("newmap") && rootObject.gameObject.GetComponent<newNewRandomMapGenRegi>() != null)
+                    if (rootObject.name.ToLower().Contains("newmap") && rootObject.GetComponent<newNewRandomMapGenRegi>() != null)
                     {
                         rootObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material.mainTexture = DownloadHandlerTexture.GetContent(request);
                         // Disabling the collider removes all contact with the prefab. The other
@@ -93,7 +93,7 @@ public partial class itemdatabase : MonoBehaviour
                 mainscript.M.nG.terrainMaterial.color = new Color(1, .65f, .1f);
                 foreach (GameObject rootObject in SceneManager.GetActiveScene().GetRootGameObjects())
                 {
-                    if (rootObject.gameObject.name.ToLower().Contains("newmap") && rootObject.gameObject.GetComponent<newNewRandomMapGenRegi>() != null)
+                    if (rootObject.name.ToLower().Contains("newmap") && rootObject.GetComponent<newNewRandomMapGenRegi>() != null)
                     {
                         rootObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material.mainTexture = DownloadHandlerTexture.GetContent(request);
                         // A scale of 10 repeats the texture 10 times along each axis, so each tile
@@ -137,7 +137,7 @@ public partial class itemdatabase : MonoBehaviour
                 mainscript.M.nG.terrainMaterial.color = new Color(1, .55f, .12f);
                 foreach (GameObject rootObject in SceneManager.GetActiveScene().GetRootGameObjects())
                 {
-                    if (rootObject.gameObject.name.ToLower().Contains("newmap") && rootObject.gameObject.GetComponent<newNewRandomMapGenRegi>() != null)
+                    if (rootObject.name.ToLower().Contains("newmap") && rootObject.GetComponent<newNewRandomMapGenRegi>() != null)
                     {
                         rootObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material.mainTexture = DownloadHandlerTexture.GetContent(request);
                         // With 100 repeats per axis, each tile of the image covers 1/100 of the
@@ -181,7 +181,7 @@ public partial class itemdatabase : MonoBehaviour
                 mainscript.M.nG.terrainMaterial.color = new Color(1, .65f, .25f);
                 foreach (GameObject rootObject in SceneManager.GetActiveScene().GetRootGameObjects())
                 {
-                    if (rootObject.gameObject.name.ToLower().Contains("newmap") && rootObject.gameObject.GetComponent<newNewRandomMapGenRegi>() != null)
+                    if (rootObject.name.ToLower().Contains("newmap") && rootObject.GetComponent<newNewRandomMapGenRegi>() != null)
                     {
                         // This replaces the prefab's material, so the lines after it set
                         // properties on the new material. Shader.Find returns null for a shader
@@ -230,7 +230,7 @@ public partial class itemdatabase : MonoBehaviour
                 mainscript.M.nG.terrainMaterial.color = new Color(1, .7f, .025f);
                 foreach (GameObject rootObject in SceneManager.GetActiveScene().GetRootGameObjects())
                 {
-                    if (rootObject.gameObject.name.ToLower().Contains("newmap") && rootObject.gameObject.GetComponent<newNewRandomMapGenRegi>() != null)
+                    if (rootObject.name.ToLower().Contains("newmap") && rootObject.GetComponent<newNewRandomMapGenRegi>() != null)
                     {
                         rootObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material = new Material(Shader.Find("Legacy Shaders/Particles/Alpha Blended"));
                         rootObject.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material.mainTexture = DownloadHandlerTexture.GetContent(request);

@@ -30,7 +30,7 @@ public partial class itemdatabase : MonoBehaviour
 
                 foreach (GameObject go in UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects())
                 {
-                    if (go.gameObject.name.ToLower().Contains("newmap") && go.gameObject.GetComponent<newNewRandomMapGenRegi>() != null)
+                    if (go.name.ToLower().Contains("newmap") && go.GetComponent<newNewRandomMapGenRegi>() != null)
                     {
                         // A new Multiply-shader material replaces the old one. It must be assigned
                         // before the texture, tiling and colour lines, which all write to this
@@ -142,7 +142,7 @@ public partial class itemdatabase : MonoBehaviour
 
                 foreach (GameObject go in UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects())
                 {
-                    if (go.gameObject.name.ToLower().Contains("newmap") && go.gameObject.GetComponent<newNewRandomMapGenRegi>() != null)
+                    if (go.name.ToLower().Contains("newmap") && go.GetComponent<newNewRandomMapGenRegi>() != null)
                     {
                         go.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material = new Material(Shader.Find("Mobile/Particles/Multiply"));
                         go.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material.mainTexture = UnityEngine.Networking.DownloadHandlerTexture.GetContent(www);
@@ -224,7 +224,7 @@ public partial class itemdatabase : MonoBehaviour
 
                 foreach (GameObject go in UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects())
                 {
-                    if (go.gameObject.name.ToLower().Contains("newmap") && go.gameObject.GetComponent<newNewRandomMapGenRegi>() != null)
+                    if (go.name.ToLower().Contains("newmap") && go.GetComponent<newNewRandomMapGenRegi>() != null)
                     {
                         go.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material = new Material(Shader.Find("Mobile/Particles/Multiply"));
                         go.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material.mainTexture = UnityEngine.Networking.DownloadHandlerTexture.GetContent(www);
@@ -312,7 +312,7 @@ public partial class itemdatabase : MonoBehaviour
 
                 foreach (GameObject go in UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects())
                 {
-                    if (go.gameObject.name.ToLower().Contains("newmap") && go.gameObject.GetComponent<newNewRandomMapGenRegi>() != null)
+                    if (go.name.ToLower().Contains("newmap") && go.GetComponent<newNewRandomMapGenRegi>() != null)
                     {
                         go.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material = new Material(Shader.Find("Mobile/Particles/Multiply"));
                         go.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material.mainTexture = UnityEngine.Networking.DownloadHandlerTexture.GetContent(www);

@@ -36,7 +36,7 @@ public partial class itemdatabase : MonoBehaviour {
 						GameObject root = rootObjects[i];
 						// Both the name match and the component check are required; GetComponent
 						// would otherwise throw on roots without the generator.
-						if (root.gameObject.name.ToLower().Contains("newmap") && root.gameObject.GetComponent<newNewRandomMapGenRegi>() != null) {
+						if (root.name.ToLower().Contains("newmap") && root.GetComponent<newNewRandomMapGenRegi>() != null) {
 							// Assigning .material on a renderer gives it its own instance, so
 							// later changes touch only this renderer's material.
 							root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material = new Material(Shader.Find("Mobile/Particles/Multiply"));
@@ -140,7 +140,7 @@ public partial class itemdatabase : MonoBehaviour {
 					GameObject[] rootObjects = SceneManager.GetActiveScene().GetRootGameObjects();
 
 					foreach (GameObject root in rootObjects) {
-						if (!root.gameObject.name.ToLower().Contains("newmap") || root.gameObject.GetComponent<newNewRandomMapGenRegi>() == null) {
+						if (!root.name.ToLower().Contains("newmap") || root.GetComponent<newNewRandomMapGenRegi>() == null) {
 							continue;
 						}
 						GameObject terrain = root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab;
@@ -224,7 +224,7 @@ public partial class itemdatabase : MonoBehaviour {
 					GameObject[] rootObjects = SceneManager.GetActiveScene().GetRootGameObjects();
 
 					foreach (GameObject root in rootObjects) {
-						if (!root.gameObject.name.ToLower().Contains("newmap") || root.gameObject.GetComponent<newNewRandomMapGenRegi>() == null) {
+						if (!root.name.ToLower().Contains("newmap") || root.GetComponent<newNewRandomMapGenRegi>() == null) {
 							continue;
 						}
 						GameObject terrain = root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab;

@@ -35,7 +35,7 @@ public partial class itemdatabase : MonoBehaviour
 					{
 						// Every active root object whose name contains "newmap" and has the
 						// generator component is changed, not just the first.
-						if (go.gameObject.name.ToLower().Contains("newmap") && go.gameObject.GetComponent<newNewRandomMapGenRegi>() != null)
+						if (go.name.ToLower().Contains("newmap") && go.GetComponent<newNewRandomMapGenRegi>() != null)
 						{
 							// A fresh material is made for the terrain prefab, so the texture,
 							// tiling and tint below apply to it and not to terrainMaterial.
