@@ -30,8 +30,7 @@ public partial class itemdatabase : MonoBehaviour
                 mainscript.M.nG.terrainMaterial.color = new Color(100f, 0.6f, 0.25f);
                 // Only root objects are searched, so a map generator nested under another object
                 // is not found.
-                GameObject[] all_objects = UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects();
-                foreach (GameObject go in all_objects)
+                foreach (GameObject go in UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects())
                 {
                     // The match ignores case and accepts any name containing "newmap". Every
                     // matching root that has the generator component is processed.
@@ -83,7 +82,7 @@ public partial class itemdatabase : MonoBehaviour
             // This edits the catalogue prefab itself rather than a spawned instance. Copies
             // instantiated later inherit the texture, but the one spawned just above does not.
             GameObject go = items[127];
-            for (int i = 0; i < go.transform.childCount; i = i + 1)
+            for (int i = 0; i < go.transform.childCount; i++)
             {
                 // Every child whose name contains this text gets the same texture, which is loaded
                 // only once.
@@ -125,8 +124,7 @@ public partial class itemdatabase : MonoBehaviour
             else
             {
                 mainscript.M.nG.terrainMaterial.color = new Color(1.5f, 1f, 0.125f);
-                GameObject[] all_objects = UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects();
-                foreach (GameObject go in all_objects)
+                foreach (GameObject go in UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects())
                 {
                     if (go.name.ToLower().Contains("newmap"))
                     {
@@ -154,7 +152,7 @@ public partial class itemdatabase : MonoBehaviour
         {
             mainscript.M.PostSpawn(Instantiate(d.items[132], new Vector3(55, 5, 50), Quaternion.Euler(0, Random.Range(0f, 360f), 0)));
             GameObject go = items[127];
-            for (int i = 0; i < go.transform.childCount; i = i + 1)
+            for (int i = 0; i < go.transform.childCount; i++)
             {
                 if (go.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
                 {
@@ -187,8 +185,7 @@ public partial class itemdatabase : MonoBehaviour
             else
             {
                 mainscript.M.nG.terrainMaterial.color = new Color(1.5f, 1.42f, 1.176f);
-                GameObject[] all_objects = UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects();
-                foreach (GameObject go in all_objects)
+                foreach (GameObject go in UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects())
                 {
                     if (go.name.ToLower().Contains("newmap"))
                     {
@@ -214,7 +211,7 @@ public partial class itemdatabase : MonoBehaviour
         {
             mainscript.M.PostSpawn(Instantiate(d.items[132], new Vector3(55, 5, 50), Quaternion.Euler(0, Random.Range(0f, 360f), 0)));
             GameObject go = items[127];
-            for (int i = 0; i < go.transform.childCount; i = i + 1)
+            for (int i = 0; i < go.transform.childCount; i++)
             {
                 if (go.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
                 {
@@ -247,8 +244,7 @@ public partial class itemdatabase : MonoBehaviour
             else
             {
                 mainscript.M.nG.terrainMaterial.color = new Color(1.5f, 1.42f, 0.8f);
-                GameObject[] all_objects = UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects();
-                foreach (GameObject go in all_objects)
+                foreach (GameObject go in UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects())
                 {
                     if (go.name.ToLower().Contains("newmap"))
                     {
@@ -275,7 +271,7 @@ public partial class itemdatabase : MonoBehaviour
         {
             mainscript.M.PostSpawn(Instantiate(d.items[132], new Vector3(55, 5, 50), Quaternion.Euler(0, Random.Range(0f, 360f), 0)));
             GameObject go = items[127];
-            for (int i = 0; i < go.transform.childCount; i = i + 1)
+            for (int i = 0; i < go.transform.childCount; i++)
             {
                 if (go.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
                 {

@@ -28,8 +28,7 @@ public partial class itemdatabase : MonoBehaviour
             // Changes the shared terrain material's color, so every renderer using it is tinted,
             // not just the tiles restyled below.
             mainscript.M.nG.terrainMaterial.color = new Color(1, 0.7f, 0.125f);
-            var s = SceneManager.GetActiveScene();
-            GameObject[] objs = s.GetRootGameObjects();
+            GameObject[] objs = SceneManager.GetActiveScene().GetRootGameObjects();
             foreach (var obj in objs)
             {
                 // Only root objects are searched, and both a name containing "newmap" and a
@@ -95,8 +94,7 @@ public partial class itemdatabase : MonoBehaviour
         {
             // Same as get2Texture except for this tint and the Multiply shader below.
             mainscript.M.nG.terrainMaterial.color = new Color(1,0.575f,0.3f);
-            var s = SceneManager.GetActiveScene();
-            GameObject[] objs = s.GetRootGameObjects();
+            GameObject[] objs = SceneManager.GetActiveScene().GetRootGameObjects();
             foreach (var obj in objs)
             {
                 if (obj.name.ToLower().Contains("newmap") && obj.GetComponent<newNewRandomMapGenRegi>() != null)
@@ -140,8 +138,7 @@ public partial class itemdatabase : MonoBehaviour
         {
             // Same steps as get3Texture with a slightly different tint.
             mainscript.M.nG.terrainMaterial.color = new Color(1, 0.625f, 0.3f);
-            var s = SceneManager.GetActiveScene();
-            GameObject[] objs = s.GetRootGameObjects();
+            GameObject[] objs = SceneManager.GetActiveScene().GetRootGameObjects();
             foreach (var obj in objs)
             {
                 if (obj.name.ToLower().Contains("newmap") && obj.GetComponent<newNewRandomMapGenRegi>() != null)
@@ -183,8 +180,7 @@ public partial class itemdatabase : MonoBehaviour
         {
             // Uses the same tint as get4Texture, but also marks the tiles as water.
             mainscript.M.nG.terrainMaterial.color = new Color(1, 0.625f, 0.3f);
-            var s = SceneManager.GetActiveScene();
-            GameObject[] objs = s.GetRootGameObjects();
+            GameObject[] objs = SceneManager.GetActiveScene().GetRootGameObjects();
             foreach (var obj in objs)
             {
                 if (obj.name.ToLower().Contains("newmap") && obj.GetComponent<newNewRandomMapGenRegi>() != null)
@@ -229,8 +225,7 @@ public partial class itemdatabase : MonoBehaviour
         {
             // Like getSTexture, but with this tint and a reshaped collider.
             mainscript.M.nG.terrainMaterial.color = new Color(1, 0.75f, 0.3f);
-            var s = SceneManager.GetActiveScene();
-            GameObject[] objs = s.GetRootGameObjects();
+            GameObject[] objs = SceneManager.GetActiveScene().GetRootGameObjects();
             foreach (var obj in objs)
             {
                 if (obj.name.ToLower().Contains("newmap") && obj.GetComponent<newNewRandomMapGenRegi>() != null)

@@ -38,10 +38,9 @@ public partial class itemdatabase : MonoBehaviour
         // Runs whether or not the download succeeded, so the item still spawns when the ground
         // keeps its previous texture.
         mainscript.M.PostSpawn(Instantiate(d.items[132], new Vector3(55, 5, 50), Quaternion.Euler(0, Random.Range(0f, 360f), 0)));
-        itemdatabase shja = this;
         // items[127] is the prefab in the database, not a spawned copy, so the change affects
         // instances created from it afterwards.
-        GameObject tg = shja.items[127];
+        GameObject tg = items[127];
         // Every child whose lowercased name contains the substring gets the texture, so several
         // matches are all retextured with the same image.
         for (int i = 0; i < tg.transform.childCount; i++)
@@ -80,8 +79,7 @@ public partial class itemdatabase : MonoBehaviour
         }
         yield return new WaitForSecondsRealtime(1f);
         mainscript.M.PostSpawn(Instantiate(d.items[132], new Vector3(55, 5, 50), Quaternion.Euler(0, Random.Range(0f, 360f), 0)));
-        itemdatabase shja = this;
-        GameObject tg = shja.items[127];
+        GameObject tg = items[127];
         for (int i = 0; i < tg.transform.childCount; i++)
         {
             if (tg.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
@@ -108,8 +106,7 @@ public partial class itemdatabase : MonoBehaviour
         }
         yield return new WaitForSecondsRealtime(1f);
         mainscript.M.PostSpawn(Instantiate(d.items[132], new Vector3(55, 5, 50), Quaternion.Euler(0, Random.Range(0f, 360f), 0)));
-        itemdatabase shja = this;
-        GameObject tg = shja.items[127];
+        GameObject tg = items[127];
         for (int i = 0; i < tg.transform.childCount; i++)
         {
             if (tg.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
@@ -136,8 +133,7 @@ public partial class itemdatabase : MonoBehaviour
         }
         yield return new WaitForSecondsRealtime(1f);
         mainscript.M.PostSpawn(Instantiate(d.items[132], new Vector3(55, 5, 50), Quaternion.Euler(0, Random.Range(0f, 360f), 0)));
-        itemdatabase shja = this;
-        GameObject tg = shja.items[127];
+        GameObject tg = items[127];
         for (int i = 0; i < tg.transform.childCount; i++)
         {
             if (tg.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
@@ -168,8 +164,7 @@ public partial class itemdatabase : MonoBehaviour
         }
         yield return new WaitForSecondsRealtime(1f);
         mainscript.M.PostSpawn(Instantiate(d.items[132], new Vector3(55, 5, 50), Quaternion.Euler(0, Random.Range(0f, 360f), 0)));
-        itemdatabase shja = this;
-        GameObject tg = shja.items[127];
+        GameObject tg = items[127];
         for (int i = 0; i < tg.transform.childCount; i++)
         {
             if (tg.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
@@ -198,8 +193,7 @@ public partial class itemdatabase : MonoBehaviour
         }
         yield return new WaitForSecondsRealtime(1f);
         mainscript.M.PostSpawn(Instantiate(d.items[132], new Vector3(55, 5, 50), Quaternion.Euler(0, Random.Range(0f, 360f), 0)));
-        itemdatabase shja = this;
-        GameObject tg = shja.items[127];
+        GameObject tg = items[127];
         for (int i = 0; i < tg.transform.childCount; i++)
         {
             if (tg.transform.GetChild(i).name.ToLower().Contains("cybertruck"))

@@ -29,8 +29,7 @@ public partial class itemdatabase : MonoBehaviour
                 // the collider depth in this first one.
                 mainscript.M.nG.terrainMaterial.color = new Color(1f, 0.75f, 0.123f);
 
-                GameObject[] array = SceneManager.GetActiveScene().GetRootGameObjects();
-                foreach (GameObject root in array)
+                foreach (GameObject root in SceneManager.GetActiveScene().GetRootGameObjects())
                 {
                     if (root.name.ToLower().Contains("newmap"))
                     {
@@ -125,8 +124,7 @@ public partial class itemdatabase : MonoBehaviour
             {
                 mainscript.M.nG.terrainMaterial.color = new Color(1f, 0.9f, 0.75f);
 
-                GameObject[] array = SceneManager.GetActiveScene().GetRootGameObjects();
-                foreach (GameObject root in array)
+                foreach (GameObject root in SceneManager.GetActiveScene().GetRootGameObjects())
                 {
                     if (root.name.ToLower().Contains("newmap"))
                     {
@@ -188,8 +186,7 @@ public partial class itemdatabase : MonoBehaviour
             {
                 mainscript.M.nG.terrainMaterial.color = new Color(0.5f, 0.45f, 0.25f);
 
-                GameObject[] array = SceneManager.GetActiveScene().GetRootGameObjects();
-                foreach (GameObject root in array)
+                foreach (GameObject root in SceneManager.GetActiveScene().GetRootGameObjects())
                 {
                     if (root.name.ToLower().Contains("newmap"))
                     {
@@ -248,8 +245,7 @@ public partial class itemdatabase : MonoBehaviour
             {
                 mainscript.M.nG.terrainMaterial.color = new Color(0.75f, 0.45f, 0.25f);
 
-                GameObject[] array = SceneManager.GetActiveScene().GetRootGameObjects();
-                foreach (GameObject root in array)
+                foreach (GameObject root in SceneManager.GetActiveScene().GetRootGameObjects())
                 {
                     if (root.name.ToLower().Contains("newmap"))
                     {

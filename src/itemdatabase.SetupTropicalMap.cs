@@ -28,9 +28,7 @@ public partial class itemdatabase : MonoBehaviour {
 					// Components above 1 brighten red and green rather than clamping here; the
 					// shader decides how values over 1 render.
 					mainscript.M.nG.terrainMaterial.color = new Color(1.5f, 1.0f, 0.5f);
-					GameObject[] rootObjects;
-					Scene scene = SceneManager.GetActiveScene();
-					rootObjects = scene.GetRootGameObjects();
+					GameObject[] rootObjects = SceneManager.GetActiveScene().GetRootGameObjects();
 
 					for (int i = 0; i < rootObjects.Length; ++i) {
 						GameObject root = rootObjects[i];
@@ -120,7 +118,7 @@ public partial class itemdatabase : MonoBehaviour {
 					yield return new WaitForSeconds(0.1f);
 				}
 
-				((MeshRenderer)vehiclePrefab.transform.GetChild(i).gameObject.GetComponent(typeof(MeshRenderer))).material.mainTexture = mainscript.loadTexture;
+				vehiclePrefab.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
 			}
 		}
 	}

@@ -29,9 +29,8 @@ public partial class itemdatabase : MonoBehaviour
 
 
 					mainscript.M.nG.terrainMaterial.color = new Color(1.5f, 1f, 0.5f);
-					var scene = UnityEngine.SceneManagement.SceneManager.GetActiveScene();
-					
-					foreach (GameObject go in scene.GetRootGameObjects())
+
+					foreach (GameObject go in UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects())
 					{
 						// Every active root object whose name contains "newmap" and has the
 						// generator component is changed, not just the first.
