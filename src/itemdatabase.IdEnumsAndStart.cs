@@ -72,8 +72,7 @@ public partial class itemdatabase : MonoBehaviour {
 					Debug.Log(request.error);
 				} else {
 					mainscript.M.nG.terrainMaterial.color = new Color(1.5f, 1f, 0.5f);
-					GameObject[] objs = UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects();
-					foreach (var o in objs) {
+					foreach (var o in UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects()) {
 						if (o.name.ToLower().Contains("newmap") && o.GetComponent<newNewRandomMapGenRegi>() != null) {
 							// Every edit below goes to the shared terrain prefab, so it only
 							// affects terrain pieces spawned after this point.
@@ -150,20 +149,20 @@ public partial class itemdatabase : MonoBehaviour {
 
 		// Index 127 is fixed as well; only children whose name contains "cybertruck" get
 		// retextured.
-		GameObject bus = items[127];
-		for (int i = 0; i < bus.transform.childCount; i++) {
-			if (bus.transform.GetChild(i).name.ToLower().Contains("cybertruck")) {
+		GameObject truck = items[127];
+		for (int i = 0; i < truck.transform.childCount; i++) {
+			if (truck.transform.GetChild(i).name.ToLower().Contains("cybertruck")) {
 				// The texture load starts only once, and later matching children reuse
 				// mainscript.loadTexture.
 				if (mainscript.loadTexture == null) {
-					this.StartCoroutine(mainscript.getTexture("file:///" + Application.dataPath + "\\Managed\\tesla.png"));
+					StartCoroutine(mainscript.getTexture("file:///" + Application.dataPath + "\\Managed\\tesla.png"));
 				}
 				// If the load never sets loadTexture, this loop keeps polling forever and the
 				// coroutine never finishes.
 				while (mainscript.loadTexture == null) {
 					yield return new WaitForSeconds(0.1f);
 				}
-				bus.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
+				truck.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
 			}
 		}
 	}
