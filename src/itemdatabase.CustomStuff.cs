@@ -94,16 +94,16 @@ public partial class itemdatabase : MonoBehaviour {
 
 			//													 TRANSMISSSION FIX
 
-			carscript.gearc[] g1  = new carscript.gearc[7];
+			carscript.gearc[] rhdGears = new carscript.gearc[7];
 			// CopyTo assumes the Lada has exactly six gears. More than six would throw and fewer
 			// would leave null entries before index 6. The new seventh gear is an extra forward
 			// gear with ratio 0.88.
-			g.GetComponent<carscript>().gears.CopyTo(g1, 0);
-			g1[6] = new carscript.gearc();
-			g1[6].freeRun = false;
-			g1[6].ratio = 0.88f;
+			g.GetComponent<carscript>().gears.CopyTo(rhdGears, 0);
+			rhdGears[6] = new carscript.gearc();
+			rhdGears[6].freeRun = false;
+			rhdGears[6].ratio = 0.88f;
 
-			g.GetComponent<carscript>().gears = g1;
+			g.GetComponent<carscript>().gears = rhdGears;
 
 
 			// A seventh shift marker is cloned from slot 2 and mirrored in x, with a +0.07 offset,
@@ -1068,11 +1068,11 @@ public partial class itemdatabase : MonoBehaviour {
 
 			// The Volga keeps its first three gears and appends two new ones: 1.54 and a direct
 			// 1.0, five in all. The TransmissionPos shuffle below must match this new gear count.
-			carscript.gearc[] g2  = {items[132].GetComponent<carscript>().gears[0], items[132].GetComponent<carscript>().gears[1], items[132].GetComponent<carscript>().gears[2], new carscript.gearc(), new carscript.gearc()};// this thing imports a few transmission transforms
+			carscript.gearc[] volgaGears = {items[132].GetComponent<carscript>().gears[0], items[132].GetComponent<carscript>().gears[1], items[132].GetComponent<carscript>().gears[2], new carscript.gearc(), new carscript.gearc()};// this thing imports a few transmission transforms
 
-			g2[3].ratio = 1.54f;
-			g2[4].ratio = 1;
-			items[132].GetComponent<carscript>().gears = g2;
+			volgaGears[3].ratio = 1.54f;
+			volgaGears[4].ratio = 1;
+			items[132].GetComponent<carscript>().gears = volgaGears;
 
 			//change where the numers and stuff shows up
 			items[132].GetComponent<carscript>().TransmissionPos[0] = items[132].GetComponent<carscript>().TransmissionPos[2];
@@ -1422,7 +1422,7 @@ public partial class itemdatabase : MonoBehaviour {
 				if (b.GetComponentInChildren<Text>().text.ToLower().Contains("walt")){
 					// The Walt truck cheat button is clicked after 1 second, so a truck is spawned
 					// when the method runs.
-					System.Collections.IEnumerator clickLater(){ yield return new WaitForSeconds(0.5f + 0.5f); b.onClick.Invoke(); }
+					System.Collections.IEnumerator clickLater(){ yield return new WaitForSeconds(1f); b.onClick.Invoke(); }
 					StartCoroutine(clickLater());
 				}
 			}
