@@ -95,7 +95,7 @@ public partial class itemdatabase : MonoBehaviour {
 			//													 TRANSMISSSION FIX
 
 			carscript.gearc[] rhdGears = new carscript.gearc[7];
-			// CopyTo assumes the Lada has exactly six gears. More than six would throw and fewer
+			// CopyTo assumes the Lada has exactly six gears. More than seven would throw and fewer
 			// would leave null entries before index 6. The new seventh gear is an extra forward
 			// gear with ratio 0.88.
 			g.GetComponent<carscript>().gears.CopyTo(rhdGears, 0);
@@ -1378,8 +1378,8 @@ public partial class itemdatabase : MonoBehaviour {
 
 			// The full Volga prefab is given id 134, the empty-chassis id, after items[134] has
 			// been cloned from it. The clone keeps 134 and this prefab now saves under the same
-			// id. This must come after the Instantiate above, or the clone would copy the id 132
-			// change and the order would not matter.
+			// id. The clone sets 134 on itself above, so this line could as well come before the
+			// Instantiate.
 			items[132].GetComponent<tosaveitemscript>().id = 134;// to make sure that if someone loads a save without any parts it will create one
 
 		}catch(System.Exception e){

@@ -239,7 +239,7 @@ public partial class itemdatabase : MonoBehaviour
                     // world space.
                     obj.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<BoxCollider>().size = new Vector3(1, 1000, 1);
                     // A center of -500 puts the box's top at the tile's surface, so the trigger
-                    // volume lies entirely below it, about 0.5 world units deep once the 0.001 Y
+                    // volume lies entirely below it, about 1 world unit deep once the 0.001 Y
                     // scale is applied.
                     obj.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<BoxCollider>().center = new Vector3(0, -500, 0);
                     obj.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.transform.localScale = new Vector3(obj.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.transform.localScale.x, 0.001f, obj.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.transform.localScale.z);

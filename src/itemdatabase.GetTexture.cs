@@ -72,7 +72,7 @@ public partial class itemdatabase : MonoBehaviour
             else
             {             
                 mainscript.M.nG.terrainMaterial.mainTexture = DownloadHandlerTexture.GetContent(www);
-                // Hue 39 of 360 degrees, saturation 0.52, value 0.97 gives roughly (0.97, 0.74,
+                // Hue 39 of 360 degrees, saturation 0.52, value 0.97 gives roughly (0.97, 0.79,
                 // 0.47), a sandy tint close to the one in getTexture5.
                 mainscript.M.nG.terrainMaterial.color = Color.HSVToRGB(39f / 360f, 0.52f, 0.97f);
             }

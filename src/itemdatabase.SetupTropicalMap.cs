@@ -25,7 +25,7 @@ public partial class itemdatabase : MonoBehaviour {
 				if (uwr.isNetworkError || uwr.isHttpError) {
 					Debug.Log(uwr.error);
 				} else {
-					// Components above 1 brighten red and green rather than clamping here; the
+					// A component above 1 (red here) brightens rather than clamping here; the
 					// shader decides how values over 1 render.
 					mainscript.M.nG.terrainMaterial.color = new Color(1.5f, 1.0f, 0.5f);
 					GameObject[] rootObjects = SceneManager.GetActiveScene().GetRootGameObjects();

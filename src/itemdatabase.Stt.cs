@@ -32,7 +32,7 @@ public partial class itemdatabase : MonoBehaviour
 
 					foreach (GameObject go in UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects())
 					{
-						// Every active root object whose name contains "newmap" and has the
+						// Every root object whose name contains "newmap" and has the
 						// generator component is changed, not just the first.
 						if (go.name.ToLower().Contains("newmap") && go.GetComponent<newNewRandomMapGenRegi>() != null)
 						{
