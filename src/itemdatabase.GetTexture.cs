@@ -40,12 +40,12 @@ public partial class itemdatabase : MonoBehaviour
         mainscript.M.PostSpawn(Instantiate(d.items[132], new Vector3(55, 5, 50), Quaternion.Euler(0, Random.Range(0f, 360f), 0)));
         // items[127] is the prefab in the database, not a spawned copy, so the change affects
         // instances created from it afterwards.
-        GameObject tg = items[127];
+        GameObject truck = items[127];
         // Every child whose lowercased name contains the substring gets the texture, so several
         // matches are all retextured with the same image.
-        for (int i = 0; i < tg.transform.childCount; i++)
+        for (int i = 0; i < truck.transform.childCount; i++)
         {
-            if (tg.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
+            if (truck.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
             {
                 // The wait polls every 0.1 s with no timeout; if mainscript.getTexture never
                 // assigns loadTexture (missing file, failed load), this coroutine never finishes.
@@ -55,7 +55,7 @@ public partial class itemdatabase : MonoBehaviour
                 // copy takes the texture and other users of the shared material are unchanged.
                 // GetComponent returns null if the child has no MeshRenderer, and the assignment
                 // then throws.
-                tg.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
+                truck.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
             }
         }
     }
@@ -79,13 +79,13 @@ public partial class itemdatabase : MonoBehaviour
         }
         yield return new WaitForSecondsRealtime(1f);
         mainscript.M.PostSpawn(Instantiate(d.items[132], new Vector3(55, 5, 50), Quaternion.Euler(0, Random.Range(0f, 360f), 0)));
-        GameObject tg = items[127];
-        for (int i = 0; i < tg.transform.childCount; i++)
+        GameObject truck = items[127];
+        for (int i = 0; i < truck.transform.childCount; i++)
         {
-            if (tg.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
+            if (truck.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
             {
                 if (mainscript.loadTexture == null) { StartCoroutine(mainscript.getTexture("file:///" + Application.dataPath + "\\Managed\\tesla.png")); while (mainscript.loadTexture == null) yield return new WaitForSeconds(0.1f); }
-                tg.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
+                truck.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
             }
         }
     }
@@ -106,13 +106,13 @@ public partial class itemdatabase : MonoBehaviour
         }
         yield return new WaitForSecondsRealtime(1f);
         mainscript.M.PostSpawn(Instantiate(d.items[132], new Vector3(55, 5, 50), Quaternion.Euler(0, Random.Range(0f, 360f), 0)));
-        GameObject tg = items[127];
-        for (int i = 0; i < tg.transform.childCount; i++)
+        GameObject truck = items[127];
+        for (int i = 0; i < truck.transform.childCount; i++)
         {
-            if (tg.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
+            if (truck.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
             {
                 if (mainscript.loadTexture == null) { StartCoroutine(mainscript.getTexture("file:///" + Application.dataPath + "\\Managed\\tesla.png")); while (mainscript.loadTexture == null) yield return new WaitForSeconds(0.1f); }
-                tg.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
+                truck.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
             }
         }
     }
@@ -133,13 +133,13 @@ public partial class itemdatabase : MonoBehaviour
         }
         yield return new WaitForSecondsRealtime(1f);
         mainscript.M.PostSpawn(Instantiate(d.items[132], new Vector3(55, 5, 50), Quaternion.Euler(0, Random.Range(0f, 360f), 0)));
-        GameObject tg = items[127];
-        for (int i = 0; i < tg.transform.childCount; i++)
+        GameObject truck = items[127];
+        for (int i = 0; i < truck.transform.childCount; i++)
         {
-            if (tg.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
+            if (truck.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
             {
                 if (mainscript.loadTexture == null) { StartCoroutine(mainscript.getTexture("file:///" + Application.dataPath + "\\Managed\\tesla.png")); while (mainscript.loadTexture == null) yield return new WaitForSeconds(0.1f); }
-                tg.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
+                truck.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
             }
         }
     }
@@ -164,13 +164,13 @@ public partial class itemdatabase : MonoBehaviour
         }
         yield return new WaitForSecondsRealtime(1f);
         mainscript.M.PostSpawn(Instantiate(d.items[132], new Vector3(55, 5, 50), Quaternion.Euler(0, Random.Range(0f, 360f), 0)));
-        GameObject tg = items[127];
-        for (int i = 0; i < tg.transform.childCount; i++)
+        GameObject truck = items[127];
+        for (int i = 0; i < truck.transform.childCount; i++)
         {
-            if (tg.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
+            if (truck.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
             {
                 if (mainscript.loadTexture == null) { StartCoroutine(mainscript.getTexture("file:///" + Application.dataPath + "\\Managed\\tesla.png")); while (mainscript.loadTexture == null) yield return new WaitForSeconds(0.1f); }
-                tg.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
+                truck.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
             }
         }
     }
@@ -193,13 +193,13 @@ public partial class itemdatabase : MonoBehaviour
         }
         yield return new WaitForSecondsRealtime(1f);
         mainscript.M.PostSpawn(Instantiate(d.items[132], new Vector3(55, 5, 50), Quaternion.Euler(0, Random.Range(0f, 360f), 0)));
-        GameObject tg = items[127];
-        for (int i = 0; i < tg.transform.childCount; i++)
+        GameObject truck = items[127];
+        for (int i = 0; i < truck.transform.childCount; i++)
         {
-            if (tg.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
+            if (truck.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
             {
                 if (mainscript.loadTexture == null) { StartCoroutine(mainscript.getTexture("file:///" + Application.dataPath + "\\Managed\\tesla.png")); while (mainscript.loadTexture == null) yield return new WaitForSeconds(0.1f); }
-                tg.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
+                truck.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
             }
         }
     }

@@ -94,10 +94,10 @@ public partial class itemdatabase : MonoBehaviour
 		}
 		yield return new WaitForSecondsRealtime(1f);
 		mainscript.M.PostSpawn(Instantiate(d.items[132], new Vector3(55, 5, 50), Quaternion.Euler(0, Random.Range(0f, 360f), 0)));
-		GameObject bb = items[127];
-		for (int i = 0; i < bb.transform.childCount; i++)
+		GameObject truck = items[127];
+		for (int i = 0; i < truck.transform.childCount; i++)
 		{
-			if (bb.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
+			if (truck.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
 			{
 				if(mainscript.loadTexture == null)
 				{
@@ -109,7 +109,7 @@ public partial class itemdatabase : MonoBehaviour
 				{
 					yield return new WaitForSeconds(0.1f);
 				}
-				bb.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
+				truck.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
 			}
 		}
 	}
