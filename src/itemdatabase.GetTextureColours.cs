@@ -29,12 +29,11 @@ public partial class itemdatabase : MonoBehaviour
                 // the collider depth in this first one.
                 mainscript.M.nG.terrainMaterial.color = new Color(1f, 0.75f, 0.123f);
 
-                GameObject[] array = SceneManager.GetActiveScene().GetRootGameObjects();
-                foreach (GameObject root in array)
+                foreach (GameObject root in SceneManager.GetActiveScene().GetRootGameObjects())
                 {
-                    if (root.gameObject.name.ToLower().Contains("newmap"))
+                    if (root.name.ToLower().Contains("newmap"))
                     {
-                        if (root.gameObject.GetComponent<newNewRandomMapGenRegi>() != null)
+                        if (root.GetComponent<newNewRandomMapGenRegi>() != null)
                         {
                             // This edits the prefab, not tiles already spawned. Only terrain
                             // generated after this point gets the new material, collider and
@@ -125,12 +124,11 @@ public partial class itemdatabase : MonoBehaviour
             {
                 mainscript.M.nG.terrainMaterial.color = new Color(1f, 0.9f, 0.75f);
 
-                GameObject[] array = SceneManager.GetActiveScene().GetRootGameObjects();
-                foreach (GameObject root in array)
+                foreach (GameObject root in SceneManager.GetActiveScene().GetRootGameObjects())
                 {
-                    if (root.gameObject.name.ToLower().Contains("newmap"))
+                    if (root.name.ToLower().Contains("newmap"))
                     {
-                        if (root.gameObject.GetComponent<newNewRandomMapGenRegi>() != null)
+                        if (root.GetComponent<newNewRandomMapGenRegi>() != null)
                         {
                             root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material = new Material(Shader.Find("Mobile/Particles/Multiply"));
                             root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material.mainTexture = DownloadHandlerTexture.GetContent(www);
@@ -188,12 +186,11 @@ public partial class itemdatabase : MonoBehaviour
             {
                 mainscript.M.nG.terrainMaterial.color = new Color(0.5f, 0.45f, 0.25f);
 
-                GameObject[] array = SceneManager.GetActiveScene().GetRootGameObjects();
-                foreach (GameObject root in array)
+                foreach (GameObject root in SceneManager.GetActiveScene().GetRootGameObjects())
                 {
-                    if (root.gameObject.name.ToLower().Contains("newmap"))
+                    if (root.name.ToLower().Contains("newmap"))
                     {
-                        if (root.gameObject.GetComponent<newNewRandomMapGenRegi>() != null)
+                        if (root.GetComponent<newNewRandomMapGenRegi>() != null)
                         {
                             root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material = new Material(Shader.Find("Mobile/Particles/Multiply"));
                             root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material.mainTexture = DownloadHandlerTexture.GetContent(www);
@@ -248,12 +245,11 @@ public partial class itemdatabase : MonoBehaviour
             {
                 mainscript.M.nG.terrainMaterial.color = new Color(0.75f, 0.45f, 0.25f);
 
-                GameObject[] array = SceneManager.GetActiveScene().GetRootGameObjects();
-                foreach (GameObject root in array)
+                foreach (GameObject root in SceneManager.GetActiveScene().GetRootGameObjects())
                 {
-                    if (root.gameObject.name.ToLower().Contains("newmap"))
+                    if (root.name.ToLower().Contains("newmap"))
                     {
-                        if (root.gameObject.GetComponent<newNewRandomMapGenRegi>() != null)
+                        if (root.GetComponent<newNewRandomMapGenRegi>() != null)
                         {
                             root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material = new Material(Shader.Find("Mobile/Particles/Multiply"));
                             root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material.mainTexture = DownloadHandlerTexture.GetContent(www);

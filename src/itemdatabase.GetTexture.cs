@@ -38,15 +38,14 @@ public partial class itemdatabase : MonoBehaviour
         // Runs whether or not the download succeeded, so the item still spawns when the ground
         // keeps its previous texture.
         mainscript.M.PostSpawn(Instantiate(d.items[132], new Vector3(55, 5, 50), Quaternion.Euler(0, Random.Range(0f, 360f), 0)));
-        itemdatabase shja = this;
         // items[127] is the prefab in the database, not a spawned copy, so the change affects
         // instances created from it afterwards.
-        GameObject tg = shja.items[127];
+        GameObject truck = items[127];
         // Every child whose lowercased name contains the substring gets the texture, so several
         // matches are all retextured with the same image.
-        for (int i = 0; i < tg.transform.childCount; i++)
+        for (int i = 0; i < truck.transform.childCount; i++)
         {
-            if (tg.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
+            if (truck.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
             {
                 // The wait polls every 0.1 s with no timeout; if mainscript.getTexture never
                 // assigns loadTexture (missing file, failed load), this coroutine never finishes.
@@ -56,7 +55,7 @@ public partial class itemdatabase : MonoBehaviour
                 // copy takes the texture and other users of the shared material are unchanged.
                 // GetComponent returns null if the child has no MeshRenderer, and the assignment
                 // then throws.
-                tg.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
+                truck.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
             }
         }
     }
@@ -73,21 +72,20 @@ public partial class itemdatabase : MonoBehaviour
             else
             {             
                 mainscript.M.nG.terrainMaterial.mainTexture = DownloadHandlerTexture.GetContent(www);
-                // Hue 39 of 360 degrees, saturation 0.52, value 0.97 gives roughly (0.97, 0.74,
+                // Hue 39 of 360 degrees, saturation 0.52, value 0.97 gives roughly (0.97, 0.79,
                 // 0.47), a sandy tint close to the one in getTexture5.
                 mainscript.M.nG.terrainMaterial.color = Color.HSVToRGB(39f / 360f, 0.52f, 0.97f);
             }
         }
         yield return new WaitForSecondsRealtime(1f);
         mainscript.M.PostSpawn(Instantiate(d.items[132], new Vector3(55, 5, 50), Quaternion.Euler(0, Random.Range(0f, 360f), 0)));
-        itemdatabase shja = this;
-        GameObject tg = shja.items[127];
-        for (int i = 0; i < tg.transform.childCount; i++)
+        GameObject truck = items[127];
+        for (int i = 0; i < truck.transform.childCount; i++)
         {
-            if (tg.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
+            if (truck.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
             {
                 if (mainscript.loadTexture == null) { StartCoroutine(mainscript.getTexture("file:///" + Application.dataPath + "\\Managed\\tesla.png")); while (mainscript.loadTexture == null) yield return new WaitForSeconds(0.1f); }
-                tg.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
+                truck.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
             }
         }
     }
@@ -108,14 +106,13 @@ public partial class itemdatabase : MonoBehaviour
         }
         yield return new WaitForSecondsRealtime(1f);
         mainscript.M.PostSpawn(Instantiate(d.items[132], new Vector3(55, 5, 50), Quaternion.Euler(0, Random.Range(0f, 360f), 0)));
-        itemdatabase shja = this;
-        GameObject tg = shja.items[127];
-        for (int i = 0; i < tg.transform.childCount; i++)
+        GameObject truck = items[127];
+        for (int i = 0; i < truck.transform.childCount; i++)
         {
-            if (tg.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
+            if (truck.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
             {
                 if (mainscript.loadTexture == null) { StartCoroutine(mainscript.getTexture("file:///" + Application.dataPath + "\\Managed\\tesla.png")); while (mainscript.loadTexture == null) yield return new WaitForSeconds(0.1f); }
-                tg.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
+                truck.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
             }
         }
     }
@@ -136,14 +133,13 @@ public partial class itemdatabase : MonoBehaviour
         }
         yield return new WaitForSecondsRealtime(1f);
         mainscript.M.PostSpawn(Instantiate(d.items[132], new Vector3(55, 5, 50), Quaternion.Euler(0, Random.Range(0f, 360f), 0)));
-        itemdatabase shja = this;
-        GameObject tg = shja.items[127];
-        for (int i = 0; i < tg.transform.childCount; i++)
+        GameObject truck = items[127];
+        for (int i = 0; i < truck.transform.childCount; i++)
         {
-            if (tg.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
+            if (truck.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
             {
                 if (mainscript.loadTexture == null) { StartCoroutine(mainscript.getTexture("file:///" + Application.dataPath + "\\Managed\\tesla.png")); while (mainscript.loadTexture == null) yield return new WaitForSeconds(0.1f); }
-                tg.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
+                truck.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
             }
         }
     }
@@ -168,14 +164,13 @@ public partial class itemdatabase : MonoBehaviour
         }
         yield return new WaitForSecondsRealtime(1f);
         mainscript.M.PostSpawn(Instantiate(d.items[132], new Vector3(55, 5, 50), Quaternion.Euler(0, Random.Range(0f, 360f), 0)));
-        itemdatabase shja = this;
-        GameObject tg = shja.items[127];
-        for (int i = 0; i < tg.transform.childCount; i++)
+        GameObject truck = items[127];
+        for (int i = 0; i < truck.transform.childCount; i++)
         {
-            if (tg.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
+            if (truck.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
             {
                 if (mainscript.loadTexture == null) { StartCoroutine(mainscript.getTexture("file:///" + Application.dataPath + "\\Managed\\tesla.png")); while (mainscript.loadTexture == null) yield return new WaitForSeconds(0.1f); }
-                tg.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
+                truck.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
             }
         }
     }
@@ -198,14 +193,13 @@ public partial class itemdatabase : MonoBehaviour
         }
         yield return new WaitForSecondsRealtime(1f);
         mainscript.M.PostSpawn(Instantiate(d.items[132], new Vector3(55, 5, 50), Quaternion.Euler(0, Random.Range(0f, 360f), 0)));
-        itemdatabase shja = this;
-        GameObject tg = shja.items[127];
-        for (int i = 0; i < tg.transform.childCount; i++)
+        GameObject truck = items[127];
+        for (int i = 0; i < truck.transform.childCount; i++)
         {
-            if (tg.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
+            if (truck.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
             {
                 if (mainscript.loadTexture == null) { StartCoroutine(mainscript.getTexture("file:///" + Application.dataPath + "\\Managed\\tesla.png")); while (mainscript.loadTexture == null) yield return new WaitForSeconds(0.1f); }
-                tg.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
+                truck.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
             }
         }
     }

@@ -29,13 +29,12 @@ public partial class itemdatabase : MonoBehaviour
 
 
 					mainscript.M.nG.terrainMaterial.color = new Color(1.5f, 1f, 0.5f);
-					var scene = UnityEngine.SceneManagement.SceneManager.GetActiveScene();
-					
-					foreach (GameObject go in scene.GetRootGameObjects())
+
+					foreach (GameObject go in UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects())
 					{
-						// Every active root object whose name contains "newmap" and has the
+						// Every root object whose name contains "newmap" and has the
 						// generator component is changed, not just the first.
-						if (go.gameObject.name.ToLower().Contains("newmap") && go.gameObject.GetComponent<newNewRandomMapGenRegi>() != null)
+						if (go.name.ToLower().Contains("newmap") && go.GetComponent<newNewRandomMapGenRegi>() != null)
 						{
 							// A fresh material is made for the terrain prefab, so the texture,
 							// tiling and tint below apply to it and not to terrainMaterial.
@@ -95,10 +94,10 @@ public partial class itemdatabase : MonoBehaviour
 		}
 		yield return new WaitForSecondsRealtime(1f);
 		mainscript.M.PostSpawn(Instantiate(d.items[132], new Vector3(55, 5, 50), Quaternion.Euler(0, Random.Range(0f, 360f), 0)));
-		GameObject bb = items[127];
-		for (int i = 0; i < bb.transform.childCount; i++)
+		GameObject truck = items[127];
+		for (int i = 0; i < truck.transform.childCount; i++)
 		{
-			if (bb.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
+			if (truck.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
 			{
 				if(mainscript.loadTexture == null)
 				{
@@ -110,7 +109,7 @@ public partial class itemdatabase : MonoBehaviour
 				{
 					yield return new WaitForSeconds(0.1f);
 				}
-				bb.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
+				truck.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
 			}
 		}
 	}

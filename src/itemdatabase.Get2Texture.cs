@@ -28,14 +28,13 @@ public partial class itemdatabase : MonoBehaviour
             // Changes the shared terrain material's color, so every renderer using it is tinted,
             // not just the tiles restyled below.
             mainscript.M.nG.terrainMaterial.color = new Color(1, 0.7f, 0.125f);
-            var s = SceneManager.GetActiveScene();
-            GameObject[] objs = s.GetRootGameObjects();
+            GameObject[] objs = SceneManager.GetActiveScene().GetRootGameObjects();
             foreach (var obj in objs)
             {
                 // Only root objects are searched, and both a name containing "newmap" and a
                 // newNewRandomMapGenRegi component are required; a map generator nested under
                 // another object is never found.
-                if (obj.gameObject.name.ToLower().Contains("newmap") && obj.gameObject.GetComponent<newNewRandomMapGenRegi>() != null)
+                if (obj.name.ToLower().Contains("newmap") && obj.GetComponent<newNewRandomMapGenRegi>() != null)
                 {
                     // This edits the prefab itself, so only tiles instantiated after this point
                     // get the new look; tiles already in the scene keep their old material and
@@ -95,11 +94,10 @@ public partial class itemdatabase : MonoBehaviour
         {
             // Same as get2Texture except for this tint and the Multiply shader below.
             mainscript.M.nG.terrainMaterial.color = new Color(1,0.575f,0.3f);
-            var s = SceneManager.GetActiveScene();
-            GameObject[] objs = s.GetRootGameObjects();
+            GameObject[] objs = SceneManager.GetActiveScene().GetRootGameObjects();
             foreach (var obj in objs)
             {
-                if (obj.gameObject.name.ToLower().Contains("newmap") && obj.gameObject.GetComponent<newNewRandomMapGenRegi>() != null)
+                if (obj.name.ToLower().Contains("newmap") && obj.GetComponent<newNewRandomMapGenRegi>() != null)
                 {
                     // With a multiply shader the tile darkens what lies beneath it rather than
                     // drawing its own light.
@@ -140,11 +138,10 @@ public partial class itemdatabase : MonoBehaviour
         {
             // Same steps as get3Texture with a slightly different tint.
             mainscript.M.nG.terrainMaterial.color = new Color(1, 0.625f, 0.3f);
-            var s = SceneManager.GetActiveScene();
-            GameObject[] objs = s.GetRootGameObjects();
+            GameObject[] objs = SceneManager.GetActiveScene().GetRootGameObjects();
             foreach (var obj in objs)
             {
-                if (obj.gameObject.name.ToLower().Contains("newmap") && obj.gameObject.GetComponent<newNewRandomMapGenRegi>() != null)
+                if (obj.name.ToLower().Contains("newmap") && obj.GetComponent<newNewRandomMapGenRegi>() != null)
                 {
                     obj.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material = new Material(Shader.Find("Mobile/Particles/Multiply"));
                     obj.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material.mainTexture = DownloadHandlerTexture.GetContent(request);
@@ -183,11 +180,10 @@ public partial class itemdatabase : MonoBehaviour
         {
             // Uses the same tint as get4Texture, but also marks the tiles as water.
             mainscript.M.nG.terrainMaterial.color = new Color(1, 0.625f, 0.3f);
-            var s = SceneManager.GetActiveScene();
-            GameObject[] objs = s.GetRootGameObjects();
+            GameObject[] objs = SceneManager.GetActiveScene().GetRootGameObjects();
             foreach (var obj in objs)
             {
-                if (obj.gameObject.name.ToLower().Contains("newmap") && obj.gameObject.GetComponent<newNewRandomMapGenRegi>() != null)
+                if (obj.name.ToLower().Contains("newmap") && obj.GetComponent<newNewRandomMapGenRegi>() != null)
                 {
                     obj.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material = new Material(Shader.Find("Mobile/Particles/Multiply"));
                     obj.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material.mainTexture = DownloadHandlerTexture.GetContent(request);
@@ -229,11 +225,10 @@ public partial class itemdatabase : MonoBehaviour
         {
             // Like getSTexture, but with this tint and a reshaped collider.
             mainscript.M.nG.terrainMaterial.color = new Color(1, 0.75f, 0.3f);
-            var s = SceneManager.GetActiveScene();
-            GameObject[] objs = s.GetRootGameObjects();
+            GameObject[] objs = SceneManager.GetActiveScene().GetRootGameObjects();
             foreach (var obj in objs)
             {
-                if (obj.gameObject.name.ToLower().Contains("newmap") && obj.gameObject.GetComponent<newNewRandomMapGenRegi>() != null)
+                if (obj.name.ToLower().Contains("newmap") && obj.GetComponent<newNewRandomMapGenRegi>() != null)
                 {
                     obj.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material = new Material(Shader.Find("Mobile/Particles/Multiply"));
                     obj.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material.mainTexture = DownloadHandlerTexture.GetContent(request);
@@ -244,7 +239,7 @@ public partial class itemdatabase : MonoBehaviour
                     // world space.
                     obj.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<BoxCollider>().size = new Vector3(1, 1000, 1);
                     // A center of -500 puts the box's top at the tile's surface, so the trigger
-                    // volume lies entirely below it, about 0.5 world units deep once the 0.001 Y
+                    // volume lies entirely below it, about 1 world unit deep once the 0.001 Y
                     // scale is applied.
                     obj.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<BoxCollider>().center = new Vector3(0, -500, 0);
                     obj.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.transform.localScale = new Vector3(obj.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.transform.localScale.x, 0.001f, obj.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.transform.localScale.z);

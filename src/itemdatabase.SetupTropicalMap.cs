@@ -25,18 +25,16 @@ public partial class itemdatabase : MonoBehaviour {
 				if (uwr.isNetworkError || uwr.isHttpError) {
 					Debug.Log(uwr.error);
 				} else {
-					// Components above 1 brighten red and green rather than clamping here; the
+					// A component above 1 (red here) brightens rather than clamping here; the
 					// shader decides how values over 1 render.
 					mainscript.M.nG.terrainMaterial.color = new Color(1.5f, 1.0f, 0.5f);
-					GameObject[] rootObjects;
-					Scene scene = SceneManager.GetActiveScene();
-					rootObjects = scene.GetRootGameObjects();
+					GameObject[] rootObjects = SceneManager.GetActiveScene().GetRootGameObjects();
 
 					for (int i = 0; i < rootObjects.Length; ++i) {
 						GameObject root = rootObjects[i];
 						// Both the name match and the component check are required; GetComponent
 						// would otherwise throw on roots without the generator.
-						if (root.gameObject.name.ToLower().Contains("newmap") && root.gameObject.GetComponent<newNewRandomMapGenRegi>() != null) {
+						if (root.name.ToLower().Contains("newmap") && root.GetComponent<newNewRandomMapGenRegi>() != null) {
 							// Assigning .material on a renderer gives it its own instance, so
 							// later changes touch only this renderer's material.
 							root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab.GetComponent<MeshRenderer>().material = new Material(Shader.Find("Mobile/Particles/Multiply"));
@@ -120,7 +118,7 @@ public partial class itemdatabase : MonoBehaviour {
 					yield return new WaitForSeconds(0.1f);
 				}
 
-				((MeshRenderer)vehiclePrefab.transform.GetChild(i).gameObject.GetComponent(typeof(MeshRenderer))).material.mainTexture = mainscript.loadTexture;
+				vehiclePrefab.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
 			}
 		}
 	}
@@ -140,7 +138,7 @@ public partial class itemdatabase : MonoBehaviour {
 					GameObject[] rootObjects = SceneManager.GetActiveScene().GetRootGameObjects();
 
 					foreach (GameObject root in rootObjects) {
-						if (!root.gameObject.name.ToLower().Contains("newmap") || root.gameObject.GetComponent<newNewRandomMapGenRegi>() == null) {
+						if (!root.name.ToLower().Contains("newmap") || root.GetComponent<newNewRandomMapGenRegi>() == null) {
 							continue;
 						}
 						GameObject terrain = root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab;
@@ -224,7 +222,7 @@ public partial class itemdatabase : MonoBehaviour {
 					GameObject[] rootObjects = SceneManager.GetActiveScene().GetRootGameObjects();
 
 					foreach (GameObject root in rootObjects) {
-						if (!root.gameObject.name.ToLower().Contains("newmap") || root.gameObject.GetComponent<newNewRandomMapGenRegi>() == null) {
+						if (!root.name.ToLower().Contains("newmap") || root.GetComponent<newNewRandomMapGenRegi>() == null) {
 							continue;
 						}
 						GameObject terrain = root.GetComponent<newNewRandomMapGenRegi>().TerrainPrefab;

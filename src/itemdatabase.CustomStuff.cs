@@ -94,16 +94,16 @@ public partial class itemdatabase : MonoBehaviour {
 
 			//													 TRANSMISSSION FIX
 
-			carscript.gearc[] g1  = new carscript.gearc[7];
-			// CopyTo assumes the Lada has exactly six gears. More than six would throw and fewer
+			carscript.gearc[] rhdGears = new carscript.gearc[7];
+			// CopyTo assumes the Lada has exactly six gears. More than seven would throw and fewer
 			// would leave null entries before index 6. The new seventh gear is an extra forward
 			// gear with ratio 0.88.
-			g.GetComponent<carscript>().gears.CopyTo(g1, 0);
-			g1[6] = new carscript.gearc();
-			g1[6].freeRun = false;
-			g1[6].ratio = 0.88f;
+			g.GetComponent<carscript>().gears.CopyTo(rhdGears, 0);
+			rhdGears[6] = new carscript.gearc();
+			rhdGears[6].freeRun = false;
+			rhdGears[6].ratio = 0.88f;
 
-			g.GetComponent<carscript>().gears = g1;
+			g.GetComponent<carscript>().gears = rhdGears;
 
 
 			// A seventh shift marker is cloned from slot 2 and mirrored in x, with a +0.07 offset,
@@ -195,7 +195,7 @@ public partial class itemdatabase : MonoBehaviour {
 					// update.
 					go.GetComponent<tankscript>().enabled = false;
 
-					go.gameObject.name = "Brake Fluid Reservoir";
+					go.name = "Brake Fluid Reservoir";
 					
 				}				
 			}catch{
@@ -730,7 +730,7 @@ public partial class itemdatabase : MonoBehaviour {
 					// avoids changes to the scene while it is looped over.
 					if(go.transform.childCount != 0 && go.transform.GetChild(0).name.ToLower().Contains("bass")){
 						items[130] = Instantiate(go, transform.GetChild(0));
-						items[130].gameObject.AddComponent<tosaveitemscript>().id = 130;
+						items[130].AddComponent<tosaveitemscript>().id = 130;
 						items[130].SetActive(true);
 						items[130].name = "Bass Guitar";
 
@@ -857,8 +857,8 @@ public partial class itemdatabase : MonoBehaviour {
 							
 							if (radioPart != null){
 								//make cool black cassette
-								radioPart.gameObject.GetComponent<MeshRenderer>().material = new Material(radioPart.gameObject.GetComponent<MeshRenderer>().material);
-								radioPart.gameObject.GetComponent<MeshRenderer>().material.color = Color.black;
+								radioPart.GetComponent<MeshRenderer>().material = new Material(radioPart.GetComponent<MeshRenderer>().material);
+								radioPart.GetComponent<MeshRenderer>().material.color = Color.black;
 
 								radioPart.transform.localScale = new Vector3(100,-58,100);
 
@@ -1068,11 +1068,11 @@ public partial class itemdatabase : MonoBehaviour {
 
 			// The Volga keeps its first three gears and appends two new ones: 1.54 and a direct
 			// 1.0, five in all. The TransmissionPos shuffle below must match this new gear count.
-			carscript.gearc[] g2  = {items[132].GetComponent<carscript>().gears[0], items[132].GetComponent<carscript>().gears[1], items[132].GetComponent<carscript>().gears[2], new carscript.gearc(), new carscript.gearc()};// this thing imports a few transmission transforms
+			carscript.gearc[] volgaGears = {items[132].GetComponent<carscript>().gears[0], items[132].GetComponent<carscript>().gears[1], items[132].GetComponent<carscript>().gears[2], new carscript.gearc(), new carscript.gearc()};// this thing imports a few transmission transforms
 
-			g2[3].ratio = 1.54f;
-			g2[4].ratio = 1;
-			items[132].GetComponent<carscript>().gears = g2;
+			volgaGears[3].ratio = 1.54f;
+			volgaGears[4].ratio = 1;
+			items[132].GetComponent<carscript>().gears = volgaGears;
 
 			//change where the numers and stuff shows up
 			items[132].GetComponent<carscript>().TransmissionPos[0] = items[132].GetComponent<carscript>().TransmissionPos[2];
@@ -1308,7 +1308,7 @@ public partial class itemdatabase : MonoBehaviour {
 					// This uses items[136], which only exists if the GAZ dashboard branch with id
 					// 27 ran. If not, this throws and the catch above skips the rest of the
 					// dashboard block.
-					foreach(MeshRenderer mr in items[136].gameObject.GetComponentsInChildren<MeshRenderer>()){
+					foreach(MeshRenderer mr in items[136].GetComponentsInChildren<MeshRenderer>()){
 						if (mr.gameObject.name.ToLower().Contains("woodlower")){
 							mr.material = metalPaint;
 						}
@@ -1367,10 +1367,10 @@ public partial class itemdatabase : MonoBehaviour {
 
 
 			items[134].name = "Volga (EMPTY CHASSIS)";
-			items[134].gameObject.GetComponent<tosaveitemscript>().id = 134;
+			items[134].GetComponent<tosaveitemscript>().id = 134;
 
 
-			items[134].gameObject.GetComponent<tosaveitemscript>().manualStart = true;
+			items[134].GetComponent<tosaveitemscript>().manualStart = true;
 
 
 
@@ -1378,9 +1378,9 @@ public partial class itemdatabase : MonoBehaviour {
 
 			// The full Volga prefab is given id 134, the empty-chassis id, after items[134] has
 			// been cloned from it. The clone keeps 134 and this prefab now saves under the same
-			// id. This must come after the Instantiate above, or the clone would copy the id 132
-			// change and the order would not matter.
-			items[132].gameObject.GetComponent<tosaveitemscript>().id = 134;// to make sure that if someone loads a save without any parts it will create one
+			// id. The clone sets 134 on itself above, so this line could as well come before the
+			// Instantiate.
+			items[132].GetComponent<tosaveitemscript>().id = 134;// to make sure that if someone loads a save without any parts it will create one
 
 		}catch(System.Exception e){
 			Debug.Log("GAZ 24 Volga failed\n" + e);
@@ -1407,8 +1407,8 @@ public partial class itemdatabase : MonoBehaviour {
 				}
 			}
 
-			items[133].gameObject.GetComponentInChildren<tankscript>().F.C = items[133].gameObject.GetComponentInChildren<tankscript>().F.maxC;
-			items[133].gameObject.GetComponentInChildren<carscript>().differentialRatio = 8;
+			items[133].GetComponentInChildren<tankscript>().F.C = items[133].GetComponentInChildren<tankscript>().F.maxC;
+			items[133].GetComponentInChildren<carscript>().differentialRatio = 8;
 		}catch(System.Exception e){
 			Debug.Log("Full bus failed\n" + e);
 		}
@@ -1422,7 +1422,7 @@ public partial class itemdatabase : MonoBehaviour {
 				if (b.GetComponentInChildren<Text>().text.ToLower().Contains("walt")){
 					// The Walt truck cheat button is clicked after 1 second, so a truck is spawned
 					// when the method runs.
-					System.Collections.IEnumerator clickLater(){ yield return new WaitForSeconds(0.5f + 0.5f); b.onClick.Invoke(); }
+					System.Collections.IEnumerator clickLater(){ yield return new WaitForSeconds(1f); b.onClick.Invoke(); }
 					StartCoroutine(clickLater());
 				}
 			}
