@@ -1246,10 +1246,10 @@ public class mainscript : MonoBehaviour {
                 Mixer.SetFloat("MasterVolume", SetVolume(Settings.FSound));
                 if (!Settings.BDisableAutoSave && !player.Bsitting && player.lastGrounded && player.pickedUp == null && !Input.GetButton("Pickup") && player.vterror < 1) {
                     // Autosave needs the player to have met all the conditions above continuously
-                    // for canAutosaveTime; any frame that breaks them resets the timer at 1164.
+                    // for canAutosaveTime; any frame that breaks them resets the timer below.
                     if (Time.time - dontAutosaveTime > canAutosaveTime) {
                         // The save runs one frame after saveNextFrame is set, so the "autosaving"
-                        // indicator shown at 1160 is drawn at least once before the save.
+                        // indicator shown below is drawn at least once before the save.
                         if (saveNextFrame) {
                             saveNextFrame = false;
                             Debug.Log("Trying to autosave");
@@ -1320,13 +1320,13 @@ public class mainscript : MonoBehaviour {
                     menu.GCantSleep.SetActive(false);
                     menu.SSleepValue.gameObject.SetActive(showcrosshair2);
                     // Holding the sleep button fills sleepValue at sleepGain per second. Letting
-                    // go resets it at 1230.
+                    // go resets it in the last branch below.
                     if (sleepValue < 1) {
                         sleepValue = sleepValue + sleepGain * Time.deltaTime;
                         menu.SSleepValue.value = sleepValue;
                     } else {
                         // The player cameras are disabled and the sleep camera takes over. The
-                        // cameras are restored at 1175 according to camView.
+                        // cameras are restored when the sleep ends, according to camView.
                         foreach (Camera child in player.Cam.GetComponentsInChildren<Camera>()) {
                             child.enabled = false;
                         }
@@ -2056,7 +2056,7 @@ public class mainscript : MonoBehaviour {
                 return;
             }
             // The int Range excludes max, so choice is a loaded road. choice + 1 is used for the
-            // facing at 1897, and any failure there is handled by the catch.
+            // facing below, and any failure there is handled by the catch.
             int choice = UnityEngine.Random.Range(min, max);
             bool can = true;
             foreach (carscript cs in Cars) {
