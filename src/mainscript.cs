@@ -1135,8 +1135,8 @@ public class mainscript : MonoBehaviour {
         return false;
     }
 
-    public static string SRound(float pF, string pI) {
-        return String.Format(pI, pF);
+    public static string SRound(float pF, string pFormat) {
+        return String.Format(pFormat, pF);
     }
     public void PressedContinue() {
         UnPauseCars();
@@ -1741,29 +1741,29 @@ public class mainscript : MonoBehaviour {
     public void Spawn(GameObject g, Color c, int s) {
         print("s: " + s);
 
-        GameObject g2 = Instantiate(g, player.lookPoint + Vector3.up * .75f, Quaternion.identity);
-        if (g2.GetComponent<carscript>() != null) {
+        GameObject o = Instantiate(g, player.lookPoint + Vector3.up * .75f, Quaternion.identity);
+        if (o.GetComponent<carscript>() != null) {
             print("1");
-            g2.GetComponent<carscript>().Paint(c);
+            o.GetComponent<carscript>().Paint(c);
         }
-        else if (g2.GetComponent<childunparent>() != null) {
+        else if (o.GetComponent<childunparent>() != null) {
             print("2");
-            if (g2.GetComponent<childunparent>().g != null) {
+            if (o.GetComponent<childunparent>().g != null) {
                 print("3");
-                if (g2.GetComponent<childunparent>().g.GetComponent<carscript>() != null) {
+                if (o.GetComponent<childunparent>().g.GetComponent<carscript>() != null) {
                     print("4");
-                    g2.GetComponent<childunparent>().g.GetComponent<carscript>().Paint(c);
+                    o.GetComponent<childunparent>().g.GetComponent<carscript>().Paint(c);
                 }
             }
         }
-        if (g2.GetComponent<partconditionscript>() != null) {
+        if (o.GetComponent<partconditionscript>() != null) {
             print("5");
-            g2.GetComponent<partconditionscript>().StartPaint(s, c);
+            o.GetComponent<partconditionscript>().StartPaint(s, c);
         }
-        else if (g2.GetComponent<childunparent>().g.GetComponent<partconditionscript>() != null) {
-            g2.GetComponent<childunparent>().g.GetComponent<partconditionscript>().StartPaint(s, c);
+        else if (o.GetComponent<childunparent>().g.GetComponent<partconditionscript>() != null) {
+            o.GetComponent<childunparent>().g.GetComponent<partconditionscript>().StartPaint(s, c);
         }
-        PostSpawn(g2);
+        PostSpawn(o);
     }
 
 	/// <summary>
@@ -1834,8 +1834,8 @@ public class mainscript : MonoBehaviour {
 
     public void RemoveAll() {
         // The count is taken first because each pass removes index 0.
-        int i = cheatedStuffs.Count;
-        for (int j = 0; j < i; j++) {
+        int count = cheatedStuffs.Count;
+        for (int j = 0; j < count; j++) {
             cheatedStuffs[0].Delete();
             cheatedStuffs.RemoveAt(0);
         }
@@ -2022,18 +2022,18 @@ public class mainscript : MonoBehaviour {
 
     public static int AIchance;
     public void spawnAI() {
-        bool abc = false;
+        bool nearRoad = false;
         if (player.Car == null && (Input.anyKey)) {
             for (int i = 0; i < M.nG.roads.Count; i++) {
                 if (M.nG.roads[i].g != null && Vector3.Distance(player.transform.position, M.nG.roads[i].g.transform.position) < 30f) {
-                    abc = true;
+                    nearRoad = true;
                 }
             }
         }
         // An AI car spawns on F11 or by chance. Random.Range with ints excludes the max, so the
         // chance is 1 in AIchance per frame. It requires a player driving above speed 40, or a
         // player on foot pressing a key within 30 units of a road.
-        if (Input.GetKeyDown(KeyCode.F11) || (UnityEngine.Random.Range(0, AIchance) == 1 && ((player.Car != null && player.Car.speed > 40) || abc))) {
+        if (Input.GetKeyDown(KeyCode.F11) || (UnityEngine.Random.Range(0, AIchance) == 1 && ((player.Car != null && player.Car.speed > 40) || nearRoad))) {
             int min = -1;
             int max = nG.roads.Count;
             // Finds the first run of consecutive roads that have a GameObject. min is its first
@@ -2066,8 +2066,8 @@ public class mainscript : MonoBehaviour {
                     can = false;
                 }
             }
-            Vector3 hid = player.Cam.WorldToViewportPoint(nG.roads[choice].g.transform.position);
-            if (hid.x > 0 && hid.x < 1 && hid.y > 0 && hid.y < 1 && hid.z >= 0 && Vector3.Distance(player.transform.position, nG.roads[choice].g.transform.position) < 150f) {
+            Vector3 viewportPos = player.Cam.WorldToViewportPoint(nG.roads[choice].g.transform.position);
+            if (viewportPos.x > 0 && viewportPos.x < 1 && viewportPos.y > 0 && viewportPos.y < 1 && viewportPos.z >= 0 && Vector3.Distance(player.transform.position, nG.roads[choice].g.transform.position) < 150f) {
                 can = false;
             }
 
@@ -2112,14 +2112,14 @@ public class mainscript : MonoBehaviour {
                     sp.transform.Translate(0, -1000, 0);
                     try {
                         sp.transform.Translate(0, -1000, 0);
-                        tosaveitemscript[] shh = sp.GetComponentsInChildren<tosaveitemscript>();
-                        for (int i = 0; i < shh.Length; i++) {
-                            shh[i].transform.Translate(0, -1000, 0);
-                            Destroy(shh[i].gameObject, 5f);
+                        tosaveitemscript[] parts = sp.GetComponentsInChildren<tosaveitemscript>();
+                        for (int i = 0; i < parts.Length; i++) {
+                            parts[i].transform.Translate(0, -1000, 0);
+                            Destroy(parts[i].gameObject, 5f);
                         }
-                        foreach (Transform shh1 in sp.transform) {
-                            shh1.Translate(0, -1000, 0);
-                            Destroy(shh1.gameObject, 5f);
+                        foreach (Transform child in sp.transform) {
+                            child.Translate(0, -1000, 0);
+                            Destroy(child.gameObject, 5f);
                         }
                     } catch {
                         Debug.Log("dang we really messed up here");
