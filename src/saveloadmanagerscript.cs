@@ -79,7 +79,7 @@ public partial class saveloadmanagerscript : MonoBehaviour
         // Finds the nearest road. The loop stops after 5 roads that are not closer in a row, which
         // assumes roads are ordered along their length.
         float minDist = float.MaxValue;
-        int Cimit = 0;
+        int notCloser = 0;
         int index = 0;
         foreach(newGenScript.road R in mainscript.M.nG.roads)
         {
@@ -88,15 +88,15 @@ public partial class saveloadmanagerscript : MonoBehaviour
             {
                 minDist = dist;
                 index = mainscript.M.nG.roads.IndexOf(R);
-                Cimit = 0;
+                notCloser = 0;
             }
             else
             {
-                if(Cimit >= 5)
+                if(notCloser >= 5)
                 {
                     break;
                 }
-                Cimit++;
+                notCloser++;
             }
         }
         save.closestRoadIndex = index;
@@ -145,7 +145,7 @@ public partial class saveloadmanagerscript : MonoBehaviour
         }
         catch
         {
-            Debug.Log("CLOG mag abort hiba: stuff in memory checking core", this.gameObject);
+            Debug.Log("CLOG mag abort hiba: stuff in memory checking core", gameObject);
         }
     }
     public void Load(string pP)
@@ -207,13 +207,11 @@ public partial class saveloadmanagerscript : MonoBehaviour
     }
     public static float[] v3tof(Vector3 v)
     {
-        float[] f = { v.x, v.y, v.z };
-        return f;
+        return new float[] { v.x, v.y, v.z };
     }
     public static Vector3 ftov3(float[] f)
     {
-        Vector3 v = new Vector3( f[0],f[1],f[2] );
-        return v;
+        return new Vector3( f[0],f[1],f[2] );
     }
     public void FStart()
     {
@@ -352,14 +350,14 @@ public partial class saveloadmanagerscript : MonoBehaviour
                 {                   
                     if (p.i.c.tank != null )
                     {
-                        tankscript T2 = p.g.GetComponent<tosaveitemscript>().tank;
-                        T2.F.h2o = p.i.c.tank.h2o;
-                        T2.F.alcohol = p.i.c.tank.alcohol;
-                        T2.F.fuel = p.i.c.tank.fuel;
-                        T2.F.oil = p.i.c.tank.oil;
-                        T2.F.blood = p.i.c.tank.blood;
-                        T2.F.C = p.i.c.tank.C;
-                        T2.F.maxC = p.i.c.tank.maxC;
+                        tankscript tank = p.g.GetComponent<tosaveitemscript>().tank;
+                        tank.F.h2o = p.i.c.tank.h2o;
+                        tank.F.alcohol = p.i.c.tank.alcohol;
+                        tank.F.fuel = p.i.c.tank.fuel;
+                        tank.F.oil = p.i.c.tank.oil;
+                        tank.F.blood = p.i.c.tank.blood;
+                        tank.F.C = p.i.c.tank.C;
+                        tank.F.maxC = p.i.c.tank.maxC;
                     }
                 }
                 catch
@@ -412,12 +410,12 @@ public partial class saveloadmanagerscript : MonoBehaviour
                 {
                     if (p.i.c.tankcaps != null)
                     {
-                        List<tankcapscript> T2 = p.g.GetComponent<tosaveitemscript>().tankcaps;
-                        for(int i = 0; i< T2.Count; i++)
+                        List<tankcapscript> caps = p.g.GetComponent<tosaveitemscript>().tankcaps;
+                        for(int i = 0; i< caps.Count; i++)
                         {
                             // Matched by index, so the prefab must keep its cap order and count.
-                            T2[i].valve = p.i.c.tankcaps[i].valve;
-                            T2[i].UpdCap();
+                            caps[i].valve = p.i.c.tankcaps[i].valve;
+                            caps[i].UpdCap();
                         }
                     }
                 }
@@ -493,16 +491,16 @@ public partial class saveloadmanagerscript : MonoBehaviour
                 {
                     if (p.i.c.meters != null)
                     {
-                        List<meterscript> M = p.g.GetComponent<tosaveitemscript>().meters;
-                        for (int i = 0; i < M.Count; i++)
+                        List<meterscript> meters = p.g.GetComponent<tosaveitemscript>().meters;
+                        for (int i = 0; i < meters.Count; i++)
                         {
-                            for(int m = 0; m<M[i].mutatok.Count; m++)
+                            for(int m = 0; m<meters[i].mutatok.Count; m++)
                             {
-                                M[i].mutatok[m].value = p.i.c.meters[i].mutatoValues[m];
+                                meters[i].mutatok[m].value = p.i.c.meters[i].mutatoValues[m];
                             }
-                            for (int s = 0; s < M[i].szamlapok.Count; s++)
+                            for (int s = 0; s < meters[i].szamlapok.Count; s++)
                             {
-                                M[i].szamlapok[s].ChangeValue(p.i.c.meters[i].szamlapValues[s]);
+                                meters[i].szamlapok[s].ChangeValue(p.i.c.meters[i].szamlapValues[s]);
                             }
                         }
                     }
