@@ -13,7 +13,7 @@ public partial class saveloadmanagerscript : MonoBehaviour
     /// <summary>
     /// Set while restoring inventory items in Update.
     /// </summary>
-    private pickupable I;
+    private pickupable inventoryItem;
     public buildingscript startHouse;
     public List<tosaveitemscript> spawneditems;
     public bool finishedReadingSaveFile;
@@ -49,7 +49,7 @@ public partial class saveloadmanagerscript : MonoBehaviour
     /// Guards save.items and toDeleteItems, which the worker thread and the main thread both use.
     /// </summary>
     public readonly object itemsLock = new object();
-    private GameObject G0;
+    private GameObject spawnedObject;
 
     /// <summary>
     /// Copies the live state into save before writing it. Item data is refreshed first so spawned
@@ -513,20 +513,20 @@ public partial class saveloadmanagerscript : MonoBehaviour
                 {
                     if (p.i.inInventory != 0)
                     {
-                        I = p.g.GetComponent<pickupable>();
-                        if (I == null && p.g.GetComponent<childunparent>() != null)
+                        inventoryItem = p.g.GetComponent<pickupable>();
+                        if (inventoryItem == null && p.g.GetComponent<childunparent>() != null)
                         {
-                            I = p.g.GetComponent<childunparent>().g.GetComponent<pickupable>();
+                            inventoryItem = p.g.GetComponent<childunparent>().g.GetComponent<pickupable>();
                         }
-                        if (I != null)
+                        if (inventoryItem != null)
                         {
-                            I.FStart();
+                            inventoryItem.FStart();
                             // The slot is stored one-based, with 0 meaning not in the inventory.
                             // The item is picked into its own slot, then the saved selection is
                             // restored.
                             M.player.InvSwitchTo(p.i.inInventory - 1);
                             M.player.Drop();
-                            M.player.Pickup(I);
+                            M.player.Pickup(inventoryItem);
                             M.player.InvSwitchTo(save.slotSelected);
                         }
                     }
@@ -549,41 +549,41 @@ public partial class saveloadmanagerscript : MonoBehaviour
     /// </summary>
     public GameObject SpawnItem(itemclass i, Vector3 v)
     {
-        G0 = null;
+        spawnedObject = null;
         try
         {
-            // An unknown Id makes FindPrefabGameObject return null, so Instantiate throws and G0
-            // stays null.
-            G0 = Instantiate(FindPrefabGameObject(i.Id), mainscript.M.nG.transform.TransformPoint(v), Quaternion.Euler(i.t.rot[0], i.t.rot[1], i.t.rot[2]));
+            // An unknown Id makes FindPrefabGameObject return null, so Instantiate throws and
+            // spawnedObject stays null.
+            spawnedObject = Instantiate(FindPrefabGameObject(i.Id), mainscript.M.nG.transform.TransformPoint(v), Quaternion.Euler(i.t.rot[0], i.t.rot[1], i.t.rot[2]));
         }
         catch
         {
             Debug.Log("CLOG saveloadmanager SpawnItem 620; "+ i.Id);
         }
         
-        if (G0 != null && G0.GetComponent<tosaveitemscript>() == null && G0.GetComponent<childunparent>() != null)
+        if (spawnedObject != null && spawnedObject.GetComponent<tosaveitemscript>() == null && spawnedObject.GetComponent<childunparent>() != null)
         {
-            childunparent C = G0.GetComponent<childunparent>();
+            childunparent C = spawnedObject.GetComponent<childunparent>();
             if(C.resetrotation)
             {
-                G0.transform.eulerAngles = Vector3.zero;
+                spawnedObject.transform.eulerAngles = Vector3.zero;
             }
             if(C.manualUnparent)
             {
-                G0.transform.DetachChildren();
+                spawnedObject.transform.DetachChildren();
             }
-            G0 = C.g;
+            spawnedObject = C.g;
         }
         try
         {
-            G0.GetComponent<tosaveitemscript>().item = i;
-            G0.GetComponent<tosaveitemscript>().Fstart();
+            spawnedObject.GetComponent<tosaveitemscript>().item = i;
+            spawnedObject.GetComponent<tosaveitemscript>().Fstart();
         }
         catch
         {
             Debug.Log("!!!!!!!!!!!!!CLOG CATCH SAVELOADMANAGERSCRIPT LERAKAS line 562");
         }
-        return G0;
+        return spawnedObject;
     }
 
 }
