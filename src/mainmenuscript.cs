@@ -168,11 +168,11 @@ public class mainmenuscript : MonoBehaviour
         DFMS.load = false;
         SceneManager.LoadScene(s); //LOAD THE GAME
     }
-    public void PressedLoadButton(GameObject pB)
+    public void PressedLoadButton(GameObject buttonToHide)
 	{//Pressed the load button
 		Gdiscord.SetActive(false);
 		SeedObj.SetActive(false);
-		saveScreen.PressedOpen(pB);
+		saveScreen.PressedOpen(buttonToHide);
 	}
 	public void PressedExit()//run on button press
 	{//Pressed the exit button

@@ -136,14 +136,14 @@ public class saveloadscreenscript : MonoBehaviour
         if (menu != null) { menu.ResetPressed(); }
         PressedOpen(null);
     }
-    public void PressedOpen(GameObject pB)
+    public void PressedOpen(GameObject buttonToHide)
     {
         // The cache is filled once on first open; later opens reuse allsaves until Refresh rereads
         // a slot.
         FStart();
         if (!loaded) { LoadSaves(); }
         if (menu != null) { menu.Menu.SetActive(false); }
-        if(pB != null) { ButtonLoadToHide = pB; pB.SetActive(false); }
+        if(buttonToHide != null) { ButtonLoadToHide = buttonToHide; buttonToHide.SetActive(false); }
         for (int a = 0; a < 11; a++)
         {
             ButtonImages[a].color = DefButtonColor;
@@ -207,22 +207,22 @@ public class saveloadscreenscript : MonoBehaviour
         }
         for (; a < to; a++)
         {
-            s = ITS(a);
-            string d = path + "/" + filename + s + kit;
-            if (File.Exists(d))
+            slotNumber = ITS(a);
+            string file = path + "/" + filename + slotNumber + kit;
+            if (File.Exists(file))
             {
-                Debug.Log("CLOG saveloadscreenscript LoadSaves() found save i:" + a + " path: " + d);
+                Debug.Log("CLOG saveloadscreenscript LoadSaves() found save i:" + a + " path: " + file);
 
-                allsaves[a] = saveloadmanagerscript.ReadSave(d);
+                allsaves[a] = saveloadmanagerscript.ReadSave(file);
             }
             else
             {
-                Debug.Log("CLOG saveloadscreenscript LoadSaves() not found save i:" + a + " path: " + d);
+                Debug.Log("CLOG saveloadscreenscript LoadSaves() not found save i:" + a + " path: " + file);
                 allsaves[a] = null;
             }
         }
     }
-    string s;
+    string slotNumber;
     public void RefreshScreen()
     {
         Debug.Log("CLOG saveloadscreenscript RefreshScreen()");
@@ -230,15 +230,15 @@ public class saveloadscreenscript : MonoBehaviour
         GSavedText.SetActive(false);
         for (int a = 0; a < 11; a++)
         {
-            s = ITS(a);
+            slotNumber = ITS(a);
             if (allsaves[a] == null)
             {
-                ButtonTexts[a].text = " " + s + ". ____.__.__. __:__      ____ km";
+                ButtonTexts[a].text = " " + slotNumber + ". ____.__.__. __:__      ____ km";
             }
             else
             {
                 // Distance is padded to four digits, e.g. 37 shows as "0037 km".
-                ButtonTexts[a].text = " " + s + ". " + allsaves[a].date + "      " + string.Format("{0:0000}", allsaves[a].distDriven) + " km";
+                ButtonTexts[a].text = " " + slotNumber + ". " + allsaves[a].date + "      " + string.Format("{0:0000}", allsaves[a].distDriven) + " km";
                 // Saves from another build keep the warning colour until the next slot press or
                 // open resets colours.
                 if (allsaves[a].version != Application.version)
@@ -333,14 +333,14 @@ public class saveloadscreenscript : MonoBehaviour
     {
         FStart();
         // -1 means there is no slot to continue.
-        int intiger = mainscript.ContinueIntGet();
-        if (intiger == -1)
+        int slot = mainscript.ContinueIntGet();
+        if (slot == -1)
         {
             return false;
         }
         else
         {
-            if (File.Exists(path + "/" + filename + ITS(intiger) + kit))
+            if (File.Exists(path + "/" + filename + ITS(slot) + kit))
             {
                 return true;
             }
