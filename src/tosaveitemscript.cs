@@ -139,14 +139,14 @@ public class tosaveitemscript : MonoBehaviour {
 			// assignConnectedBodyAfterPause points to, has started, and then starts with a fresh
 			// record.
 			try {
-				tosaveitemscript thingy = null;
+				tosaveitemscript rootItem = null;
 				if (transform.root.GetComponent<assignConnectedBodyAfterPause>() == null){
-					thingy = transform.root.GetComponentInChildren<tosaveitemscript>();
+					rootItem = transform.root.GetComponentInChildren<tosaveitemscript>();
 				}
 				else{
-					thingy = transform.root.GetComponent<assignConnectedBodyAfterPause>().T.GetComponentInChildren<tosaveitemscript>();
+					rootItem = transform.root.GetComponent<assignConnectedBodyAfterPause>().T.GetComponentInChildren<tosaveitemscript>();
 				}
-				if (thingy != null && thingy.started){
+				if (rootItem != null && rootItem.started){
 					item = null;
 					Fstart();
 				}
