@@ -31,16 +31,16 @@ public class mainmenuscript : MonoBehaviour
         // A DataFromMenu object that already exists means the player came back from a game. It is
         // replaced with a fresh one, and the flag stops auto-load from sending them straight back
         // in.
-        GameObject gameObject = GameObject.Find("DataFromMenu");
+        GameObject dataFromMenu = GameObject.Find("DataFromMenu");
         bool bKeepMifas = false;
-        if (gameObject != null)
+        if (dataFromMenu != null)
         {
-            Destroy(gameObject);
+            Destroy(dataFromMenu);
             bKeepMifas = true;
         }
-        gameObject = Instantiate(DFMSPrefab);
-        gameObject.name = "DataFromMenu";
-        DFMS = gameObject.GetComponent<DataFromMenuScript>();
+        dataFromMenu = Instantiate(DFMSPrefab);
+        dataFromMenu.name = "DataFromMenu";
+        DFMS = dataFromMenu.GetComponent<DataFromMenuScript>();
         // A random seed is pushed into the new DFMS before anything else reads it.
         chnewSeed();
         Refresh();
@@ -109,7 +109,7 @@ public class mainmenuscript : MonoBehaviour
 			cheatButton.SetActive(false);
 		}
 		DistanceDriven.text = string.Format(" Distance Driven: {0:0}km", mainscript.DistanceRead());
-		BContinue.SetActive((saveScreen).CanContinue());
+		BContinue.SetActive(saveScreen.CanContinue());
 		
 		TVersion.text = "RUNDEN Tropical Mod BETA v0.2               v" + Application.version + " ";//MAIN MENU version
 
@@ -143,8 +143,7 @@ public class mainmenuscript : MonoBehaviour
 	}
 	public void PressedCopy()//run on button press
 	{//copies the string below
-		string str = "https://discord.gg/example";
-        TextEditor te = new TextEditor{ text = str };
+        TextEditor te = new TextEditor{ text = "https://discord.gg/example" };
         te.SelectAll();
         te.Copy();
 	}
