@@ -11,7 +11,7 @@ public class MenuSceneLoader : MonoBehaviour
     /// </summary>
     void Awake() {
         if (m_Go == null) {
-            m_Go = Instantiate(menuUI) as GameObject;
+            m_Go = Instantiate(menuUI);
         }
     }
 }
