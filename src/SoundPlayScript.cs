@@ -111,7 +111,7 @@ public class soundplayscript : MonoBehaviour
         }
     }
 
-    public void PlaySound(List<AudioClip> clip)
+    public void PlaySound(List<AudioClip> clips)
     {
         // The timer restarts before the chance roll, so a skipped roll still waits a full new
         // interval.
@@ -127,14 +127,14 @@ public class soundplayscript : MonoBehaviour
         if (SSource == null)
         {
             // An empty list throws here, because Random.Range(0, 0) returns 0.
-            mainscript.PlayClipAtPoint(clip[Random.Range(0, clip.Count)], transform.position, Random.Range(minVolume, maxVolume));
+            mainscript.PlayClipAtPoint(clips[Random.Range(0, clips.Count)], transform.position, Random.Range(minVolume, maxVolume));
         }
         else
         {
             // A clip that is still playing is never cut off; that attempt is simply dropped.
             if (!SSource.isPlaying)
             {
-                SSource.clip = clip[Random.Range(0, clip.Count)];
+                SSource.clip = clips[Random.Range(0, clips.Count)];
                 SSource.volume = Random.Range(minVolume, maxVolume);
                 SSource.pitch = Random.Range(minPitch, maxPitch);
                 SSource.Play();
