@@ -64,28 +64,28 @@ public class menuhandler : MonoBehaviour
     public Slider SlMouseSens;
     #endregion SpawnItemDesign
 
-    #region FPSdisplay7
+    #region FPSdisplay
     public bool loadFinished = false;
     public Text TextFps;
     public Text TextFps2;
     public float FlastFpsTime = 0;
-    #endregion FPSdisplay7
+    #endregion FPSdisplay
     #endregion CrossHairCanvas
 
-    #region PaintMenu11
+    #region PaintMenu
     public GameObject Menu;
     public Slider SRcolor, SGcolor, SBcolor, SFcolor, SWorn;
     public Slider SPiss;
     public GameObject TDringking;
     public Image ImgColorDisplay;
-    #endregion PaintMenu11
+    #endregion PaintMenu
 
-    #region inventory14
+    #region inventory
     public GameObject GInventory;
     public List<InvImg> inventory;
     [System.Serializable]
     public class InvImg { public Image B, F; }
-    #endregion inventory14
+    #endregion inventory
 
     #region settings
     public settingsscript Settings;
@@ -269,16 +269,16 @@ public class menuhandler : MonoBehaviour
         ResetPressed();
     }
 
-    #region Settings1
+    #region Settings
     public void ChKmh() { m.ChKmh(TogKmh.isOn); }
     public void ChDebug() { m.ChDebug(TogDebug.isOn); }
     public void ChFly() { m.ChFly(TogFly.isOn); }
     public void ChLights() { m.ChLights(TogLights.isOn); }
     public void ChHorror() { m.ChHorror(TogHorror.isOn); }
-    #endregion settings1
+    #endregion Settings
 
 
-    #region SpawnItem16 
+    #region SpawnItem
     public void SpawnD(GameObject g) { m.Spawndisz(g); }
     public void SpawnF(GameObject g) { m.Spawn(g, true); }
     public void SpawnR(GameObject g) { m.Spawn(g, false); }
@@ -305,5 +305,5 @@ public class menuhandler : MonoBehaviour
     public void PressedRemoveAll() { m.RemoveAll(); }
     public void ChNapszak() { m.ChNapszak(TogNapszak.isOn); }
 
-    #endregion SpawnItem16
+    #endregion SpawnItem
 }
