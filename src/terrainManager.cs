@@ -240,11 +240,11 @@ public class terrainManager : MonoBehaviour {
         foreach (string s in InputDigHole) {
             // Each hole entry is four corners separated by '|', each corner being "x_y_z";
             // float.Parse uses the current culture.
-            string[] student = s.Split('|');
-            string[] s1 = student[0].Split('_');
-            string[] s2 = student[1].Split('_');
-            string[] s3 = student[2].Split('_');
-            string[] s4 = student[3].Split('_');
+            string[] corners = s.Split('|');
+            string[] s1 = corners[0].Split('_');
+            string[] s2 = corners[1].Split('_');
+            string[] s3 = corners[2].Split('_');
+            string[] s4 = corners[3].Split('_');
             Vector3 pRS = Vector3.zero - pv;
             Vector3 pD0 = new Vector3(float.Parse(s1[0]), float.Parse(s1[1]), float.Parse(s1[2]));
             Vector3 pD1 = new Vector3(float.Parse(s2[0]), float.Parse(s2[1]), float.Parse(s2[2]));
@@ -252,12 +252,12 @@ public class terrainManager : MonoBehaviour {
             Vector3 pD3 = new Vector3(float.Parse(s4[0]), float.Parse(s4[1]), float.Parse(s4[2]));
             // A hole is applied only when the average of its four corners lies within half a grid
             // of the tile centre.
-            Vector3 PD2 = (pD0 + pD1 + pD2 + pD3) * 0.25f;
-            if (Vector3.Distance(pv, PD2) > halfGridSize) {
+            Vector3 holeCentre = (pD0 + pD1 + pD2 + pD3) * 0.25f;
+            if (Vector3.Distance(pv, holeCentre) > halfGridSize) {
                 continue;
             }
             // Moves the corners into tile-local space, the space the vertices are in.
-            PD2 += pRS;
+            holeCentre += pRS;
             pD0 += pRS;
             pD1 += pRS;
             pD2 += pRS;
@@ -265,7 +265,7 @@ public class terrainManager : MonoBehaviour {
             int vInd = -1;
             float vDist = float.MaxValue;
             for (int x3 = 0; x3 < verts.Length; x3++) {
-                float dist = Vector3.Distance(PD2, verts[x3]);
+                float dist = Vector3.Distance(holeCentre, verts[x3]);
                 if (dist < vDist) {
                     vDist = dist;
                     vInd = x3;
@@ -333,11 +333,11 @@ public class terrainManager : MonoBehaviour {
             int[] newtris = new int[tris.Length];
             int tris2 = 0;
             for (int x = 0; x < tris.Length; x += 3) {
-                Vector3 nearest = (verts[tris[x]] + verts[tris[x + 1]] + verts[tris[x + 2]]) / 3;
-                float angle1 = Vector3.Angle(pD2 - pD0, nearest - pD0);
-                float angle2 = Vector3.Angle(pD3 - pD2, nearest - pD2);
-                float angle3 = Vector3.Angle(pD1 - pD3, nearest - pD3);
-                float angle4 = Vector3.Angle(pD0 - pD1, nearest - pD1);
+                Vector3 centroid = (verts[tris[x]] + verts[tris[x + 1]] + verts[tris[x + 2]]) / 3;
+                float angle1 = Vector3.Angle(pD2 - pD0, centroid - pD0);
+                float angle2 = Vector3.Angle(pD3 - pD2, centroid - pD2);
+                float angle3 = Vector3.Angle(pD1 - pD3, centroid - pD3);
+                float angle4 = Vector3.Angle(pD0 - pD1, centroid - pD1);
                 if (!(angle1 < 90 && angle2 < 90 && angle3 < 90 && angle4 < 90)) {
                     newtris[tris2] = tris[x];
                     newtris[tris2 + 1] = tris[x + 1];
