@@ -223,12 +223,12 @@ public class terrainManager : MonoBehaviour {
                 }
                 // Rolls one item per vertex with a value in 0..1 at 1/10000 steps; a null result
                 // means nothing is placed there.
-                GameObject gg = SPAWN.randomItem((float)r.Next(0, 10001) / 10000);
+                GameObject item = SPAWN.randomItem((float)r.Next(0, 10001) / 10000);
                 // itemsToSpawn is also read and trimmed by Update on the main thread, so both lock
                 // it.
                 try {
-                    if (gg != null) {
-                        lock (itemsToSpawn) itemsToSpawn.Add(new stuffs(gg, pv + verts[vert]));
+                    if (item != null) {
+                        lock (itemsToSpawn) itemsToSpawn.Add(new stuffs(item, pv + verts[vert]));
                     }
                 }
                 catch {
@@ -496,16 +496,14 @@ public class terrainManager : MonoBehaviour {
         mainscript.M.terrainGenerators.Add(this);
         Player = mainscript.M.player.transform;
         itemsToSpawn = new List<stuffs>();
-        GameObject styleHelper = GameObject.Find("DataFromMenu");
-        DataFromMenuScript dItsFromMenu = null;
-        if (styleHelper !=null) {
-            dItsFromMenu = styleHelper.GetComponent<DataFromMenuScript>();
+        GameObject dataFromMenuObject = GameObject.Find("DataFromMenu");
+        DataFromMenuScript dataFromMenu = null;
+        if (dataFromMenuObject !=null) {
+            dataFromMenu = dataFromMenuObject.GetComponent<DataFromMenuScript>();
         }
         if (random) {
-            int count = 0;
 			foreach (cnoise cn in noises) {
-                count++;
-                if (dItsFromMenu == null) {
+                if (dataFromMenu == null) {
                     cn.x = Random.Range(0, randomRange);
                     cn.y = Random.Range(0, randomRange);
                 }
@@ -627,14 +625,14 @@ public class terrainManager : MonoBehaviour {
 	/// are not built yet and lie within widthGrid of a road piece.
 	/// </summary>
 	public void GridCalc(Vector3 pv) {
-		for (int x = 1; x <= drawDistance * 2; x++){
-			for (int y = 1; y <= drawDistance * 2; y++){
+		for (int x = 1; x <= doubleDrawDistance; x++){
+			for (int y = 1; y <= doubleDrawDistance; y++){
 				Vector3 newPos = new Vector3(Mathf.RoundToInt(pv.x / gridSize) * gridSize + (drawGrid - y * gridSize), defY,Mathf.RoundToInt(pv.z / gridSize) * gridSize + (drawGrid - x * gridSize));
 				bool isIn = false;
 				bool generateNew = true;
                     terrainsToControl2 = CopyListToList(terrainsToControl);
                     foreach (Vector3 pos in terrainsToControl2) {
-                        if (Vector3.Distance(pos, newPos) < gridSize * 0.5f) {
+                        if (Vector3.Distance(pos, newPos) < halfGridSize) {
                             generateNew = false;
                         }
                     }
@@ -657,10 +655,10 @@ public class terrainManager : MonoBehaviour {
     public List<Vector3> CopyListToList(List<Vector3> a) {
         List<Vector3> toSend = new List<Vector3>();
         lock (a) {
-            int sizeOfTerrain = a.Count - 1;
-            for (int x = sizeOfTerrain; x >= 0; x--) {
-                if (sizeOfTerrain - x >= 0 && sizeOfTerrain - x < a.Count) {
-                    toSend.Add(a[sizeOfTerrain - x]);
+            int last = a.Count - 1;
+            for (int x = last; x >= 0; x--) {
+                if (last - x >= 0 && last - x < a.Count) {
+                    toSend.Add(a[last - x]);
                 }
             }
         }
