@@ -368,16 +368,16 @@ public class terrainManager : MonoBehaviour {
 	/// near the road. pv.y is where the sum starts.
 	/// </summary>
 	public float Randomize2(Vector3 pv){
-		float me = pv.y;
+		float height = pv.y;
 		foreach (cnoise cn in noises) {
 			// Perlin output is centred on zero, so amplitude a gives a range of -a/2 to a/2.
-			float nn = (Mathf.PerlinNoise (cn.x + pv.x * cn.f, cn.y + pv.z * cn.f) - 0.5f) * cn.a;
+			float sample = (Mathf.PerlinNoise (cn.x + pv.x * cn.f, cn.y + pv.z * cn.f) - 0.5f) * cn.a;
 			// A negative sample on a nonegative layer replaces the whole running sum before it is
 			// added.
-			if (cn.nonegative && nn < 0) {
-				me = nn + 0.5f;
+			if (cn.nonegative && sample < 0) {
+				height = sample + 0.5f;
 			}
-			me += cn.abs ? Mathf.Abs (nn) : nn;
+			height += cn.abs ? Mathf.Abs (sample) : sample;
 		}
 		if (followRoad) {
 			float dist = float.MaxValue;
@@ -399,21 +399,21 @@ public class terrainManager : MonoBehaviour {
                 // A sine ease over distance, 0 at dist 0 and 1 at distFar, blends the heights of
                 // the two road points.
                 roadH = Mathf.Lerp(posFar.y, posFar2.y, (Mathf.Sin(Mathf.Deg2Rad * (Mathf.InverseLerp(0, distFar, dist) * 2 - 1) * 90) + 1) * 0.5f);
-                if (me < edgeHeight) {
-					me = edgeHeight - 0.1f;
+                if (height < edgeHeight) {
+					height = edgeHeight - 0.1f;
 				}
                 // Eases from the noise height at farRoadDist down to roadHeight below the road
                 // surface at nearRoadDist.
-                me = Mathf.Lerp(me, roadH - roadHeight, (Mathf.Sin(Mathf.Deg2Rad * (Mathf.InverseLerp(farRoadDist, nearRoadDist, dist) * 2 - 1) * 90) + 1) * 0.5f);
+                height = Mathf.Lerp(height, roadH - roadHeight, (Mathf.Sin(Mathf.Deg2Rad * (Mathf.InverseLerp(farRoadDist, nearRoadDist, dist) * 2 - 1) * 90) + 1) * 0.5f);
 			} else {
 				if (smoothEdge) {
 					// Beyond the road band, terrain eases toward edgeHeight across edgeLength
 					// before widthGrid-gridSize.
-					me = Mathf.Lerp (me, edgeHeight, (Mathf.Sin (Mathf.Deg2Rad * (Mathf.InverseLerp (widthGrid-gridSize-edgeLength, widthGrid-gridSize, dist) * 2 - 1) * 90) + 1) * 0.5f);
+					height = Mathf.Lerp (height, edgeHeight, (Mathf.Sin (Mathf.Deg2Rad * (Mathf.InverseLerp (widthGrid-gridSize-edgeLength, widthGrid-gridSize, dist) * 2 - 1) * 90) + 1) * 0.5f);
 				}
 			}
 		}
-		return me;
+		return height;
 	}
 
 	/// <summary>
