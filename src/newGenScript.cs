@@ -710,40 +710,40 @@ public class newGenScript : MonoBehaviour
     }
     public void UpdSpawnStuff()
     {
-        int in2 = -1;
-        int cnt = spawnStuffCache.Count;
-        float sm2 = float.MaxValue;
+        int nearest = -1;
+        int count = spawnStuffCache.Count;
+        float nearestSqrDist = float.MaxValue;
         // Cached props beyond destroyDist are dropped. Of those still in range, only the nearest
         // is spawned, one per frame.
         lock (spawnStuffCache)
-        for (int i = 0; i < cnt; i++)
+        for (int i = 0; i < count; i++)
         {
             if (spawnStuffCache[i]!=null)
             {
-                float m2 = (playerPosH - new Vector3(spawnStuffCache[i].p.x, 0, spawnStuffCache[i].p.z)).sqrMagnitude;
-                if (m2 > sqrDestroyDist)
+                float sqrDist = (playerPosH - new Vector3(spawnStuffCache[i].p.x, 0, spawnStuffCache[i].p.z)).sqrMagnitude;
+                if (sqrDist > sqrDestroyDist)
                 {
                     spawnStuffCache.RemoveAt(i);
                     i--;
-                    cnt--;
+                    count--;
                 }
                 else
                 {
-                    if (m2 < sm2)
+                    if (sqrDist < nearestSqrDist)
                     {
-                        sm2 = m2;
-                        in2 = i;
+                        nearestSqrDist = sqrDist;
+                        nearest = i;
                     }
                 }
             }
         }
-        if (in2 != -1)
+        if (nearest != -1)
         {
-            if(spawnStuffCache[in2].t!=null)
+            if(spawnStuffCache[nearest].t!=null)
             {
-                GameObject go=Instantiate(spawnStuffCache[in2].s.prefab, transform.TransformPoint(spawnStuffCache[in2].p), spawnStuffCache[in2].r, spawnStuffCache[in2].t);
+                GameObject go=Instantiate(spawnStuffCache[nearest].s.prefab, transform.TransformPoint(spawnStuffCache[nearest].p), spawnStuffCache[nearest].r, spawnStuffCache[nearest].t);
                 if(go.GetComponent<randomRock>()!=null)
-                    go.GetComponent<randomRock>().FStart(spawnStuffCache[in2].r.x+spawnStuffCache[in2].r.y+spawnStuffCache[in2].r.z+spawnStuffCache[in2].r.w);
+                    go.GetComponent<randomRock>().FStart(spawnStuffCache[nearest].r.x+spawnStuffCache[nearest].r.y+spawnStuffCache[nearest].r.z+spawnStuffCache[nearest].r.w);
                 try
                 {
                     if(go.GetComponentInChildren<ladderscript>()!=null||go.GetComponentInChildren<usablescript>()!=null||go.GetComponentInChildren<tankcapscript>()!=null)
@@ -758,40 +758,40 @@ public class newGenScript : MonoBehaviour
                         }
                 }catch{Debug.Log("distant building loot failed");}
             }
-            lock (spawnStuffCache) spawnStuffCache.RemoveAt(in2);
+            lock (spawnStuffCache) spawnStuffCache.RemoveAt(nearest);
         }
     }
     public void UpdPlaceTerrains()
     {
-        int l4 = TerrainCache.Count;
-        float m4 = float.MaxValue;
-        int in4 = -1;
+        int count = TerrainCache.Count;
+        float nearestSqrDist = float.MaxValue;
+        int nearest = -1;
         lock (TerrainCache)
-        for (int i = 0; i < l4; i++)
+        for (int i = 0; i < count; i++)
         {
-            float m2 = (playerPosH - TerrainCache[i].p).sqrMagnitude;
-            if (m2 < m4)
+            float sqrDist = (playerPosH - TerrainCache[i].p).sqrMagnitude;
+            if (sqrDist < nearestSqrDist)
             {
-                m4 = m2;
-                in4 = i;
+                nearestSqrDist = sqrDist;
+                nearest = i;
             }
         }
-        if (in4 != -1)
+        if (nearest != -1)
         {
             // The tile nearest the player is placed first. If a tile already sits at that spot,
             // the cached mesh is dropped without being placed.
-            if (!ContainsVector(TerrainCache[in4].p, PlacedGenTerrains))
+            if (!ContainsVector(TerrainCache[nearest].p, PlacedGenTerrains))
             {
-                GameObject go = Instantiate(genTerrainPrefab, transform.TransformPoint(TerrainCache[in4].p), Quaternion.identity);
+                GameObject go = Instantiate(genTerrainPrefab, transform.TransformPoint(TerrainCache[nearest].p), Quaternion.identity);
 
                 Mesh m = new Mesh();
-                m.vertices = TerrainCache[in4].v;
-                m.uv = TerrainCache[in4].u;
-                m.triangles = TerrainCache[in4].t;
+                m.vertices = TerrainCache[nearest].v;
+                m.uv = TerrainCache[nearest].u;
+                m.triangles = TerrainCache[nearest].t;
                 m.RecalculateNormals();
                 if(nwgh.stuffGenerateEnabled)
                 {
-                    lock (ToGenerateStuff) ToGenerateStuff.Add(new spawnstuff(TerrainCache[in4].p,m.vertices,go.transform));
+                    lock (ToGenerateStuff) ToGenerateStuff.Add(new spawnstuff(TerrainCache[nearest].p,m.vertices,go.transform));
                 }
                 go.GetComponent<MeshFilter>().mesh = m;
                 if(go.GetComponent<MeshCollider>()!=null)
@@ -801,7 +801,7 @@ public class newGenScript : MonoBehaviour
                 PlacedGenTerrains.Add(go.transform);
             }
             firstTerrain = true;
-            lock (TerrainCache) TerrainCache.RemoveAt(in4);
+            lock (TerrainCache) TerrainCache.RemoveAt(nearest);
         }
     }
     public void UpdDestroyTerrains()
