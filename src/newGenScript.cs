@@ -309,8 +309,8 @@ public class newGenScript : MonoBehaviour
     }
     public void RefReshDist(float drawDistance, int terrainResolution, float terrainSize)
     {
-        bool a = lastTerrainSize==terrainSize && terrainResolution == lastTerrainResolution;
-        if (!a)
+        bool sameTiles = lastTerrainSize==terrainSize && terrainResolution == lastTerrainResolution;
+        if (!sameTiles)
         {
             genSize = terrainSize;
             // Vertices per tile scale with tile size. A resolution of 50 with a size of 200 gives
@@ -325,7 +325,7 @@ public class newGenScript : MonoBehaviour
             terrainMaterial.mainTextureScale = Vector2.one * (genSize/100.0f) * 30.0f;
             terrainMaterial.SetTextureScale("_DetailAlbedoMap", terrainMaterial.mainTextureScale);
         }
-        if (!a || lastDrawDist != drawDistance)
+        if (!sameTiles || lastDrawDist != drawDistance)
         {
             ctrlDist = Mathf.Lerp(50.0f, 500.0f, Mathf.InverseLerp(200.0f, 3000.0f, drawDistance));
             roadDrawDist = drawDistance * 2.0f;
@@ -347,7 +347,7 @@ public class newGenScript : MonoBehaviour
             prevPlayerPos = Vector3.up * genSizeSqr * 10;
             
         }
-        if (!a)
+        if (!sameTiles)
         {
             // genRes must be at least 2, otherwise this divides by zero or by a negative number.
             genVertDist = genSize / (genRes - 1);
@@ -461,7 +461,7 @@ public class newGenScript : MonoBehaviour
 					Car01Start.SetActive(true);
 					break;
 				case 2:
-					mainscript.makeRHD(Car02Start.gameObject.GetComponentInChildren<carscript>().gameObject);
+					mainscript.makeRHD(Car02Start.GetComponentInChildren<carscript>().gameObject);
 					Car02Start.SetActive(true);
 					break;
 				case 3:
@@ -502,27 +502,27 @@ public class newGenScript : MonoBehaviour
         {
             maxStuff += s.chance;
         }
-        int sccache = 0;
+        int spawnRunningTotal = 0;
         // This turns the weights into running totals, so chances 3,5,2 become 3,8,10 and a roll
         // below 10 lands in one bucket. It changes the serialized objects in place, so calling
         // FStart twice would stack the sums.
         foreach (spawnAble s in spawnAbles)
         {
-            s.chance += sccache;
-            sccache = s.chance;
+            s.chance += spawnRunningTotal;
+            spawnRunningTotal = s.chance;
         }
         maxNearRoadBuilding = 0;
         foreach(nearRoadBuildingType n in NearRoadBuildingTypes)
         {
             maxNearRoadBuilding += n.chance;
         }
-        int cccache=0;
+        int buildingRunningTotal=0;
         // The same cumulative rewrite for building types. GenerateOneNearRoadBuilding relies on
         // chance being ascending.
         foreach(nearRoadBuildingType n in NearRoadBuildingTypes)
         {
-			n.chance += cccache;
-			cccache=n.chance;
+			n.chance += buildingRunningTotal;
+			buildingRunningTotal=n.chance;
         }
 		startHelpObjs=new List<Vector3>();
 		foreach(Transform t in startbuilding.helpPos)
@@ -829,7 +829,7 @@ public class newGenScript : MonoBehaviour
             int mult = 10;
             // mult becomes the largest power of 10 that is at or below yy, with a minimum of 10.
             // That spreads x and z into a per-tile seed; for p=(300,0,450) the seed is
-            // iSeed+3000+450. Because the seed is fixed per tile, the same props appear whenever a
+            // iSeed+30000+450. Because the seed is fixed per tile, the same props appear whenever a
             // tile is regenerated.
             for (int a = 10; a <= yy; a *= 10)
             {
@@ -855,19 +855,19 @@ public class newGenScript : MonoBehaviour
                     {
                         if (spawnrand < s.chance)
                         {
-                            bool okk = true;
-                            for (int _i = roads.Count, __i = 0; __i < _i; __i++)
+                            bool farFromRoads = true;
+                            for (int count = roads.Count, r = 0; r < count; r++)
                             {
                                 if (
-                                (ToGenerateStuff[0].p + ToGenerateStuff[0].v[i] - roads[__i].ct.pos).magnitude <
+                                (ToGenerateStuff[0].p + ToGenerateStuff[0].v[i] - roads[r].ct.pos).magnitude <
                                 s.distFromRoad)
                                 {
-                                    okk = false;
+                                    farFromRoads = false;
                                     break;
                                 }
                             }
                             if (
-                                okk &&
+                                farFromRoads &&
                                 (s.chance2==0&&s.maxChance2==0 || (rndStuff.Next(s.maxChance2) < s.chance2)))
                             {
                                 lock (spawnStuffCache) spawnStuffCache.Add(new calcspawnstuff(s ,(ToGenerateStuff[0].p + ToGenerateStuff[0].v[i]), Quaternion.Euler(0f, rot, 0f),ToGenerateStuff[0].t));
@@ -928,7 +928,7 @@ public class newGenScript : MonoBehaviour
 			{
 				hObjs.Add(v);
 			}
-			for (int i = 0, _i = roads.Count; i < _i;i++)
+			for (int i = 0, count = roads.Count; i < count;i++)
 			{
 				Vector3 roadPos=Vector3.zero;
 				try
