@@ -52,7 +52,6 @@ public class newRandomStuffSpawnScript : MonoBehaviour
 
     public void InitSpawn()
     {
-        itemdatabase i = itemdatabase.d;
         ci = 0;
         for (int a = 0; a < items.Length; a++)
         {
@@ -208,7 +207,6 @@ public class newRandomStuffSpawnScript : MonoBehaviour
                     else
                     {
                         // With no fluid presets, every share is drawn from 0..1 directly.
-                        mainscript.fluid f = new mainscript.fluid();
                         t.F.h2o = Random.Range(0, 1f);
                         t.F.fuel = Random.Range(0, 1f);
                         t.F.oil = Random.Range(0, 1f);

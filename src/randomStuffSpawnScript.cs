@@ -149,7 +149,6 @@ public class randomStuffSpawnScript : MonoBehaviour {
                         t.F.alcohol = f.alcohol;
                         t.F.blood = f.blood;
                     } else {
-                        mainscript.fluid f = new mainscript.fluid();
                         t.F.h2o = Random.Range(0f, 1f);
                         t.F.fuel = Random.Range(0f, 1f);
                         t.F.oil = Random.Range(0f, 1f);

@@ -52,7 +52,7 @@ public class stuffSpawnOnTerrain : MonoBehaviour
 
     public void Spawn(computed p)
     {
-        GameObject gg = Instantiate(p.prefab, p.pos, p.rot, p.parent);
+        Instantiate(p.prefab, p.pos, p.rot, p.parent);
     }
 
     public void masik()

@@ -83,7 +83,7 @@ public class terrainRandomStuffSpawn : MonoBehaviour
             }
             float addNow = 0;
             foreach (newMapRandomGenerator.newSpawnable nspawn in rnd.SpawnableObjects) {
-                float now = (float)nspawn.chance / (float)points;
+                float now = (float)nspawn.chance / points;
                 if (spawnObj < addNow+now) {
                     objsToSpawn.Add(new tospawn(nspawn.prefab, transform.InverseTransformPoint(pos), Quaternion.Euler(0, Mathf.InverseLerp(0, rnd.maxC, spawn) * 360, 0)));
                     return;
