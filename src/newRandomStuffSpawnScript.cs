@@ -71,8 +71,8 @@ public class newRandomStuffSpawnScript : MonoBehaviour
 
     public void SelectSpawn()
     {
-        // The upper bound is exclusive, so r1 runs from 1 to ci, one value per share.
-        int r1 = Random.Range(1, ci + 1); //generating random number from the total chance for all items
+        // The upper bound is exclusive, so itemRoll runs from 1 to ci, one value per share.
+        int itemRoll = Random.Range(1, ci + 1); //generating random number from the total chance for all items
         // If no item matches, selectedi stays "error" and the spawn ends in the parse catch below.
         selectedi = "error";
         selectedp = Vector3.zero;
@@ -81,21 +81,21 @@ public class newRandomStuffSpawnScript : MonoBehaviour
         for (int a = 0; a < items.Length; a++) //iterating thru items
         {            
             if (debugspawn)
-            { Debug.Log("r1:" + r1 + " i: " + a + " chance: " + items[a].chance); }
-            if (r1 <= items[a].chance) //if we found the proper chance region(comparing with random number)
+            { Debug.Log("r1:" + itemRoll + " i: " + a + " chance: " + items[a].chance); }
+            if (itemRoll <= items[a].chance) //if we found the proper chance region(comparing with random number)
             {
                 selected = a;
                 selectedi = items[a].prefab;
                 isitem = items[a].isitem;
                 // If no place matches, selectedp stays at the spawner's origin and selectedr at
                 // its rotation.
-                int r2 = Random.Range(1, items[a].cp + 1); //generating a random number from the total chance from all places
+                int placeRoll = Random.Range(1, items[a].cp + 1); //generating a random number from the total chance from all places
                 for (int b = 0; b < items[a].places.Length; b++) //iterating thru places
                 {
                     if (debugspawn)
-                    { Debug.Log("r2:" + r2 + " i2: " + b + " chance: " + items[a].places[b].chance); }
+                    { Debug.Log("r2:" + placeRoll + " i2: " + b + " chance: " + items[a].places[b].chance); }
 
-                    if (r2 <= items[a].places[b].chance) //if we found the proper chance region(comparing with random number)
+                    if (placeRoll <= items[a].places[b].chance) //if we found the proper chance region(comparing with random number)
                     {
                         selectedp = transform.InverseTransformPoint(items[a].places[b].T.position);
                         selectedr = items[a].places[b].T.rotation;
@@ -248,7 +248,7 @@ public class newRandomStuffSpawnScript : MonoBehaviour
     /// </summary>
     public int selectId(int categoryId) //this one used chances break the categories, so we can randomly generate
     {
-        int r1 = 0;
+        int itemTotal = 0;
         int[] chances = null;
         if (itemdatabase.d.categories[categoryId].items != null)
         {
@@ -269,37 +269,38 @@ public class newRandomStuffSpawnScript : MonoBehaviour
             }
             for (int i = 0; i < itemdatabase.d.categories[categoryId].items.Length; i++)
             {
-                r1 += chances[i];
-                chances[i] = r1;
+                itemTotal += chances[i];
+                chances[i] = itemTotal;
             }
         }
-        int r2 = 0;
-        int[] chances2 = null;
+        int categoryTotal = 0;
+        int[] categoryChances = null;
         if (itemdatabase.d.categories[categoryId].categories != null)
         {
             if (itemdatabase.d.categories[categoryId].categorychances == null)
             {
-                chances2 = new int[itemdatabase.d.categories[categoryId].categories.Length];
-                for (int i = 0; i < chances2.Length; i++)
+                categoryChances = new int[itemdatabase.d.categories[categoryId].categories.Length];
+                for (int i = 0; i < categoryChances.Length; i++)
                 {
-                    chances2[i] = 1;
+                    categoryChances[i] = 1;
                 }
             }
             else
             {
-                chances2 = (int[])itemdatabase.d.categories[categoryId].categorychances.Clone();
+                categoryChances = (int[])itemdatabase.d.categories[categoryId].categorychances.Clone();
             }
             for (int i = 0; i < itemdatabase.d.categories[categoryId].categories.Length; i++)
             {
-                r2 += chances2[i];
-                chances2[i] = r2;
+                categoryTotal += categoryChances[i];
+                categoryChances[i] = categoryTotal;
             }
         }
 
-        // r3 runs from 1 to r1+r2; values up to r1 pick an item, higher values pick a subcategory.
-        int r3 = Random.Range(1, r1 + r2 + 1); //generating another random number from the total chance
+        // roll runs from 1 to itemTotal+categoryTotal; values up to itemTotal pick an item, higher
+        // values pick a subcategory.
+        int roll = Random.Range(1, itemTotal + categoryTotal + 1); //generating another random number from the total chance
 
-        if (r3 <= r1)
+        if (roll <= itemTotal)
         {
             if (itemdatabase.d.categories[categoryId].dependOnCar)
             {
@@ -327,7 +328,7 @@ public class newRandomStuffSpawnScript : MonoBehaviour
             //normal random generating
             for (int i = 0; i < chances.Length; i++)
             {
-                if (r3 <= chances[i])
+                if (roll <= chances[i])
                 {
                     return itemdatabase.d.categories[categoryId].items[i];
                 }
@@ -354,9 +355,9 @@ public class newRandomStuffSpawnScript : MonoBehaviour
                 }
             }
 
-            for (int i = 0; i < chances2.Length; i++)
+            for (int i = 0; i < categoryChances.Length; i++)
             {
-                if (r3 - r1 <= chances2[i])
+                if (roll - itemTotal <= categoryChances[i])
                 {
                     return selectId(itemdatabase.d.categories[categoryId].categories[i]);
                 }

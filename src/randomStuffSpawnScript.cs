@@ -64,12 +64,12 @@ public class randomStuffSpawnScript : MonoBehaviour {
             maxC += s.chance;
             s.chance = maxC;
         }
-        int i = Random.Range(0, maxC);
-        if (i<chanceNoSpawn) {
+        int roll = Random.Range(0, maxC);
+        if (roll<chanceNoSpawn) {
             return;
         }
         foreach (stuff s in stuffs) {
-            if (i<s.chance) {
+            if (roll<s.chance) {
                 if (useP) {
                     s.r = true;
                     s.r1 = r1;
@@ -109,10 +109,10 @@ public class randomStuffSpawnScript : MonoBehaviour {
                 maxPlaceChane += p.chance;
                 p.chance = maxPlaceChane;
             }
-            int i = Random.Range(0, maxPlaceChane);
+            int roll = Random.Range(0, maxPlaceChane);
             Transform t = null;
             foreach (place p in places) {
-                if (i<p.chance) {
+                if (roll<p.chance) {
                     t = p.t;
                     break;
                 }

@@ -48,11 +48,11 @@ public class spawnedstuff : MonoBehaviour
         {
             GameObject.Find("newRandom").GetComponent<terrainManager>().spawnedStuff.Remove(gameObject);
         }
-        GameObject gg = GameObject.Find("NewMapGenerator");
+        GameObject generator = GameObject.Find("NewMapGenerator");
         // The Contains check keeps this safe when the transform was never registered.
-        if (gg != null && gg.GetComponent<newMapRandomGenerator>() != null && gg.GetComponent<newMapRandomGenerator>().SpawnedStuffs.Contains(transform))
+        if (generator != null && generator.GetComponent<newMapRandomGenerator>() != null && generator.GetComponent<newMapRandomGenerator>().SpawnedStuffs.Contains(transform))
         {
-            gg.GetComponent<newMapRandomGenerator>().SpawnedStuffs.Remove(transform);
+            generator.GetComponent<newMapRandomGenerator>().SpawnedStuffs.Remove(transform);
         }
     }
 }
