@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Threading;
 
-//newer version of this script's main purpose is to generate terrains dynamically based around player position, without using noise just random
+//newer version of this script's main purpose is to generate terrains dynamically based around player position, with heights from randomNoiseScript
 public class newNewRandomMapGen : MonoBehaviour
 {
     // terrains that are too far from the player are not deleted, the farthest one is moved to the new position instead
@@ -175,9 +175,9 @@ public class newNewRandomMapGen : MonoBehaviour
         // Positions are compared for exact equality in world space, so a terrain placed at a
         // slightly different float value counts as missing.
         Vector3 w = transform.TransformPoint(pV);
-        foreach (var i in Terrains)
+        foreach (var t in Terrains)
         {
-            if (i.position == w)
+            if (t.position == w)
             {
                 van = true;
                 break;

@@ -94,18 +94,18 @@ public class newNewRandomMapGenRegi : MonoBehaviour
     /// </summary>
     public void MoveTerrain(Vector3 pV)
     {
-        float D = 0;
-        Transform T = null;
+        float maxdist = 0;
+        Transform maxTr = null;
         for (int i = 0; i < Terrains.Count; i++)
         {
             float dist = Dist(Terrains[i].position, mainscript.M.player.transform.position);
-            if (dist > D)
+            if (dist > maxdist)
             {
-                D = dist;
-                T = Terrains[i];
+                maxdist = dist;
+                maxTr = Terrains[i];
             }
         }
-        T.position = transform.TransformPoint(pV);
+        maxTr.position = transform.TransformPoint(pV);
     }
     /// <summary>
     /// Uses exact Vector3 equality, which Unity treats as approximate, to test whether a tile
@@ -113,17 +113,17 @@ public class newNewRandomMapGenRegi : MonoBehaviour
     /// </summary>
     public bool VanOlyan(Vector3 pV)
     {
-        bool B = false;
+        bool van = false;
         Vector3 v = transform.TransformPoint(pV);
-        foreach (Transform T in Terrains)
+        foreach (Transform t in Terrains)
         {
-            if(T.position == v)
+            if(t.position == v)
             {
-                B = true;
+                van = true;
                 break;
             }
         }
-        return B;
+        return van;
     }
     /// <summary>
     /// Worker loop. It snaps the player to the grid, lists (2*genDistance)^2 cells and sorts them
