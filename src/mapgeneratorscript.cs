@@ -123,14 +123,14 @@ public class mapgeneratorscript : MonoBehaviour
 
         if (terrain)
         {
-            var a = new List<Vector3>();
-            foreach (Transform b in RS.helperObjs)
+            var helperPositions = new List<Vector3>();
+            foreach (Transform helper in RS.helperObjs)
             {
-                a.Add(b.position);
+                helperPositions.Add(helper.position);
             }
             // Terrain is fed the midpoint between the piece origin and its end marker, plus its
             // helper points.
-            terraingen.StoreStuff((RS.transform.position + RS.TNR.position) * 0.5f, a);
+            terraingen.StoreStuff((RS.transform.position + RS.TNR.position) * 0.5f, helperPositions);
         }
     }
 
@@ -149,11 +149,11 @@ public class mapgeneratorscript : MonoBehaviour
             if (terrain)
             {
                 terraingen.DestroyAll();
-                foreach (var a in startRoads)
+                foreach (var road in startRoads)
                 {
-                    foreach (Transform b in a.helperObjs)
+                    foreach (Transform helper in road.helperObjs)
                     {
-                        terraingen.AddVroad(b.position);
+                        terraingen.AddVroad(helper.position);
                     }
                 }
             }
