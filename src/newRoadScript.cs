@@ -103,11 +103,11 @@ public class newRoadScript : MonoBehaviour
             }
         }
         //iteration to select the node closest to player (selected node)
-        float r = float.MaxValue;
+        float nearestSqrDist = float.MaxValue;
         for (int i = 0; i < roads.Count; i++)
         {
-            float r2 = (roads[i].pos - playerpos).sqrMagnitude;
-            if (r2 < r) { r = r2; selectedRoad = i; }
+            float sqrDist = (roads[i].pos - playerpos).sqrMagnitude;
+            if (sqrDist < nearestSqrDist) { nearestSqrDist = sqrDist; selectedRoad = i; }
         }
         //making sure that spawmining is limited between selected nodes around and the nodes that are too far away can be deleted around this limit (around that node generated road will not be deleted)
         for (int i = 0; i < roads.Count; i++)
@@ -138,12 +138,12 @@ public class newRoadScript : MonoBehaviour
         // three channels do not match.
         float s2 = nm.FSeed * 0.5413f; //unrealtely chaotic multiplier, previous random calculation yeilded the same result around the very same seed
         float s3 = nm.FSeed * 2.9867f;
-        float num = pNum;
-        float num2 = pNum * 0.5f;
+        float noiseX = pNum;
+        float noiseY = pNum * 0.5f;
         float perlinscale = 0.98f;
-        float p0 = Mathf.PerlinNoise(s1 + num * perlinscale, s1 + num2 * perlinscale);
-        float p1 = Mathf.PerlinNoise(s2 + num * perlinscale, s2 + num2 * perlinscale);
-        float p2 = Mathf.PerlinNoise(s3 + num * perlinscale, s3 + num2 * perlinscale);
+        float p0 = Mathf.PerlinNoise(s1 + noiseX * perlinscale, s1 + noiseY * perlinscale);
+        float p1 = Mathf.PerlinNoise(s2 + noiseX * perlinscale, s2 + noiseY * perlinscale);
+        float p2 = Mathf.PerlinNoise(s3 + noiseX * perlinscale, s3 + noiseY * perlinscale);
 
         // The same seed and node number always give the same piece, so the road is repeatable.
         if (p0 < chForward) { return RF; }
@@ -176,7 +176,7 @@ public class newRoadScript : MonoBehaviour
         else if (pre == RD) { tnP += newRot * VRD; nR = QRD; dbLe++; }
         count++;
         // The stored num is pNum+1, so the next node asks NumToRoad for the following number.
-        return new croad(pre, nP, tnP, newRot, nR, pNum++);
+        return new croad(pre, nP, tnP, newRot, nR, pNum);
     }
 
     [System.Serializable]
