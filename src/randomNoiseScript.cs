@@ -40,7 +40,7 @@ public class randomNoiseScript : MonoBehaviour {
     /// </summary>
     public float Randomize(float x, float y, Vector3 pV) {
         Vector2 pos = new Vector2(x, y) + new Vector2(pV.x, pV.z);
-        float temp = 0;
+        float sum = 0;
         for (int i=0;i<Biomes.Count;i++) {
             float bx = FSeed * (i + 1);
             float by = FSeed * (i + 1);
@@ -56,10 +56,10 @@ public class randomNoiseScript : MonoBehaviour {
                 float y1 = FSeed * (o + 1);
                 // Subtracting 0.5 centres each layer on zero so that it can both raise and lower
                 // the ground.
-                temp += (Mathf.PerlinNoise(x1 + pos.x * (1 / Biomes[i].Noises[o].NXScale * MXScale), y1 + pos.y * (1 / Biomes[i].Noises[o].NYScale * MYScale)) - 0.5f) * Biomes[i].Noises[o].NHeight * height;
+                sum += (Mathf.PerlinNoise(x1 + pos.x * (1 / Biomes[i].Noises[o].NXScale * MXScale), y1 + pos.y * (1 / Biomes[i].Noises[o].NYScale * MYScale)) - 0.5f) * Biomes[i].Noises[o].NHeight * height;
             }
         }
-        return temp * MHeight;
+        return sum * MHeight;
     }
 
 }

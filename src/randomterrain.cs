@@ -126,7 +126,7 @@ public class randomterrain : MonoBehaviour
         terrains.Add(G);
 
         int index = 0;
-        int index2 = 0;
+        int triangleIndex = 0;
         for (int y = 0; y < resolution; y++)
         {
             for (int x = 0; x < resolution; x++)
@@ -142,13 +142,13 @@ public class randomterrain : MonoBehaviour
                 if (x < resolution - 1 && y < resolution - 1)
                 {
                     
-                    t[index2 + 0] = index;
-                    t[index2 + 1] = index + 1;
-                    t[index2 + 2] = index + resolution;
-                    t[index2 + 3] = index + 1;
-                    t[index2 + 4] = index + 1 + resolution;
-                    t[index2 + 5] = index + resolution;
-                    index2 += 6;
+                    t[triangleIndex + 0] = index;
+                    t[triangleIndex + 1] = index + 1;
+                    t[triangleIndex + 2] = index + resolution;
+                    t[triangleIndex + 3] = index + 1;
+                    t[triangleIndex + 4] = index + 1 + resolution;
+                    t[triangleIndex + 5] = index + resolution;
+                    triangleIndex += 6;
                 }
                 index++;
             }

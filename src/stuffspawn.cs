@@ -8,33 +8,33 @@ public class stuffspawn : MonoBehaviour
 
     public GameObject randomItem()
     {
-        GameObject pp = null;
+        GameObject prefab = null;
         foreach (Item i in items)
         {
             // An independent roll is made for each item in list order, so earlier items are
             // favoured and the result can be null.
             if (Random.Range(0f, 1f) < i.chance)
             {
-                pp = i.prefab;
+                prefab = i.prefab;
                 break;
             }
         }
-        return pp;
+        return prefab;
     }
     public GameObject randomItem(float szam)
     {
-        GameObject pp = null;
+        GameObject prefab = null;
         foreach (Item i in items)
         {
             // A deterministic variant: the first item whose chance exceeds szam wins, and szam
             // equal to 0 always returns null.
             if (szam < i.chance && szam != 0)
             {
-                pp = i.prefab;
+                prefab = i.prefab;
                 break;
             }
         }
-        return pp;
+        return prefab;
     }
 
     public GameObject Generate(GameObject prefab, Vector3 pos, Transform parent)
