@@ -66,7 +66,7 @@ public class newRoadScript : MonoBehaviour
         // Squared once here, because the change of distance it is compared with is squared.
         controlDist *= controlDist;
         // Node 0 sits at the origin; its next pose uses the forward rotation.
-        roads.Add(GenetareNextRoad(Vector3.zero, Vector3.zero, Quaternion.Euler(0, 0, 0), QRF, 0));
+        roads.Add(GenetareNextRoad(Vector3.zero, Vector3.zero, Quaternion.identity, QRF, 0));
         Refresh();
     }
 

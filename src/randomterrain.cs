@@ -122,7 +122,7 @@ public class randomterrain : MonoBehaviour
         v = new Vector3[resolution * resolution];
         uv = new Vector2[v.Length];
         t = new int[(resolution - 1) * (resolution - 1) * 6];
-        GameObject G = Instantiate(prefab, new Vector3(pos.x, pos.y, pos.z), Quaternion.Euler(0, 0, 0), terrainParent);
+        GameObject G = Instantiate(prefab, pos, Quaternion.identity, terrainParent);
         terrains.Add(G);
 
         int index = 0;

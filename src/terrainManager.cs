@@ -537,7 +537,7 @@ public class terrainManager : MonoBehaviour {
 			return;
 		}
 		Mesh m = new Mesh ();
-		GameObject go = Instantiate(prefab, transform.TransformPoint(m2.pos),Quaternion.Euler(0,0,0),terrainParent);
+		GameObject go = Instantiate(prefab, transform.TransformPoint(m2.pos),Quaternion.identity,terrainParent);
 		terrains.Add (go);
 		m.vertices = m2.vertices;
 		m.triangles = m2.triangles;
