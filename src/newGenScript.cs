@@ -1312,10 +1312,9 @@ public class newGenScript : MonoBehaviour
             }
             else if (minDist < NRFarDist)
             {
-                float f = 0;
                 // At minDist=NRDist, f is 0 and the height equals the road height. At the midpoint
                 // f is 0.5, and at NRFarDist f is 1, the full noise height.
-                f = (Mathf.Sin(Mathf.Deg2Rad*((Mathf.InverseLerp(NRDist, NRFarDist, minDist)*2-1)*90))+1)*0.5f;
+                float f = (Mathf.Sin(Mathf.Deg2Rad*((Mathf.InverseLerp(NRDist, NRFarDist, minDist)*2-1)*90))+1)*0.5f;
                 r = Mathf.Lerp(minDistV1.y+NRHeight, newPos.y, f);
             }
 			// The second and third nearest points pull the height toward their own heights when
