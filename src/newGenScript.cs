@@ -309,8 +309,8 @@ public class newGenScript : MonoBehaviour
     }
     public void RefReshDist(float drawDistance, int terrainResolution, float terrainSize)
     {
-        bool a = lastTerrainSize==terrainSize && terrainResolution == lastTerrainResolution;
-        if (!a)
+        bool sameTiles = lastTerrainSize==terrainSize && terrainResolution == lastTerrainResolution;
+        if (!sameTiles)
         {
             genSize = terrainSize;
             // Vertices per tile scale with tile size. A resolution of 50 with a size of 200 gives
@@ -325,7 +325,7 @@ public class newGenScript : MonoBehaviour
             terrainMaterial.mainTextureScale = Vector2.one * (genSize/100.0f) * 30.0f;
             terrainMaterial.SetTextureScale("_DetailAlbedoMap", terrainMaterial.mainTextureScale);
         }
-        if (!a || lastDrawDist != drawDistance)
+        if (!sameTiles || lastDrawDist != drawDistance)
         {
             ctrlDist = Mathf.Lerp(50.0f, 500.0f, Mathf.InverseLerp(200.0f, 3000.0f, drawDistance));
             roadDrawDist = drawDistance * 2.0f;
@@ -347,7 +347,7 @@ public class newGenScript : MonoBehaviour
             prevPlayerPos = Vector3.up * genSizeSqr * 10;
             
         }
-        if (!a)
+        if (!sameTiles)
         {
             // genRes must be at least 2, otherwise this divides by zero or by a negative number.
             genVertDist = genSize / (genRes - 1);
@@ -461,7 +461,7 @@ public class newGenScript : MonoBehaviour
 					Car01Start.SetActive(true);
 					break;
 				case 2:
-					mainscript.makeRHD(Car02Start.gameObject.GetComponentInChildren<carscript>().gameObject);
+					mainscript.makeRHD(Car02Start.GetComponentInChildren<carscript>().gameObject);
 					Car02Start.SetActive(true);
 					break;
 				case 3:
@@ -502,27 +502,27 @@ public class newGenScript : MonoBehaviour
         {
             maxStuff += s.chance;
         }
-        int sccache = 0;
+        int spawnRunningTotal = 0;
         // This turns the weights into running totals, so chances 3,5,2 become 3,8,10 and a roll
         // below 10 lands in one bucket. It changes the serialized objects in place, so calling
         // FStart twice would stack the sums.
         foreach (spawnAble s in spawnAbles)
         {
-            s.chance += sccache;
-            sccache = s.chance;
+            s.chance += spawnRunningTotal;
+            spawnRunningTotal = s.chance;
         }
         maxNearRoadBuilding = 0;
         foreach(nearRoadBuildingType n in NearRoadBuildingTypes)
         {
             maxNearRoadBuilding += n.chance;
         }
-        int cccache=0;
+        int buildingRunningTotal=0;
         // The same cumulative rewrite for building types. GenerateOneNearRoadBuilding relies on
         // chance being ascending.
         foreach(nearRoadBuildingType n in NearRoadBuildingTypes)
         {
-			n.chance += cccache;
-			cccache=n.chance;
+			n.chance += buildingRunningTotal;
+			buildingRunningTotal=n.chance;
         }
 		startHelpObjs=new List<Vector3>();
 		foreach(Transform t in startbuilding.helpPos)
@@ -710,40 +710,40 @@ public class newGenScript : MonoBehaviour
     }
     public void UpdSpawnStuff()
     {
-        int in2 = -1;
-        int cnt = spawnStuffCache.Count;
-        float sm2 = float.MaxValue;
+        int nearest = -1;
+        int count = spawnStuffCache.Count;
+        float nearestSqrDist = float.MaxValue;
         // Cached props beyond destroyDist are dropped. Of those still in range, only the nearest
         // is spawned, one per frame.
         lock (spawnStuffCache)
-        for (int i = 0; i < cnt; i++)
+        for (int i = 0; i < count; i++)
         {
             if (spawnStuffCache[i]!=null)
             {
-                float m2 = (playerPosH - new Vector3(spawnStuffCache[i].p.x, 0, spawnStuffCache[i].p.z)).sqrMagnitude;
-                if (m2 > sqrDestroyDist)
+                float sqrDist = (playerPosH - new Vector3(spawnStuffCache[i].p.x, 0, spawnStuffCache[i].p.z)).sqrMagnitude;
+                if (sqrDist > sqrDestroyDist)
                 {
                     spawnStuffCache.RemoveAt(i);
                     i--;
-                    cnt--;
+                    count--;
                 }
                 else
                 {
-                    if (m2 < sm2)
+                    if (sqrDist < nearestSqrDist)
                     {
-                        sm2 = m2;
-                        in2 = i;
+                        nearestSqrDist = sqrDist;
+                        nearest = i;
                     }
                 }
             }
         }
-        if (in2 != -1)
+        if (nearest != -1)
         {
-            if(spawnStuffCache[in2].t!=null)
+            if(spawnStuffCache[nearest].t!=null)
             {
-                GameObject go=Instantiate(spawnStuffCache[in2].s.prefab, transform.TransformPoint(spawnStuffCache[in2].p), spawnStuffCache[in2].r, spawnStuffCache[in2].t);
+                GameObject go=Instantiate(spawnStuffCache[nearest].s.prefab, transform.TransformPoint(spawnStuffCache[nearest].p), spawnStuffCache[nearest].r, spawnStuffCache[nearest].t);
                 if(go.GetComponent<randomRock>()!=null)
-                    go.GetComponent<randomRock>().FStart(spawnStuffCache[in2].r.x+spawnStuffCache[in2].r.y+spawnStuffCache[in2].r.z+spawnStuffCache[in2].r.w);
+                    go.GetComponent<randomRock>().FStart(spawnStuffCache[nearest].r.x+spawnStuffCache[nearest].r.y+spawnStuffCache[nearest].r.z+spawnStuffCache[nearest].r.w);
                 try
                 {
                     if(go.GetComponentInChildren<ladderscript>()!=null||go.GetComponentInChildren<usablescript>()!=null||go.GetComponentInChildren<tankcapscript>()!=null)
@@ -758,40 +758,40 @@ public class newGenScript : MonoBehaviour
                         }
                 }catch{Debug.Log("distant building loot failed");}
             }
-            lock (spawnStuffCache) spawnStuffCache.RemoveAt(in2);
+            lock (spawnStuffCache) spawnStuffCache.RemoveAt(nearest);
         }
     }
     public void UpdPlaceTerrains()
     {
-        int l4 = TerrainCache.Count;
-        float m4 = float.MaxValue;
-        int in4 = -1;
+        int count = TerrainCache.Count;
+        float nearestSqrDist = float.MaxValue;
+        int nearest = -1;
         lock (TerrainCache)
-        for (int i = 0; i < l4; i++)
+        for (int i = 0; i < count; i++)
         {
-            float m2 = (playerPosH - TerrainCache[i].p).sqrMagnitude;
-            if (m2 < m4)
+            float sqrDist = (playerPosH - TerrainCache[i].p).sqrMagnitude;
+            if (sqrDist < nearestSqrDist)
             {
-                m4 = m2;
-                in4 = i;
+                nearestSqrDist = sqrDist;
+                nearest = i;
             }
         }
-        if (in4 != -1)
+        if (nearest != -1)
         {
             // The tile nearest the player is placed first. If a tile already sits at that spot,
             // the cached mesh is dropped without being placed.
-            if (!ContainsVector(TerrainCache[in4].p, PlacedGenTerrains))
+            if (!ContainsVector(TerrainCache[nearest].p, PlacedGenTerrains))
             {
-                GameObject go = Instantiate(genTerrainPrefab, transform.TransformPoint(TerrainCache[in4].p), Quaternion.identity);
+                GameObject go = Instantiate(genTerrainPrefab, transform.TransformPoint(TerrainCache[nearest].p), Quaternion.identity);
 
                 Mesh m = new Mesh();
-                m.vertices = TerrainCache[in4].v;
-                m.uv = TerrainCache[in4].u;
-                m.triangles = TerrainCache[in4].t;
+                m.vertices = TerrainCache[nearest].v;
+                m.uv = TerrainCache[nearest].u;
+                m.triangles = TerrainCache[nearest].t;
                 m.RecalculateNormals();
                 if(nwgh.stuffGenerateEnabled)
                 {
-                    lock (ToGenerateStuff) ToGenerateStuff.Add(new spawnstuff(TerrainCache[in4].p,m.vertices,go.transform));
+                    lock (ToGenerateStuff) ToGenerateStuff.Add(new spawnstuff(TerrainCache[nearest].p,m.vertices,go.transform));
                 }
                 go.GetComponent<MeshFilter>().mesh = m;
                 if(go.GetComponent<MeshCollider>()!=null)
@@ -801,7 +801,7 @@ public class newGenScript : MonoBehaviour
                 PlacedGenTerrains.Add(go.transform);
             }
             firstTerrain = true;
-            lock (TerrainCache) TerrainCache.RemoveAt(in4);
+            lock (TerrainCache) TerrainCache.RemoveAt(nearest);
         }
     }
     public void UpdDestroyTerrains()
@@ -829,7 +829,7 @@ public class newGenScript : MonoBehaviour
             int mult = 10;
             // mult becomes the largest power of 10 that is at or below yy, with a minimum of 10.
             // That spreads x and z into a per-tile seed; for p=(300,0,450) the seed is
-            // iSeed+3000+450. Because the seed is fixed per tile, the same props appear whenever a
+            // iSeed+30000+450. Because the seed is fixed per tile, the same props appear whenever a
             // tile is regenerated.
             for (int a = 10; a <= yy; a *= 10)
             {
@@ -855,19 +855,19 @@ public class newGenScript : MonoBehaviour
                     {
                         if (spawnrand < s.chance)
                         {
-                            bool okk = true;
-                            for (int _i = roads.Count, __i = 0; __i < _i; __i++)
+                            bool farFromRoads = true;
+                            for (int count = roads.Count, r = 0; r < count; r++)
                             {
                                 if (
-                                (ToGenerateStuff[0].p + ToGenerateStuff[0].v[i] - roads[__i].ct.pos).magnitude <
+                                (ToGenerateStuff[0].p + ToGenerateStuff[0].v[i] - roads[r].ct.pos).magnitude <
                                 s.distFromRoad)
                                 {
-                                    okk = false;
+                                    farFromRoads = false;
                                     break;
                                 }
                             }
                             if (
-                                okk &&
+                                farFromRoads &&
                                 (s.chance2==0&&s.maxChance2==0 || (rndStuff.Next(s.maxChance2) < s.chance2)))
                             {
                                 lock (spawnStuffCache) spawnStuffCache.Add(new calcspawnstuff(s ,(ToGenerateStuff[0].p + ToGenerateStuff[0].v[i]), Quaternion.Euler(0f, rot, 0f),ToGenerateStuff[0].t));
@@ -928,7 +928,7 @@ public class newGenScript : MonoBehaviour
 			{
 				hObjs.Add(v);
 			}
-			for (int i = 0, _i = roads.Count; i < _i;i++)
+			for (int i = 0, count = roads.Count; i < count;i++)
 			{
 				Vector3 roadPos=Vector3.zero;
 				try
@@ -1312,10 +1312,9 @@ public class newGenScript : MonoBehaviour
             }
             else if (minDist < NRFarDist)
             {
-                float f = 0;
                 // At minDist=NRDist, f is 0 and the height equals the road height. At the midpoint
                 // f is 0.5, and at NRFarDist f is 1, the full noise height.
-                f = (Mathf.Sin(Mathf.Deg2Rad*((Mathf.InverseLerp(NRDist, NRFarDist, minDist)*2-1)*90))+1)*0.5f;
+                float f = (Mathf.Sin(Mathf.Deg2Rad*((Mathf.InverseLerp(NRDist, NRFarDist, minDist)*2-1)*90))+1)*0.5f;
                 r = Mathf.Lerp(minDistV1.y+NRHeight, newPos.y, f);
             }
 			// The second and third nearest points pull the height toward their own heights when

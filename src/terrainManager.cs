@@ -223,12 +223,12 @@ public class terrainManager : MonoBehaviour {
                 }
                 // Rolls one item per vertex with a value in 0..1 at 1/10000 steps; a null result
                 // means nothing is placed there.
-                GameObject gg = SPAWN.randomItem((float)r.Next(0, 10001) / 10000);
+                GameObject item = SPAWN.randomItem((float)r.Next(0, 10001) / 10000);
                 // itemsToSpawn is also read and trimmed by Update on the main thread, so both lock
                 // it.
                 try {
-                    if (gg != null) {
-                        lock (itemsToSpawn) itemsToSpawn.Add(new stuffs(gg, pv + verts[vert]));
+                    if (item != null) {
+                        lock (itemsToSpawn) itemsToSpawn.Add(new stuffs(item, pv + verts[vert]));
                     }
                 }
                 catch {
@@ -240,11 +240,11 @@ public class terrainManager : MonoBehaviour {
         foreach (string s in InputDigHole) {
             // Each hole entry is four corners separated by '|', each corner being "x_y_z";
             // float.Parse uses the current culture.
-            string[] student = s.Split('|');
-            string[] s1 = student[0].Split('_');
-            string[] s2 = student[1].Split('_');
-            string[] s3 = student[2].Split('_');
-            string[] s4 = student[3].Split('_');
+            string[] corners = s.Split('|');
+            string[] s1 = corners[0].Split('_');
+            string[] s2 = corners[1].Split('_');
+            string[] s3 = corners[2].Split('_');
+            string[] s4 = corners[3].Split('_');
             Vector3 pRS = Vector3.zero - pv;
             Vector3 pD0 = new Vector3(float.Parse(s1[0]), float.Parse(s1[1]), float.Parse(s1[2]));
             Vector3 pD1 = new Vector3(float.Parse(s2[0]), float.Parse(s2[1]), float.Parse(s2[2]));
@@ -252,12 +252,12 @@ public class terrainManager : MonoBehaviour {
             Vector3 pD3 = new Vector3(float.Parse(s4[0]), float.Parse(s4[1]), float.Parse(s4[2]));
             // A hole is applied only when the average of its four corners lies within half a grid
             // of the tile centre.
-            Vector3 PD2 = (pD0 + pD1 + pD2 + pD3) * 0.25f;
-            if (Vector3.Distance(pv, PD2) > halfGridSize) {
+            Vector3 holeCentre = (pD0 + pD1 + pD2 + pD3) * 0.25f;
+            if (Vector3.Distance(pv, holeCentre) > halfGridSize) {
                 continue;
             }
             // Moves the corners into tile-local space, the space the vertices are in.
-            PD2 += pRS;
+            holeCentre += pRS;
             pD0 += pRS;
             pD1 += pRS;
             pD2 += pRS;
@@ -265,7 +265,7 @@ public class terrainManager : MonoBehaviour {
             int vInd = -1;
             float vDist = float.MaxValue;
             for (int x3 = 0; x3 < verts.Length; x3++) {
-                float dist = Vector3.Distance(PD2, verts[x3]);
+                float dist = Vector3.Distance(holeCentre, verts[x3]);
                 if (dist < vDist) {
                     vDist = dist;
                     vInd = x3;
@@ -333,11 +333,11 @@ public class terrainManager : MonoBehaviour {
             int[] newtris = new int[tris.Length];
             int tris2 = 0;
             for (int x = 0; x < tris.Length; x += 3) {
-                Vector3 nearest = (verts[tris[x]] + verts[tris[x + 1]] + verts[tris[x + 2]]) / 3;
-                float angle1 = Vector3.Angle(pD2 - pD0, nearest - pD0);
-                float angle2 = Vector3.Angle(pD3 - pD2, nearest - pD2);
-                float angle3 = Vector3.Angle(pD1 - pD3, nearest - pD3);
-                float angle4 = Vector3.Angle(pD0 - pD1, nearest - pD1);
+                Vector3 centroid = (verts[tris[x]] + verts[tris[x + 1]] + verts[tris[x + 2]]) / 3;
+                float angle1 = Vector3.Angle(pD2 - pD0, centroid - pD0);
+                float angle2 = Vector3.Angle(pD3 - pD2, centroid - pD2);
+                float angle3 = Vector3.Angle(pD1 - pD3, centroid - pD3);
+                float angle4 = Vector3.Angle(pD0 - pD1, centroid - pD1);
                 if (!(angle1 < 90 && angle2 < 90 && angle3 < 90 && angle4 < 90)) {
                     newtris[tris2] = tris[x];
                     newtris[tris2 + 1] = tris[x + 1];
@@ -368,16 +368,16 @@ public class terrainManager : MonoBehaviour {
 	/// near the road. pv.y is where the sum starts.
 	/// </summary>
 	public float Randomize2(Vector3 pv){
-		float me = pv.y;
+		float height = pv.y;
 		foreach (cnoise cn in noises) {
 			// Perlin output is centred on zero, so amplitude a gives a range of -a/2 to a/2.
-			float nn = (Mathf.PerlinNoise (cn.x + pv.x * cn.f, cn.y + pv.z * cn.f) - 0.5f) * cn.a;
+			float sample = (Mathf.PerlinNoise (cn.x + pv.x * cn.f, cn.y + pv.z * cn.f) - 0.5f) * cn.a;
 			// A negative sample on a nonegative layer replaces the whole running sum before it is
 			// added.
-			if (cn.nonegative && nn < 0) {
-				me = nn + 0.5f;
+			if (cn.nonegative && sample < 0) {
+				height = sample + 0.5f;
 			}
-			me += cn.abs ? Mathf.Abs (nn) : nn;
+			height += cn.abs ? Mathf.Abs (sample) : sample;
 		}
 		if (followRoad) {
 			float dist = float.MaxValue;
@@ -399,21 +399,21 @@ public class terrainManager : MonoBehaviour {
                 // A sine ease over distance, 0 at dist 0 and 1 at distFar, blends the heights of
                 // the two road points.
                 roadH = Mathf.Lerp(posFar.y, posFar2.y, (Mathf.Sin(Mathf.Deg2Rad * (Mathf.InverseLerp(0, distFar, dist) * 2 - 1) * 90) + 1) * 0.5f);
-                if (me < edgeHeight) {
-					me = edgeHeight - 0.1f;
+                if (height < edgeHeight) {
+					height = edgeHeight - 0.1f;
 				}
                 // Eases from the noise height at farRoadDist down to roadHeight below the road
                 // surface at nearRoadDist.
-                me = Mathf.Lerp(me, roadH - roadHeight, (Mathf.Sin(Mathf.Deg2Rad * (Mathf.InverseLerp(farRoadDist, nearRoadDist, dist) * 2 - 1) * 90) + 1) * 0.5f);
+                height = Mathf.Lerp(height, roadH - roadHeight, (Mathf.Sin(Mathf.Deg2Rad * (Mathf.InverseLerp(farRoadDist, nearRoadDist, dist) * 2 - 1) * 90) + 1) * 0.5f);
 			} else {
 				if (smoothEdge) {
 					// Beyond the road band, terrain eases toward edgeHeight across edgeLength
 					// before widthGrid-gridSize.
-					me = Mathf.Lerp (me, edgeHeight, (Mathf.Sin (Mathf.Deg2Rad * (Mathf.InverseLerp (widthGrid-gridSize-edgeLength, widthGrid-gridSize, dist) * 2 - 1) * 90) + 1) * 0.5f);
+					height = Mathf.Lerp (height, edgeHeight, (Mathf.Sin (Mathf.Deg2Rad * (Mathf.InverseLerp (widthGrid-gridSize-edgeLength, widthGrid-gridSize, dist) * 2 - 1) * 90) + 1) * 0.5f);
 				}
 			}
 		}
-		return me;
+		return height;
 	}
 
 	/// <summary>
@@ -496,16 +496,14 @@ public class terrainManager : MonoBehaviour {
         mainscript.M.terrainGenerators.Add(this);
         Player = mainscript.M.player.transform;
         itemsToSpawn = new List<stuffs>();
-        GameObject styleHelper = GameObject.Find("DataFromMenu");
-        DataFromMenuScript dItsFromMenu = null;
-        if (styleHelper !=null) {
-            dItsFromMenu = styleHelper.GetComponent<DataFromMenuScript>();
+        GameObject dataFromMenuObject = GameObject.Find("DataFromMenu");
+        DataFromMenuScript dataFromMenu = null;
+        if (dataFromMenuObject !=null) {
+            dataFromMenu = dataFromMenuObject.GetComponent<DataFromMenuScript>();
         }
         if (random) {
-            int count = 0;
 			foreach (cnoise cn in noises) {
-                count++;
-                if (dItsFromMenu == null) {
+                if (dataFromMenu == null) {
                     cn.x = Random.Range(0, randomRange);
                     cn.y = Random.Range(0, randomRange);
                 }
@@ -539,7 +537,7 @@ public class terrainManager : MonoBehaviour {
 			return;
 		}
 		Mesh m = new Mesh ();
-		GameObject go = Instantiate(prefab, transform.TransformPoint(m2.pos),Quaternion.Euler(0,0,0),terrainParent);
+		GameObject go = Instantiate(prefab, transform.TransformPoint(m2.pos),Quaternion.identity,terrainParent);
 		terrains.Add (go);
 		m.vertices = m2.vertices;
 		m.triangles = m2.triangles;
@@ -627,14 +625,14 @@ public class terrainManager : MonoBehaviour {
 	/// are not built yet and lie within widthGrid of a road piece.
 	/// </summary>
 	public void GridCalc(Vector3 pv) {
-		for (int x = 1; x <= drawDistance * 2; x++){
-			for (int y = 1; y <= drawDistance * 2; y++){
+		for (int x = 1; x <= doubleDrawDistance; x++){
+			for (int y = 1; y <= doubleDrawDistance; y++){
 				Vector3 newPos = new Vector3(Mathf.RoundToInt(pv.x / gridSize) * gridSize + (drawGrid - y * gridSize), defY,Mathf.RoundToInt(pv.z / gridSize) * gridSize + (drawGrid - x * gridSize));
 				bool isIn = false;
 				bool generateNew = true;
                     terrainsToControl2 = CopyListToList(terrainsToControl);
                     foreach (Vector3 pos in terrainsToControl2) {
-                        if (Vector3.Distance(pos, newPos) < gridSize * 0.5f) {
+                        if (Vector3.Distance(pos, newPos) < halfGridSize) {
                             generateNew = false;
                         }
                     }
@@ -657,10 +655,10 @@ public class terrainManager : MonoBehaviour {
     public List<Vector3> CopyListToList(List<Vector3> a) {
         List<Vector3> toSend = new List<Vector3>();
         lock (a) {
-            int sizeOfTerrain = a.Count - 1;
-            for (int x = sizeOfTerrain; x >= 0; x--) {
-                if (sizeOfTerrain - x >= 0 && sizeOfTerrain - x < a.Count) {
-                    toSend.Add(a[sizeOfTerrain - x]);
+            int last = a.Count - 1;
+            for (int x = last; x >= 0; x--) {
+                if (last - x >= 0 && last - x < a.Count) {
+                    toSend.Add(a[last - x]);
                 }
             }
         }
