@@ -99,7 +99,7 @@ public class audioBasedOnInteriorsensscript : MonoBehaviour
 	{
 		if (playerInside)
 		{
-			this.selectedGroup = GCarSounds;
+			selectedGroup = GCarSounds;
 			foreach (var source in Sources)
 			{
 				source.outputAudioMixerGroup = GCarSounds;
@@ -112,7 +112,7 @@ public class audioBasedOnInteriorsensscript : MonoBehaviour
 				source.outputAudioMixerGroup = outSide ? GOutSide : GMain;
 			}
 
-			this.selectedGroup = outSide ? GOutSide : GMain;
+			selectedGroup = outSide ? GOutSide : GMain;
 		}
 	}
 }

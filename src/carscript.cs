@@ -302,13 +302,13 @@ public class carscript : MonoBehaviour {
         float f = c.relativeVelocity.magnitude * collisionSoundM;
 
         if (f > .7f) {
-            collideSound = m.collide3[UnityEngine.Random.Range(0, m.collide3.Length)];
+            collideSound = m.collide3[Random.Range(0, m.collide3.Length)];
         } else if (f > .5f) {
-            collideSound = m.collide2[UnityEngine.Random.Range(0, m.collide2.Length)];
+            collideSound = m.collide2[Random.Range(0, m.collide2.Length)];
         } else if (f > .2f) {
-            collideSound = m.collide1[UnityEngine.Random.Range(0, m.collide1.Length)];
+            collideSound = m.collide1[Random.Range(0, m.collide1.Length)];
         } else if (f > .05f) {
-            collideSound = m.collide0[UnityEngine.Random.Range(0, m.collide0.Length)];
+            collideSound = m.collide0[Random.Range(0, m.collide0.Length)];
             // The lightest tier plays at full volume instead of its tiny strength value. Otherwise
             // a hit of 0.1 would be almost inaudible.
             f = 1;
@@ -957,7 +957,7 @@ public class carscript : MonoBehaviour {
                 // again on the next key press after that.
                 if (gear == -1 || Input.GetKey(KeyCode.Tab)) { // Reverse gear or hold Tab to show the reverse camera
                     for (int i = transform.childCount - 1; i >= 0; i--) {
-                        if (transform.GetChild(i).gameObject.name == "Reverse" && transform.GetChild(i).gameObject.name == "Reverse") {
+                        if (transform.GetChild(i).gameObject.name == "Reverse") {
                             transform.GetChild(i).gameObject.SetActive(true);
                             i = -1;
                         }

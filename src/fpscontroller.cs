@@ -12,7 +12,7 @@ public class fpscontroller : MonoBehaviour {
 	public int vterror;
 
 	
-	public List<fpscontroller.sensclass> sensList = new List<fpscontroller.sensclass>();
+	public List<sensclass> sensList = new List<sensclass>();
 	public GameObject snowballprefab;
 
     public GameObject snowwallprefab;
@@ -763,7 +763,7 @@ public class fpscontroller : MonoBehaviour {
 		// Sensors are numbered from 1, not 0, so none sits at the prone head itself and the top
 		// one reaches standing height. CanStandUp relies on this list being ordered bottom to top.
 		for(int i = 1; i <= sensNum; i++) {
-			sensList.Add(new fpscontroller.sensclass(Instantiate<GameObject>(sensPrefab), PSDist, sensNum, i, TProneHeadPos));
+			sensList.Add(new sensclass(Instantiate<GameObject>(sensPrefab), PSDist, sensNum, i, TProneHeadPos));
 		}
 		
 	}
@@ -988,7 +988,7 @@ public class fpscontroller : MonoBehaviour {
 		if(M.load) {
 			if(!M.nG.firstTerrain && !M.noRandom) {
 				loadedmove = false;
-				base.transform.position = M.nG.transform.position + startPos;
+				transform.position = M.nG.transform.position + startPos;
 				if(RB != null) {
 					RB.isKinematic = true;
 				}
@@ -1303,13 +1303,13 @@ public class fpscontroller : MonoBehaviour {
 			}
 			
 			
-			if(base.transform.root.GetComponent<Rigidbody>() != null) {
+			if(transform.root.GetComponent<Rigidbody>() != null) {
 				// Wind volume rises with the speed of whatever rigidbody is at the root, converted
 				// from m/s to km/h by ×3.6 and mapped from 0 to FwindVolumeMaxSpeed. Inside a car,
 				// the wind is silenced once the doors are essentially shut (interiorDoorsValue ≤
 				// 0.01).
 				SwindSource.volume = Mathf.Lerp(SwindSource.volume,(Car == null || Car != null && interiorDoorsValue >  0.01f )
-					? Mathf.InverseLerp(0f, FwindVolumeMaxSpeed, base.transform.root.GetComponent<Rigidbody>().velocity.magnitude*3.6f)
+					? Mathf.InverseLerp(0f, FwindVolumeMaxSpeed, transform.root.GetComponent<Rigidbody>().velocity.magnitude*3.6f)
 					: 0f, FwindVolumeLerp*dt);
 			}else {
 				SwindSource.volume = Mathf.Lerp(SwindSource.volume, 0, FwindVolumeLerp*dt);
@@ -1433,7 +1433,7 @@ public class fpscontroller : MonoBehaviour {
 						// order.
 						for(int i = 0; i < col.Length; i++) {
 							for(int j = 1; j < col.Length - i; j++) {
-								if((col[j].transform.position - base.transform.position).sqrMagnitude < (col[j-1].transform.position - base.transform.position).sqrMagnitude) {
+								if((col[j].transform.position - transform.position).sqrMagnitude < (col[j-1].transform.position - transform.position).sqrMagnitude) {
 									Collider temp = col[j];
 									col[j] = col[j-1];
 									col[j-1] = temp;
@@ -1614,7 +1614,7 @@ public class fpscontroller : MonoBehaviour {
 			CBody.radius = Mathf.Lerp(minBodyRadius, maxBodyRadius, duckValue);
 			if(inmap) {
 				mapHeightM = Mathf.Clamp(mapHeightM, minMapM, maxMapM);
-				Th.position = Vector3.Lerp(Th.position,base.transform.position + Vector3.up*defmapHeight*mapHeightM, dt*mapLerpP);
+				Th.position = Vector3.Lerp(Th.position,transform.position + Vector3.up*defmapHeight*mapHeightM, dt*mapLerpP);
 			}else if(wasMap) {
 				Th.position = Vector3.Lerp(Th.position,THeadDir.position, dt*mapLerpP);
 			
@@ -1934,9 +1934,9 @@ public class fpscontroller : MonoBehaviour {
 			
 			Vector3 lastpos = Cam.transform.position;
 			
-			base.transform.position = pos;
+			transform.position = pos;
 
-			base.transform.eulerAngles = new Vector3(0f, Cam.transform.eulerAngles.y, 0f);
+			transform.eulerAngles = new Vector3(0f, Cam.transform.eulerAngles.y, 0f);
 			
 			Th.localEulerAngles = new Vector3(Th.localEulerAngles.x, 0f, 0f);
 			
@@ -1947,8 +1947,8 @@ public class fpscontroller : MonoBehaviour {
 			Vector3 f = Vector3.zero;
 
 			
-			if(base.transform.root.GetComponent<Rigidbody>() != null) {
-				f = 0.3f*base.transform.root.GetComponent<Rigidbody>().velocity;
+			if(transform.root.GetComponent<Rigidbody>() != null) {
+				f = 0.3f*transform.root.GetComponent<Rigidbody>().velocity;
 				
 				
 			}
@@ -2036,7 +2036,7 @@ public class fpscontroller : MonoBehaviour {
 		pickedUp.RB.velocity = Vector3.ClampMagnitude(pickedUp.RB.velocity, maxPickupForce*weightM)
 			+ (RB != null 
 			? RB.velocity*weightM
-			: base.transform.root.GetComponent<Rigidbody>() != null ? base.transform.root.GetComponent<Rigidbody>().velocity : Vector3.zero);
+			: transform.root.GetComponent<Rigidbody>() != null ? transform.root.GetComponent<Rigidbody>().velocity : Vector3.zero);
 		
 		if(Input.GetButton("MMB")) {
 			BProtating = true;
@@ -2134,7 +2134,7 @@ public class fpscontroller : MonoBehaviour {
 				BcanUse = true;
 				E = "Make Snow Wall";
 				if(Input.GetButtonDown("use")) {
-					pickupable p = Instantiate<GameObject>(snowwallprefab, (Cam.transform.position + h.point) * 0.5f, base.transform.rotation).GetComponent<pickupable>();
+					pickupable p = Instantiate<GameObject>(snowwallprefab, (Cam.transform.position + h.point) * 0.5f, transform.rotation).GetComponent<pickupable>();
 					p.FStart();
 					Pickup(p);
 					return;
@@ -2310,7 +2310,7 @@ public class fpscontroller : MonoBehaviour {
 							Bduck = false;
 							seat.GetIn();
 							if(seat.Car != null) {
-								Car = this.lastCar = seat.Car;
+								Car = lastCar = seat.Car;
 								
 								M.currentCar = Car.carID;
 
@@ -2507,7 +2507,7 @@ public class fpscontroller : MonoBehaviour {
 				if(!Bdriving) {
 					canDrive = true;
 					if(Input.GetButtonDown("use")) {
-						Car = this.lastCar = D.Car;
+						Car = lastCar = D.Car;
 				
 					}
 				}
@@ -2652,7 +2652,7 @@ public class fpscontroller : MonoBehaviour {
 		
 			if(h.transform.GetComponent<cheatedStuff>() != null) {
 				if(M.cheatmode && Input.GetButtonDown("Erase")) {
-					if(!(base.transform.root == h.transform.root)) {
+					if(!(transform.root == h.transform.root)) {
 						if(h.transform.GetComponent<tosaveitemscript>() != null) {
 							h.transform.GetComponent<tosaveitemscript>().removeFromMemory = true;
 						}
@@ -2939,7 +2939,7 @@ public class fpscontroller : MonoBehaviour {
 		if(!isDestroyed) {
 			// Parenting to the player and then to null detaches the item in world space from
 			// whatever held it before.
-			pickedUp.transform.parent = base.transform;
+			pickedUp.transform.parent = transform;
 			pickedUp.transform.parent = null;
 		}
 		
@@ -3312,7 +3312,7 @@ public class fpscontroller : MonoBehaviour {
 		if(Input.GetButton("LMB") && M.crsrLocked) {
 			if(t2.Tank.F.C < t2.Tank.F.maxC) {
 				if(t1.F.C > 0f) {
-					float number = (t2.valve*UnityEngine.Time.deltaTime*0.25f);
+					float number = (t2.valve*Time.deltaTime*0.25f);
 					if(t1.F.oil > 0.5f) {
 						if(t2.Tank.slowOil) {
 							// Oily contents going into a slowOil tank start at slowOilModifier

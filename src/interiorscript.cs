@@ -39,7 +39,7 @@ public class interiorscript : MonoBehaviour
 					if(s.part.p.usable != null){
 						// Each door counts fully closed from half its usable value, e.g. 0.25
 						// gives 0.5; an empty slot or a part without usable counts as closed.
-						v+= Mathf.Clamp((float)s.part.p.usable.GetValue()*2,0,1);
+						v+= Mathf.Clamp(s.part.p.usable.GetValue()*2,0,1);
 					}else{
 						v++;
 					}
@@ -50,7 +50,7 @@ public class interiorscript : MonoBehaviour
 		}else{
 			allDoors = doors.Count;
 			foreach(usablescript d in doors){
-				v+= Mathf.Clamp((float)d.GetValue()*2,0,1);
+				v+= Mathf.Clamp(d.GetValue()*2,0,1);
 			}
 		}
 		if(useParent && parent != null){

@@ -15,9 +15,9 @@ public class wheelgraphicsscript : MonoBehaviour {
 		// With no collider assigned, falls back to one on this object.
 		if(W==null)
         {
-            if (this.GetComponent<WheelCollider>() != null)
+            if (GetComponent<WheelCollider>() != null)
             {
-                W = this.GetComponent<WheelCollider>();
+                W = GetComponent<WheelCollider>();
             }
         }
 	}
