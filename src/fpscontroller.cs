@@ -835,16 +835,16 @@ public class fpscontroller : MonoBehaviour {
 		}
 		
 		Vector3 v = Vector3.zero;
-		Vector3 v2 = Vector3.zero;
+		Vector3 climb = Vector3.zero;
 		if(Input.GetButton("forward")) {
 			v += Th.forward;
 			// Below 120° between the view and the ladder's up axis, forward climbs up. Otherwise
 			// the player is facing the other way, so forward climbs down. Backward is the mirror
 			// of this.
 			if(f < 120f) {
-				v2 = TLadder.T.up;
+				climb = TLadder.T.up;
 			}else {
-				v2 = -TLadder.T.up;
+				climb = -TLadder.T.up;
 			}
 			
 		}
@@ -853,9 +853,9 @@ public class fpscontroller : MonoBehaviour {
 		}
 		if(Input.GetButton("backward")) {
 			if(f < 120f) {
-				v2 = -TLadder.T.up;
+				climb = -TLadder.T.up;
 			}else {
-				v2 = TLadder.T.up;
+				climb = TLadder.T.up;
 			}
 		}
 		if(Input.GetButton("right")) {
@@ -867,7 +867,7 @@ public class fpscontroller : MonoBehaviour {
 		
 		// The climb part is normalized separately from the strafe and look parts, so the climb
 		// speed does not depend on how many keys are held.
-		v+= v2.normalized;
+		v+= climb.normalized;
 		
 		if(Input.GetButtonDown("jump")) {
 			releasedJump = false;
@@ -902,10 +902,10 @@ public class fpscontroller : MonoBehaviour {
 			// A random force at a random point on the head's height tips the freed body over. All
 			// rotation constraints are removed, and physics materials are cleared so the body
 			// doesn't slide.
-			Vector2 vr = UnityEngine.Random.insideUnitCircle.normalized;
-			Vector2 vr2 = UnityEngine.Random.insideUnitCircle.normalized;
+			Vector2 forceDir = UnityEngine.Random.insideUnitCircle.normalized;
+			Vector2 pointDir = UnityEngine.Random.insideUnitCircle.normalized;
 			RB.constraints = RigidbodyConstraints.None;
-			RB.AddForceAtPosition(new Vector3(vr.x, Th.position.y, vr.y)*10f, new Vector3(vr2.x, Th.position.y, vr2.y));
+			RB.AddForceAtPosition(new Vector3(forceDir.x, Th.position.y, forceDir.y)*10f, new Vector3(pointDir.x, Th.position.y, pointDir.y));
 
 			foreach(Collider i in C) {
 				i.material = null;
@@ -1417,10 +1417,10 @@ public class fpscontroller : MonoBehaviour {
 			LookPointCalc();
 			
 
-			partslotscript f1 = null;
+			partslotscript mountSlot = null;
 			if(pickedUp != null) {
 				if(pickedUp.part != null) {
-					f1 = pickedUp.part.Scan();
+					mountSlot = pickedUp.part.Scan();
 				}
 				if(pickedUp.tank != null) {
 					
@@ -1475,8 +1475,8 @@ public class fpscontroller : MonoBehaviour {
 			RayStuff();
 			if(pickedUp != null) {
 				
-				if(f1 != null) {
-					MountFunc(f1);
+				if(mountSlot != null) {
+					MountFunc(mountSlot);
 				}
 
 
@@ -2513,17 +2513,17 @@ public class fpscontroller : MonoBehaviour {
 				}
 			}
 			
-			bool s = false;
+			bool slotHandled = false;
 			if(h.collider.GetComponent<partslotscript>() != null) {
 				if(!BAttach) {
-					partslotscript a = h.collider.GetComponent<partslotscript>();
+					partslotscript slot = h.collider.GetComponent<partslotscript>();
 					
-					if(a.part == null && !a.cantCraft && (a.pick == null || (a.pick != null && !a.pick.pickedUp))) {
+					if(slot.part == null && !slot.cantCraft && (slot.pick == null || (slot.pick != null && !slot.pick.pickedUp))) {
 						
 						if(pickedUp != null) {
 							if(pickedUp.part != null) {
-								if(a.CanCraft(pickedUp.part)) {
-									s = MountFunc(a);
+								if(slot.CanCraft(pickedUp.part)) {
+									slotHandled = MountFunc(slot);
 								}
 								
 								
@@ -2531,20 +2531,20 @@ public class fpscontroller : MonoBehaviour {
 						}
 					}else {
 						if(pickedUp == null) {
-							if(a.part != null && !a.cantUnCraft && CanPickupSit(a.part.p)) {
+							if(slot.part != null && !slot.cantUnCraft && CanPickupSit(slot.part.p)) {
 								F = "Dismount";
 								BcanMount = true;
 								BcanPickup = true;
 								if(Input.GetButtonDown("Pickup")) {
 									
-									partscript ppp = a.part;
-									a.UnCraft();
+									partscript part = slot.part;
+									slot.UnCraft();
 
 									
 									
-									Pickup(ppp.p);
+									Pickup(part.p);
 									
-									s = true;
+									slotHandled = true;
 								}
 							}
 						}
@@ -2554,20 +2554,20 @@ public class fpscontroller : MonoBehaviour {
 			
 			if(h.collider.GetComponent<layerScript>() != null) {
 				if(pickedUp == null) {
-					if(!s) {
+					if(!slotHandled) {
 						if(!BAttach) {
 							if(h.collider.GetComponent<layerScript>().p != null) {
 								if(h.collider.GetComponent<layerScript>().p.part != null) {
-									partscript a0 = h.collider.GetComponent<layerScript>().p.part;
+									partscript part = h.collider.GetComponent<layerScript>().p.part;
 									
-									if(a0.slot != null) {
-										if(!a0.slot.cantUnCraft && CanPickupSit(a0.p)) {
+									if(part.slot != null) {
+										if(!part.slot.cantUnCraft && CanPickupSit(part.p)) {
 											F = "Dismount";
 											BcanMount = true;
 											BcanPickup = true;
 											if(Input.GetButtonDown("Pickup")) {
-												a0.slot.UnCraft();
-												Pickup(a0.p);
+												part.slot.UnCraft();
+												Pickup(part.p);
 											}
 										}
 									}
@@ -2578,23 +2578,23 @@ public class fpscontroller : MonoBehaviour {
 				}
 			}
 			
-			flashlightscript a1 = null;
+			flashlightscript flashlight = null;
 			if(h.transform.GetComponent<flashlightscript>() != null) {
-				a1 = h.transform.GetComponent<flashlightscript>();
+				flashlight = h.transform.GetComponent<flashlightscript>();
 			}else if(h.collider.GetComponent<layerScript>() != null) {
 				if(h.collider.GetComponent<layerScript>().p != null) {
 					if(h.collider.GetComponent<layerScript>().p.GetComponent<flashlightscript>() != null) {
-						a1 = h.collider.GetComponent<layerScript>().p.GetComponent<flashlightscript>();
+						flashlight = h.collider.GetComponent<layerScript>().p.GetComponent<flashlightscript>();
 					}
 				}
 			}else if(h.transform.parent != null) {
 				if(h.transform.parent.GetComponent<flashlightscript>() != null) {
-					a1 = h.transform.parent.GetComponent<flashlightscript>();
+					flashlight = h.transform.parent.GetComponent<flashlightscript>();
 				}
 			} 
 			
-			if(a1 != null) {
-				lookedFlashlight = a1;
+			if(flashlight != null) {
+				lookedFlashlight = flashlight;
 				BcanUse = true;
 				E = "Turn On/Off";
 				if(!noLMBUse) {
@@ -2602,48 +2602,48 @@ public class fpscontroller : MonoBehaviour {
 					LMB = "Turn On/Off";
 				}
 				if(Input.GetButtonDown("use") || (Input.GetButtonDown("LMB") && !noLMBUse)) {
-					a1.TURN();
+					flashlight.TURN();
 				}
 			}
 				
 			if(h.collider.GetComponent<tankcapscript>() != null) {
-				tankcapscript a = h.collider.GetComponent<tankcapscript>();
+				tankcapscript cap = h.collider.GetComponent<tankcapscript>();
 				
-				lookedCap = a;
+				lookedCap = cap;
 				
-				capString = a.GetCapString();
+				capString = cap.GetCapString();
 				
 				if(selectedCap == null) {
 					if(pickedUp == null || (pickedUp != null && pickedUp.tank != null && !pickedUp.tank.noFillFrom)) {
 						canFill = true;
-						pointedCap = a;
+						pointedCap = cap;
 					}
 				}
 				
-				if(a.canToggle) {
+				if(cap.canToggle) {
 					BcanUse = true;
-					E = a.valve > 0f ? "Close" : "Open";
+					E = cap.valve > 0f ? "Close" : "Open";
 					if(Input.GetButtonDown("use") || (Input.GetButtonDown("LMB")&& !noLMBUse)) {
 	
-						a.USE();
+						cap.USE();
 					}
 				}
 				
-				if(a.canTune) {
+				if(cap.canTune) {
 					BcanTune = true;
 					MMB = "Smooth Open/Close";
 	
 
-					a.TUNE(Input.GetAxis("Mouse ScrollWheel")*M.Settings.FMouseSensZ*dt);
+					cap.TUNE(Input.GetAxis("Mouse ScrollWheel")*M.Settings.FMouseSensZ*dt);
 				}
 				if(pickedUp != null) {
 					if(pickedUp.tube != null) {
-						if(!a.canttube && !a.tube && a.valve > 0f) {
+						if(!cap.canttube && !cap.tube && cap.valve > 0f) {
 							canusetube = true;
 							if(Input.GetButton("Pickup")) {
-								pickupable gw = pickedUp;
+								pickupable held = pickedUp;
 								Drop();
-								gw.tube.TryAttach(a);
+								held.tube.TryAttach(cap);
 							}
 						}
 					}
@@ -2702,18 +2702,18 @@ public class fpscontroller : MonoBehaviour {
 						}
 					}
 					if(p.GetComponent<ammoscript>() != null) {
-						ammoscript o = p.GetComponent<ammoscript>();
-						capString = o.ammo + "";
+						ammoscript ammoBox = p.GetComponent<ammoscript>();
+						capString = ammoBox.ammo + "";
 						if(pickedUp != null) {
 							if(pickedUp.weapon != null) {
 								if(inHandP == null) {
 									if(pickedUp.weapon.canReload) {
-										if(o.tipus == pickedUp.weapon.ammotype) {
-											if(o.ammo > 0) {
+										if(ammoBox.tipus == pickedUp.weapon.ammotype) {
+											if(ammoBox.ammo > 0) {
 												if(pickedUp.weapon.bbgun) {
 													canReload = true;
 													if(Input.GetButtonDown("reload")) {
-														Reload(o, pickedUp.weapon, 1);
+														Reload(ammoBox, pickedUp.weapon, 1);
 													}
 												}
 											}
@@ -2729,12 +2729,12 @@ public class fpscontroller : MonoBehaviour {
 							if(inHandP.weapon != null) {
 								if(inHandP.weapon.canReload) {
 									if(pickedUp == null) {
-										if(o.tipus == inHandP.weapon.ammotype) {
-											if(o.ammo > 0) {
+										if(ammoBox.tipus == inHandP.weapon.ammotype) {
+											if(ammoBox.ammo > 0) {
 												if(inHandP.weapon.bbgun) {
 													canReload = true;
 													if(Input.GetButtonDown("reload")) {
-														Reload(o, inHandP.weapon, 1);
+														Reload(ammoBox, inHandP.weapon, 1);
 													}
 												}
 											}
@@ -3301,24 +3301,24 @@ public class fpscontroller : MonoBehaviour {
 	public bool canFill2;
 	
 	/// <summary>
-	/// Moves fluid from t1, the held tank, into the cap's tank while LMB is held. The rate is valve
-	/// × deltaTime × 0.25 per second. Example: valve 1 at 60 fps moves about 0.0042 per frame, or
+	/// Moves fluid from source, the held tank, into the cap's tank while LMB is held. The rate is
+	/// valve × deltaTime × 0.25 per second. Example: valve 1 at 60 fps moves about 0.0042 per frame, or
 	/// 0.25 per second. Nothing moves when the target is full or the source is empty.
 	/// </summary>
-	public void DrinkFill(tankscript t1, tankcapscript t2) {
+	public void DrinkFill(tankscript source, tankcapscript cap) {
 		canFill2 = selectedCap != drink;
 		
 		
 		if(Input.GetButton("LMB") && M.crsrLocked) {
-			if(t2.Tank.F.C < t2.Tank.F.maxC) {
-				if(t1.F.C > 0f) {
-					float number = (t2.valve*Time.deltaTime*0.25f);
-					if(t1.F.oil > 0.5f) {
-						if(t2.Tank.slowOil) {
+			if(cap.Tank.F.C < cap.Tank.F.maxC) {
+				if(source.F.C > 0f) {
+					float amount = cap.valve*Time.deltaTime*0.25f;
+					if(source.F.oil > 0.5f) {
+						if(cap.Tank.slowOil) {
 							// Oily contents going into a slowOil tank start at slowOilModifier
 							// times the normal rate and rise linearly to the full rate as the
 							// target approaches maxC.
-							number *= Mathf.Lerp(M.slowOilModifier, 1f, Mathf.InverseLerp(0f, t2.Tank.F.maxC, t2.Tank.F.C));
+							amount *= Mathf.Lerp(M.slowOilModifier, 1f, Mathf.InverseLerp(0f, cap.Tank.F.maxC, cap.Tank.F.C));
 						}
 					}
 					
@@ -3326,14 +3326,14 @@ public class fpscontroller : MonoBehaviour {
 					
 					// The mix must happen before the source is reduced, so it sees the source's
 					// fluid as it was this frame. The transfer amount is not limited to what is
-					// left in t1 or to the free space in t2.
-					t2.Tank.F.mix(t1.F, number);
-					t1.F.C -= number;
-					t2.Filling();
-					t2.PlayFillSound();
+					// left in source or to the free space in the cap's tank.
+					cap.Tank.F.mix(source.F, amount);
+					source.F.C -= amount;
+					cap.Filling();
+					cap.PlayFillSound();
 					
-					t2.Tank.Upd();
-					t1.Upd();
+					cap.Tank.Upd();
+					source.Upd();
 				}
 			}
 		}
@@ -3349,11 +3349,11 @@ public class fpscontroller : MonoBehaviour {
 	/// </summary>
 	public void CalcUsableAxis(usablescript u, float X, float Y, out float x, out float y) {
 		if(u.relativeRot) {
-			Vector3 v = (u.MouseT.right*u.MouseAxis.x) + (u.MouseT.up*u.MouseAxis.y) + (u.MouseT.forward*u.MouseAxis.z);
-			Vector3 v2 = Th.forward*Y + Th.right*X;
+			Vector3 axis = (u.MouseT.right*u.MouseAxis.x) + (u.MouseT.up*u.MouseAxis.y) + (u.MouseT.forward*u.MouseAxis.z);
+			Vector3 move = Th.forward*Y + Th.right*X;
 			
 		
-			x = y = Vector3.Dot(v2,v);
+			x = y = Vector3.Dot(move,axis);
 			
 		return;
 		}
