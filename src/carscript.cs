@@ -181,7 +181,7 @@ public class carscript : MonoBehaviour {
     public GameObject reverseLight2;
     public Transform centerOfMass;
 
-    /// <summary>Physics/steering multipliers.</summary>
+    /// <summary>Ground and spring sound multipliers for the wheels.</summary>
     public float groundSoundM;
     public float springSoundM;
     public float springPitchM;
@@ -382,8 +382,8 @@ public class carscript : MonoBehaviour {
 
         KmhObj.SetActive(mainscript.M.Showkmh);
 
-        // Item id 127 always shows its gauge canvas, scaled up five times. A partly empty tank is
-        // reset to a full tank of pure fuel.
+        // Item id 127 always shows its gauge canvas, scaled up five times. A tank holding less
+        // than 1 is reset to a full tank of pure fuel.
         if (gameObject.GetComponent<tosaveitemscript>() != null && gameObject.GetComponent<tosaveitemscript>().id == 127) {
             KmhObj.SetActive(true);
             GetComponentInChildren<Canvas>().scaleFactor = 5;
@@ -549,19 +549,17 @@ public class carscript : MonoBehaviour {
 
         if (driving2) {
             // isteer is expected in -1..1, so steer is in degrees up to ±steerAngle.
-            float steer1 = isteer * steerAngle;
-
-            steer = steer1;
+            steer = isteer * steerAngle;
         }
 
         // kerekek kormányzása
 
         foreach (WheelCollider W1 in WHSteer) {
-            // Inverse-steer wheels turn the opposite way, as on a rear-steering axle.
             W1.steerAngle = steer;
         }
 
         foreach (WheelCollider W1 in WHInvSteer) {
+            // Inverse-steer wheels turn the opposite way, as on a rear-steering axle.
             W1.steerAngle = -steer;
         }
 
@@ -1297,18 +1295,18 @@ public class carscript : MonoBehaviour {
         LV = RB.velocity;
 
         if (kmhmeter != null && kmhmeter.part != null && kmhmeter.part.p.meter != null) {
-            foreach (meterscript.meterstuff m in kmhmeter.part.p.meter.mutatok) {
-                if (m.tipus == "speed") {
-                    m.value = speed;
-                } else if (m.tipus == "fuel") {
+            foreach (meterscript.meterstuff needle in kmhmeter.part.p.meter.mutatok) {
+                if (needle.tipus == "speed") {
+                    needle.value = speed;
+                } else if (needle.tipus == "fuel") {
                     // Gauges fall back to 0 with the ignition off and ease toward the target at a
                     // rate of 5 per second.
                     float t = ignition ? Tank.F.C : 0;
-                    m.value = Mathf.Lerp(m.value, t, Time.deltaTime * 5);
-                } else if (m.tipus == "temp") {
+                    needle.value = Mathf.Lerp(needle.value, t, Time.deltaTime * 5);
+                } else if (needle.tipus == "temp") {
                     float t = Engine != null ? ignition ? Engine.temp : 0 : 0;
-                    m.value = Mathf.Lerp(m.value, t, Time.deltaTime * 5);
-                } else if (m.tipus == "battery") {
+                    needle.value = Mathf.Lerp(needle.value, t, Time.deltaTime * 5);
+                } else if (needle.tipus == "battery") {
                     // Battery needle: 0.5 with ignition on, minus loads (0.4 while cranking, 0.2
                     // per headlight level, 0.1 each for the interior light, a lit indicator and
                     // the horn, and up to 0.25 for the radio), plus rpm / 25000, clamped to 0..1.
@@ -1331,8 +1329,8 @@ public class carscript : MonoBehaviour {
 
                     v = Mathf.Clamp01(v);
 
-                    m.value = Mathf.Lerp(m.value, v, Time.deltaTime * 7.5f);
-                } else if (m.tipus == "oil") {
+                    needle.value = Mathf.Lerp(needle.value, v, Time.deltaTime * 7.5f);
+                } else if (needle.tipus == "oil") {
                     float v = 0;
                     if (Engine != null && ignition) {
                         // Oil needle: tank fill fraction, plus (output − temp) / 100, plus a small
@@ -1342,10 +1340,10 @@ public class carscript : MonoBehaviour {
                     } else {
                         v = 0;
                     }
-                    m.value = Mathf.Lerp(m.value, v, Time.deltaTime * .75f);
-                } else if (m.tipus == "rpm") {
+                    needle.value = Mathf.Lerp(needle.value, v, Time.deltaTime * .75f);
+                } else if (needle.tipus == "rpm") {
                     if (Engine != null) {
-                        m.value = Mathf.Lerp(m.value, Engine.rpm / 100, Time.deltaTime * 7.5f);
+                        needle.value = Mathf.Lerp(needle.value, Engine.rpm / 100, Time.deltaTime * 7.5f);
                     }
                 }
             }
@@ -1846,7 +1844,6 @@ public class carscript : MonoBehaviour {
             // Közelednél következő pont
             if (Vector3.Distance(rs.TNR.position, transform.position) < 10) {
 
-                // Remember the reached point for the bus stop logic
                 if (forceAutoTransmission && gameObject.GetComponentInChildren<busdoorscripts>() != null) {
                     // Remembers the reached point so the bus can tell whether it is a stop.
                     rs.OldPetrolStationPos = rs.TNR;
