@@ -32,11 +32,11 @@ public class audioBasedOnInteriorsensscript : MonoBehaviour
 			{
 				if (c.GetComponent<interiorscript>() != null)
 				{
-					foreach (var interiorscript in defInterior)
+					foreach (var interior in defInterior)
 					{
-						if (c.GetComponent<interiorscript>() == interiorscript)
+						if (c.GetComponent<interiorscript>() == interior)
 						{
-							mainscript.M.player.carInterior = interiorscript;
+							mainscript.M.player.carInterior = interior;
 							playerInside = true;
 							outSide = true;
 							SetSources();

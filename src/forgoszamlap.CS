@@ -33,13 +33,13 @@ public class forgoszamlap : MonoBehaviour
     public void Upd(float value)
     {
         string s = string.Format("{0:0.0}", value);
-        string s2 = "";
+        string digits = "";
         for (int i = 0; i < s.Length; i++)
         {
             if (i != s.Length - 2)
-                s2 += s[i];
+                digits += s[i];
         }
-        s = s2;
+        s = digits;
         for (int i = 0; i < szamok.Count; i++)
         {
             if (s.Length - 1 - i >= 0 && s.Length - 1 - i < s.Length)
@@ -95,21 +95,21 @@ public class forgoszamlap : MonoBehaviour
 
     public int Ivalue(char c)
     {
-        int c2 = 0;
+        int digit = 0;
         switch (c)
         {
-            case '0': c2 = 0; break;
-            case '1': c2 = 1; break;
-            case '2': c2 = 2; break;
-            case '3': c2 = 3; break;
-            case '4': c2 = 4; break;
-            case '5': c2 = 5; break;
-            case '6': c2 = 6; break;
-            case '7': c2 = 7; break;
-            case '8': c2 = 8; break;
-            case '9': c2 = 9; break;
+            case '0': digit = 0; break;
+            case '1': digit = 1; break;
+            case '2': digit = 2; break;
+            case '3': digit = 3; break;
+            case '4': digit = 4; break;
+            case '5': digit = 5; break;
+            case '6': digit = 6; break;
+            case '7': digit = 7; break;
+            case '8': digit = 8; break;
+            case '9': digit = 9; break;
         }
 
-        return c2;
+        return digit;
     }
 }

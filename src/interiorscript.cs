@@ -54,26 +54,26 @@ public class interiorscript : MonoBehaviour
 			}
 		}
 		if(useParent && parent != null){
-			float v2 = 1;
+			float parentDoorClosed = 1;
 			if(removableDoor){
 				if(parentDoorSlot.part != null){
 					if(parentDoorSlot.part.p.usable != null){
-						v2 = Mathf.Clamp(parentDoorSlot.part.p.usable.GetValue()*2,0,1);
+						parentDoorClosed = Mathf.Clamp(parentDoorSlot.part.p.usable.GetValue()*2,0,1);
 					}else{
-						v2 = 1;
+						parentDoorClosed = 1;
 					}
 				}else{
-					v2 = 1;
+					parentDoorClosed = 1;
 				}
 			}else if(parentDoor != null){
-				v2 = Mathf.Clamp(parentDoor.GetValue()*2,0,1);
+				parentDoorClosed = Mathf.Clamp(parentDoor.GetValue()*2,0,1);
 			}else{
-				v2 = 1;
+				parentDoorClosed = 1;
 			}
 			// The parent is asked with this as caller so it skips its own parent, which stops two
 			// linked interiors recursing into each other; its value is weighted by the connecting
 			// door.
-			v+=parent.GetValue(this)*v2;
+			v+=parent.GetValue(this)*parentDoorClosed;
 		}
 		// Reaching minDoorToMax closed doors counts as fully closed; zero turns that rule off.
 		if(minDoorToMax==0 || v < minDoorToMax){

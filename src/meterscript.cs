@@ -56,7 +56,7 @@ public class meterscript : MonoBehaviour
     /// Passing false keeps the LED displays showing their last value while the gauge lighting goes
     /// dark.
     /// </summary>
-    public void TurnOff(bool a)
+    public void TurnOff(bool resetLeds)
     {
         R.material = OffM;
         foreach (var b in mutatok)
@@ -67,7 +67,7 @@ public class meterscript : MonoBehaviour
         {
             s.forgo.TurnOff();
         }
-        if (a)
+        if (resetLeds)
         {
             foreach (var l in leds)
             {

@@ -87,10 +87,10 @@ public class radioscript : MonoBehaviour {
     /// <summary>
     /// Both sources start muted; SetRadio sets the real volumes on the next frame.
     /// </summary>
-    public void TurnRadio(bool a) {
+    public void TurnRadio(bool on) {
         SS.volume = 0;
         SC.volume = 0;
-        if (a) {
+        if (on) {
             ON = true;
             SS.Play();
             SC.Play();
@@ -109,11 +109,11 @@ public class radioscript : MonoBehaviour {
     public void SetRadio() {
         //find channel
         int ch = 0;
-        float last = float.MaxValue;
+        float nearest = float.MaxValue;
         for (int i = 0; i < m.radioChs.Count; i++) {                        
             float t=Mathf.Abs(m.radioChs[i].FR - FR);
-            if (t<last) {
-                last = t;
+            if (t<nearest) {
+                nearest = t;
                 ch = i;
             }
         }
@@ -134,7 +134,7 @@ public class radioscript : MonoBehaviour {
 
         // Channel volume is 1 at exact tuning and falls to 0 at m.FRT away; static fills the rest,
         // so half of FRT away gives an even mix.
-        channelVolume = Mathf.InverseLerp(m.FRT, 0, last);
+        channelVolume = Mathf.InverseLerp(m.FRT, 0, nearest);
         staticVolume = 1 - channelVolume;
         SS.volume = Mathf.Lerp(0, staticVolume, v);
         SC.volume = Mathf.Lerp(0, channelVolume , v);

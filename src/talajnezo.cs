@@ -279,8 +279,8 @@ public class talajnezo : MonoBehaviour
         {
             if (ground && RB != null && Car != null)
             {
-                float v2 = 0;
-                float v3 = 0;
+                float slideVolume = 0;
+                float slipVolume = 0;
                 // The smaller of the two angles, so reversing does not count as sliding.
                 angle = Mathf.Min(Vector3.Angle(RB.velocity, transform.forward), Vector3.Angle(RB.velocity, -transform.forward));
                 if (angle > Car.slideAngle)
@@ -289,7 +289,7 @@ public class talajnezo : MonoBehaviour
                     {
                         SlideSource.Play();
                     }
-                    v2 = Mathf.InverseLerp(Car.slideAngle, 90, angle) * Mathf.InverseLerp(0, Car.maxSlideVolumeSpeed, RB.velocity.magnitude);
+                    slideVolume = Mathf.InverseLerp(Car.slideAngle, 90, angle) * Mathf.InverseLerp(0, Car.maxSlideVolumeSpeed, RB.velocity.magnitude);
                 }
                 if (W != null)
                 {
@@ -316,11 +316,11 @@ public class talajnezo : MonoBehaviour
                         {
                             SlideSource.Play();
                         }
-                        v3 = wrpmX;
+                        slipVolume = wrpmX;
                     }
 
                 }
-                float volume = v2 + v3;
+                float volume = slideVolume + slipVolume;
                 // An exact zero means neither sideways slide nor wheel slip passed its threshold.
                 if (volume == 0) SlideSource.Stop();
                 else
