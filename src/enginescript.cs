@@ -427,8 +427,8 @@ public class enginescript : MonoBehaviour
             T.Upd();
         }
         
-        // Overrev damage needs rpm in maxRpm's ten-rpm band and temp at least midway between
-        // maxOptimalTemp1 and maxOptimalTemp2.
+        // Overrev damage needs rpm at or above maxRpm's ten-rpm band and temp at least midway
+        // between maxOptimalTemp1 and maxOptimalTemp2.
         if (Mathf.RoundToInt(rpm)/10>=Mathf.RoundToInt(maxRpm)/10 && temp>=maxOptimalTemp1+(maxOptimalTemp2-maxOptimalTemp1)/2)
         {
             // Spawns the effect only on the first damaging frame; afterwards the modifier grows
