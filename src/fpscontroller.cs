@@ -783,7 +783,6 @@ public class fpscontroller : MonoBehaviour {
 		rotating = false;
 		canDrive = false;
 		canPush = false;
-		canDrive = false;
 		BcanTurn = false;
 		BcanTune = false;
 		BcanPickup = false;
