@@ -822,11 +822,11 @@ public class fpscontroller : MonoBehaviour {
 	}
 	
 	public void LadderMove() {
-		float f = Vector3.Angle(Th.forward, TLadder.T.up);
+		float angle = Vector3.Angle(Th.forward, TLadder.T.up);
 		
 		// Leaves ladder mode and moves normally when the view is turned away from the ladder (over
 		// 70°) while grounded, or while jump has not been released since the last jump.
-		if(f > 70f && grounded.sensed || !releasedJump) {
+		if(angle > 70f && grounded.sensed || !releasedJump) {
 			GetDir();
 			GetM();
 			Move();
@@ -840,7 +840,7 @@ public class fpscontroller : MonoBehaviour {
 			// Below 120° between the view and the ladder's up axis, forward climbs up. Otherwise
 			// the player is facing the other way, so forward climbs down. Backward is the mirror
 			// of this.
-			if(f < 120f) {
+			if(angle < 120f) {
 				climb = TLadder.T.up;
 			}else {
 				climb = -TLadder.T.up;
@@ -851,7 +851,7 @@ public class fpscontroller : MonoBehaviour {
 			v += -Th.right;
 		}
 		if(Input.GetButton("backward")) {
-			if(f < 120f) {
+			if(angle < 120f) {
 				climb = -TLadder.T.up;
 			}else {
 				climb = TLadder.T.up;
@@ -1444,13 +1444,13 @@ public class fpscontroller : MonoBehaviour {
 
 						foreach(Collider i in col) {
 							
-							tankcapscript t = i.GetComponent<tankcapscript>();
-							if(t != null) {
-								if(!t.Tank.noFillThis) {
-									if(t.valve > 0f) {
-										if(t.Tank != pickedUp.tank) {
+							tankcapscript cap = i.GetComponent<tankcapscript>();
+							if(cap != null) {
+								if(!cap.Tank.noFillThis) {
+									if(cap.valve > 0f) {
+										if(cap.Tank != pickedUp.tank) {
 											LMB = "Fill";
-											selectedCap = t;
+											selectedCap = cap;
 											drank = true;
 											noLMBUse = true;
 											BLMB = true;
@@ -1943,11 +1943,11 @@ public class fpscontroller : MonoBehaviour {
 			// The camera position is restored after the root moves, otherwise the view would jump
 			// to the new spot.
 			Cam.transform.position = lastpos;
-			Vector3 f = Vector3.zero;
+			Vector3 inheritedVelocity = Vector3.zero;
 
 			
 			if(transform.root.GetComponent<Rigidbody>() != null) {
-				f = 0.3f*transform.root.GetComponent<Rigidbody>().velocity;
+				inheritedVelocity = 0.3f*transform.root.GetComponent<Rigidbody>().velocity;
 				
 				
 			}
@@ -1961,7 +1961,7 @@ public class fpscontroller : MonoBehaviour {
 
 			AddRB();
 
-			RB.AddForce(f, ForceMode.VelocityChange);
+			RB.AddForce(inheritedVelocity, ForceMode.VelocityChange);
 
 			// Priming lastVelocity with the inherited speed stops FallDamage from treating the
 			// exit push as a deadly velocity change.
@@ -2005,11 +2005,11 @@ public class fpscontroller : MonoBehaviour {
 		if(pickedUp.ammo != null) {
 			ammoSelected = pickedUp.ammo.ammo;
 		}
-		Transform t = null;
+		Transform anchor = null;
 		if(pickedUp.noRot) {
-			t = TpickedUpParent2;
+			anchor = TpickedUpParent2;
 		}else {
-			t = TpickedUpParent;
+			anchor = TpickedUpParent;
 			TpickedUpParent2.rotation = TpickedUpParent.rotation;
 		}
 		TpickedUpParent2.position = TpickedUpParent.position;
@@ -2019,7 +2019,7 @@ public class fpscontroller : MonoBehaviour {
 		// uses twice maxWeight, so heavy items can still be rotated somewhat.
 		weightM = Mathf.InverseLerp(maxWeight, minWeight, pickedUp.mass);
 		weightM2 = Mathf.InverseLerp(maxWeight*2f, minWeight, pickedUp.mass);
-		pickupDist = Vector3.Distance(t.position,TpickedUp.position);
+		pickupDist = Vector3.Distance(anchor.position,TpickedUp.position);
 		
 		// A snag that pulls the item dropDist or more from its anchor drops it, so it can't drag
 		// the player or tunnel through geometry.
@@ -2028,8 +2028,8 @@ public class fpscontroller : MonoBehaviour {
 			return;
 		}
 
-		pickupDir = (t.position - TpickedUp.position).normalized;
-		TpickedUp.rotation = Quaternion.Lerp(TpickedUp.rotation, t.rotation, weightM2*dt*10f);
+		pickupDir = (anchor.position - TpickedUp.position).normalized;
+		TpickedUp.rotation = Quaternion.Lerp(TpickedUp.rotation, anchor.rotation, weightM2*dt*10f);
 		pickedUp.RB.velocity = pickupDir*pickupDist*pickupForceM;
 		
 		pickedUp.RB.velocity = Vector3.ClampMagnitude(pickedUp.RB.velocity, maxPickupForce*weightM)
@@ -2040,11 +2040,11 @@ public class fpscontroller : MonoBehaviour {
 		if(Input.GetButton("MMB")) {
 			BProtating = true;
 			if(!Input.GetButton("RMB")) {
-				t.RotateAround(t.position, Th.up, -dt*10f*LOOKX*M.Settings.FMouseRot * weightM2);
+				anchor.RotateAround(anchor.position, Th.up, -dt*10f*LOOKX*M.Settings.FMouseRot * weightM2);
 			}else {
-				t.RotateAround(t.position, -Th.forward, dt*10f*LOOKX*M.Settings.FMouseRot * weightM2);
+				anchor.RotateAround(anchor.position, -Th.forward, dt*10f*LOOKX*M.Settings.FMouseRot * weightM2);
 			}
-			t.RotateAround(t.position, Th.right, dt*10f*LOOKY*M.Settings.FMouseRot * weightM2);
+			anchor.RotateAround(anchor.position, Th.right, dt*10f*LOOKY*M.Settings.FMouseRot * weightM2);
 		}else if(Input.GetButton("RMB")) {
 			BProtating = true;
 			TpickedUpParent.position += Th.right*LOOKX*dt*0.25f*M.Settings.FMouseMove + Th.up*LOOKY*dt*0.25f*M.Settings.FMouseMove;
@@ -2074,17 +2074,17 @@ public class fpscontroller : MonoBehaviour {
 				if(!sat) {
 					canRotate = true;
 					if(rotatings.rotateAble) {
-						float rr;
-						float rr2;
-						CalcUsableAxis(rotatings, LOOKX, LOOKY, out rr, out rr2);
-						rotatings.Rot(rr, rr2);
+						float rotX;
+						float rotY;
+						CalcUsableAxis(rotatings, LOOKX, LOOKY, out rotX, out rotY);
+						rotatings.Rot(rotX, rotY);
 						Mouse = true;
 					}
 					if(rotatings.slideAble) {
-						float ss;
-						float ss2;
-						CalcUsableAxis(rotatings, LOOKX, LOOKY, out ss, out ss2);
-						rotatings.Slide(ss,ss2, Input.GetAxis("Mouse ScrollWheel")*M.Settings.FMouseSensZ);
+						float slideX;
+						float slideY;
+						CalcUsableAxis(rotatings, LOOKX, LOOKY, out slideX, out slideY);
+						rotatings.Slide(slideX,slideY, Input.GetAxis("Mouse ScrollWheel")*M.Settings.FMouseSensZ);
 						Mouse = true;
 					}
 					rotating = true;
@@ -2321,10 +2321,10 @@ public class fpscontroller : MonoBehaviour {
 								i.gameObject.layer = 10;
 							}
 							
-							Vector3 v;
+							Vector3 headPos;
 							
 							
-							v = Th.position;
+							headPos = Th.position;
 							
 							Tb.position = seat.sitPos.position;
 							
@@ -2344,9 +2344,9 @@ public class fpscontroller : MonoBehaviour {
 							
 							FxRot = Vector3.SignedAngle(seat.transform.forward, Vector3.ProjectOnPlane(Th.forward, seat.transform.up), seat.transform.up);
 							
-							Th.position = v;
+							Th.position = headPos;
 							
-							Cam.transform.position = v;
+							Cam.transform.position = headPos;
 							
 							Tb.parent = seat.sitPos.transform;
 							
