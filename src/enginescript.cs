@@ -396,10 +396,10 @@ public class enginescript : MonoBehaviour
         if (TRot != null) TRot.Rotate(0, 0, maxRot);
 
         Vector3 nullpoz = Vector3.zero;
-        Vector3 E = TMove.localPosition;
+        Vector3 current = TMove.localPosition;
         // Target is a random direction one frame-step long around the rest position.
-        Vector3 R = nullpoz + Random.insideUnitSphere.normalized * Time.deltaTime;
-        TMove.localPosition = Vector3.Lerp(E, R, maxVibr * maxEngineVibrateSpeed);
+        Vector3 target = nullpoz + Random.insideUnitSphere.normalized * Time.deltaTime;
+        TMove.localPosition = Vector3.Lerp(current, target, maxVibr * maxEngineVibrateSpeed);
         if (C.EngineMove != null)
         {
             C.EngineMove.position = TMove.position;
@@ -435,10 +435,10 @@ public class enginescript : MonoBehaviour
             // past 1 and oil burns faster each second.
             if (OilConsumptionModifier==1)
             {
-                GameObject O =Instantiate(itemdatabase.d.gdiszgyertya.GetComponentInChildren<flashlightscript>().GON.gameObject, gameObject.transform,false);
-                O.transform.localPosition = Vector3.zero;
-                O.transform.localScale *= 10;
-                O.SetActive(true);
+                GameObject effect =Instantiate(itemdatabase.d.gdiszgyertya.GetComponentInChildren<flashlightscript>().GON.gameObject, gameObject.transform,false);
+                effect.transform.localPosition = Vector3.zero;
+                effect.transform.localScale *= 10;
+                effect.SetActive(true);
             }
             OilConsumptionModifier += Time.deltaTime;
         }
