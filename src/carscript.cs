@@ -563,7 +563,7 @@ public class carscript : MonoBehaviour {
             W1.steerAngle = -steer;
         }
 
-        // II. POWER CONTROL  --------------------------------------------------
+        // Power control --------------------------------------------------
 
 
         if (driving) {
