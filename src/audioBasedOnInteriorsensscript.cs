@@ -32,11 +32,11 @@ public class audioBasedOnInteriorsensscript : MonoBehaviour
 			{
 				if (c.GetComponent<interiorscript>() != null)
 				{
-					foreach (var interiorscript in defInterior)
+					foreach (var interior in defInterior)
 					{
-						if (c.GetComponent<interiorscript>() == interiorscript)
+						if (c.GetComponent<interiorscript>() == interior)
 						{
-							mainscript.M.player.carInterior = interiorscript;
+							mainscript.M.player.carInterior = interior;
 							playerInside = true;
 							outSide = true;
 							SetSources();
@@ -99,7 +99,7 @@ public class audioBasedOnInteriorsensscript : MonoBehaviour
 	{
 		if (playerInside)
 		{
-			this.selectedGroup = GCarSounds;
+			selectedGroup = GCarSounds;
 			foreach (var source in Sources)
 			{
 				source.outputAudioMixerGroup = GCarSounds;
@@ -112,7 +112,7 @@ public class audioBasedOnInteriorsensscript : MonoBehaviour
 				source.outputAudioMixerGroup = outSide ? GOutSide : GMain;
 			}
 
-			this.selectedGroup = outSide ? GOutSide : GMain;
+			selectedGroup = outSide ? GOutSide : GMain;
 		}
 	}
 }

@@ -12,7 +12,7 @@ public class fpscontroller : MonoBehaviour {
 	public int vterror;
 
 	
-	public List<fpscontroller.sensclass> sensList = new List<fpscontroller.sensclass>();
+	public List<sensclass> sensList = new List<sensclass>();
 	public GameObject snowballprefab;
 
     public GameObject snowwallprefab;
@@ -763,7 +763,7 @@ public class fpscontroller : MonoBehaviour {
 		// Sensors are numbered from 1, not 0, so none sits at the prone head itself and the top
 		// one reaches standing height. CanStandUp relies on this list being ordered bottom to top.
 		for(int i = 1; i <= sensNum; i++) {
-			sensList.Add(new fpscontroller.sensclass(Instantiate<GameObject>(sensPrefab), PSDist, sensNum, i, TProneHeadPos));
+			sensList.Add(new sensclass(Instantiate<GameObject>(sensPrefab), PSDist, sensNum, i, TProneHeadPos));
 		}
 		
 	}
@@ -783,7 +783,6 @@ public class fpscontroller : MonoBehaviour {
 		rotating = false;
 		canDrive = false;
 		canPush = false;
-		canDrive = false;
 		BcanTurn = false;
 		BcanTune = false;
 		BcanPickup = false;
@@ -823,11 +822,11 @@ public class fpscontroller : MonoBehaviour {
 	}
 	
 	public void LadderMove() {
-		float f = Vector3.Angle(Th.forward, TLadder.T.up);
+		float angle = Vector3.Angle(Th.forward, TLadder.T.up);
 		
 		// Leaves ladder mode and moves normally when the view is turned away from the ladder (over
 		// 70°) while grounded, or while jump has not been released since the last jump.
-		if(f > 70f && grounded.sensed || !releasedJump) {
+		if(angle > 70f && grounded.sensed || !releasedJump) {
 			GetDir();
 			GetM();
 			Move();
@@ -835,16 +834,16 @@ public class fpscontroller : MonoBehaviour {
 		}
 		
 		Vector3 v = Vector3.zero;
-		Vector3 v2 = Vector3.zero;
+		Vector3 climb = Vector3.zero;
 		if(Input.GetButton("forward")) {
 			v += Th.forward;
 			// Below 120° between the view and the ladder's up axis, forward climbs up. Otherwise
 			// the player is facing the other way, so forward climbs down. Backward is the mirror
 			// of this.
-			if(f < 120f) {
-				v2 = TLadder.T.up;
+			if(angle < 120f) {
+				climb = TLadder.T.up;
 			}else {
-				v2 = -TLadder.T.up;
+				climb = -TLadder.T.up;
 			}
 			
 		}
@@ -852,10 +851,10 @@ public class fpscontroller : MonoBehaviour {
 			v += -Th.right;
 		}
 		if(Input.GetButton("backward")) {
-			if(f < 120f) {
-				v2 = -TLadder.T.up;
+			if(angle < 120f) {
+				climb = -TLadder.T.up;
 			}else {
-				v2 = TLadder.T.up;
+				climb = TLadder.T.up;
 			}
 		}
 		if(Input.GetButton("right")) {
@@ -867,7 +866,7 @@ public class fpscontroller : MonoBehaviour {
 		
 		// The climb part is normalized separately from the strafe and look parts, so the climb
 		// speed does not depend on how many keys are held.
-		v+= v2.normalized;
+		v+= climb.normalized;
 		
 		if(Input.GetButtonDown("jump")) {
 			releasedJump = false;
@@ -902,10 +901,10 @@ public class fpscontroller : MonoBehaviour {
 			// A random force at a random point on the head's height tips the freed body over. All
 			// rotation constraints are removed, and physics materials are cleared so the body
 			// doesn't slide.
-			Vector2 vr = UnityEngine.Random.insideUnitCircle.normalized;
-			Vector2 vr2 = UnityEngine.Random.insideUnitCircle.normalized;
+			Vector2 forceDir = UnityEngine.Random.insideUnitCircle.normalized;
+			Vector2 pointDir = UnityEngine.Random.insideUnitCircle.normalized;
 			RB.constraints = RigidbodyConstraints.None;
-			RB.AddForceAtPosition(new Vector3(vr.x, Th.position.y, vr.y)*10f, new Vector3(vr2.x, Th.position.y, vr2.y));
+			RB.AddForceAtPosition(new Vector3(forceDir.x, Th.position.y, forceDir.y)*10f, new Vector3(pointDir.x, Th.position.y, pointDir.y));
 
 			foreach(Collider i in C) {
 				i.material = null;
@@ -988,7 +987,7 @@ public class fpscontroller : MonoBehaviour {
 		if(M.load) {
 			if(!M.nG.firstTerrain && !M.noRandom) {
 				loadedmove = false;
-				base.transform.position = M.nG.transform.position + startPos;
+				transform.position = M.nG.transform.position + startPos;
 				if(RB != null) {
 					RB.isKinematic = true;
 				}
@@ -1303,13 +1302,13 @@ public class fpscontroller : MonoBehaviour {
 			}
 			
 			
-			if(base.transform.root.GetComponent<Rigidbody>() != null) {
+			if(transform.root.GetComponent<Rigidbody>() != null) {
 				// Wind volume rises with the speed of whatever rigidbody is at the root, converted
 				// from m/s to km/h by ×3.6 and mapped from 0 to FwindVolumeMaxSpeed. Inside a car,
 				// the wind is silenced once the doors are essentially shut (interiorDoorsValue ≤
 				// 0.01).
 				SwindSource.volume = Mathf.Lerp(SwindSource.volume,(Car == null || Car != null && interiorDoorsValue >  0.01f )
-					? Mathf.InverseLerp(0f, FwindVolumeMaxSpeed, base.transform.root.GetComponent<Rigidbody>().velocity.magnitude*3.6f)
+					? Mathf.InverseLerp(0f, FwindVolumeMaxSpeed, transform.root.GetComponent<Rigidbody>().velocity.magnitude*3.6f)
 					: 0f, FwindVolumeLerp*dt);
 			}else {
 				SwindSource.volume = Mathf.Lerp(SwindSource.volume, 0, FwindVolumeLerp*dt);
@@ -1417,10 +1416,10 @@ public class fpscontroller : MonoBehaviour {
 			LookPointCalc();
 			
 
-			partslotscript f1 = null;
+			partslotscript mountSlot = null;
 			if(pickedUp != null) {
 				if(pickedUp.part != null) {
-					f1 = pickedUp.part.Scan();
+					mountSlot = pickedUp.part.Scan();
 				}
 				if(pickedUp.tank != null) {
 					
@@ -1433,7 +1432,7 @@ public class fpscontroller : MonoBehaviour {
 						// order.
 						for(int i = 0; i < col.Length; i++) {
 							for(int j = 1; j < col.Length - i; j++) {
-								if((col[j].transform.position - base.transform.position).sqrMagnitude < (col[j-1].transform.position - base.transform.position).sqrMagnitude) {
+								if((col[j].transform.position - transform.position).sqrMagnitude < (col[j-1].transform.position - transform.position).sqrMagnitude) {
 									Collider temp = col[j];
 									col[j] = col[j-1];
 									col[j-1] = temp;
@@ -1445,13 +1444,13 @@ public class fpscontroller : MonoBehaviour {
 
 						foreach(Collider i in col) {
 							
-							tankcapscript t = i.GetComponent<tankcapscript>();
-							if(t != null) {
-								if(!t.Tank.noFillThis) {
-									if(t.valve > 0f) {
-										if(t.Tank != pickedUp.tank) {
+							tankcapscript cap = i.GetComponent<tankcapscript>();
+							if(cap != null) {
+								if(!cap.Tank.noFillThis) {
+									if(cap.valve > 0f) {
+										if(cap.Tank != pickedUp.tank) {
 											LMB = "Fill";
-											selectedCap = t;
+											selectedCap = cap;
 											drank = true;
 											noLMBUse = true;
 											BLMB = true;
@@ -1475,8 +1474,8 @@ public class fpscontroller : MonoBehaviour {
 			RayStuff();
 			if(pickedUp != null) {
 				
-				if(f1 != null) {
-					MountFunc(f1);
+				if(mountSlot != null) {
+					MountFunc(mountSlot);
 				}
 
 
@@ -1614,7 +1613,7 @@ public class fpscontroller : MonoBehaviour {
 			CBody.radius = Mathf.Lerp(minBodyRadius, maxBodyRadius, duckValue);
 			if(inmap) {
 				mapHeightM = Mathf.Clamp(mapHeightM, minMapM, maxMapM);
-				Th.position = Vector3.Lerp(Th.position,base.transform.position + Vector3.up*defmapHeight*mapHeightM, dt*mapLerpP);
+				Th.position = Vector3.Lerp(Th.position,transform.position + Vector3.up*defmapHeight*mapHeightM, dt*mapLerpP);
 			}else if(wasMap) {
 				Th.position = Vector3.Lerp(Th.position,THeadDir.position, dt*mapLerpP);
 			
@@ -1934,9 +1933,9 @@ public class fpscontroller : MonoBehaviour {
 			
 			Vector3 lastpos = Cam.transform.position;
 			
-			base.transform.position = pos;
+			transform.position = pos;
 
-			base.transform.eulerAngles = new Vector3(0f, Cam.transform.eulerAngles.y, 0f);
+			transform.eulerAngles = new Vector3(0f, Cam.transform.eulerAngles.y, 0f);
 			
 			Th.localEulerAngles = new Vector3(Th.localEulerAngles.x, 0f, 0f);
 			
@@ -1944,11 +1943,11 @@ public class fpscontroller : MonoBehaviour {
 			// The camera position is restored after the root moves, otherwise the view would jump
 			// to the new spot.
 			Cam.transform.position = lastpos;
-			Vector3 f = Vector3.zero;
+			Vector3 inheritedVelocity = Vector3.zero;
 
 			
-			if(base.transform.root.GetComponent<Rigidbody>() != null) {
-				f = 0.3f*base.transform.root.GetComponent<Rigidbody>().velocity;
+			if(transform.root.GetComponent<Rigidbody>() != null) {
+				inheritedVelocity = 0.3f*transform.root.GetComponent<Rigidbody>().velocity;
 				
 				
 			}
@@ -1962,7 +1961,7 @@ public class fpscontroller : MonoBehaviour {
 
 			AddRB();
 
-			RB.AddForce(f, ForceMode.VelocityChange);
+			RB.AddForce(inheritedVelocity, ForceMode.VelocityChange);
 
 			// Priming lastVelocity with the inherited speed stops FallDamage from treating the
 			// exit push as a deadly velocity change.
@@ -2006,11 +2005,11 @@ public class fpscontroller : MonoBehaviour {
 		if(pickedUp.ammo != null) {
 			ammoSelected = pickedUp.ammo.ammo;
 		}
-		Transform t = null;
+		Transform anchor = null;
 		if(pickedUp.noRot) {
-			t = TpickedUpParent2;
+			anchor = TpickedUpParent2;
 		}else {
-			t = TpickedUpParent;
+			anchor = TpickedUpParent;
 			TpickedUpParent2.rotation = TpickedUpParent.rotation;
 		}
 		TpickedUpParent2.position = TpickedUpParent.position;
@@ -2020,7 +2019,7 @@ public class fpscontroller : MonoBehaviour {
 		// uses twice maxWeight, so heavy items can still be rotated somewhat.
 		weightM = Mathf.InverseLerp(maxWeight, minWeight, pickedUp.mass);
 		weightM2 = Mathf.InverseLerp(maxWeight*2f, minWeight, pickedUp.mass);
-		pickupDist = Vector3.Distance(t.position,TpickedUp.position);
+		pickupDist = Vector3.Distance(anchor.position,TpickedUp.position);
 		
 		// A snag that pulls the item dropDist or more from its anchor drops it, so it can't drag
 		// the player or tunnel through geometry.
@@ -2029,23 +2028,23 @@ public class fpscontroller : MonoBehaviour {
 			return;
 		}
 
-		pickupDir = (t.position - TpickedUp.position).normalized;
-		TpickedUp.rotation = Quaternion.Lerp(TpickedUp.rotation, t.rotation, weightM2*dt*10f);
+		pickupDir = (anchor.position - TpickedUp.position).normalized;
+		TpickedUp.rotation = Quaternion.Lerp(TpickedUp.rotation, anchor.rotation, weightM2*dt*10f);
 		pickedUp.RB.velocity = pickupDir*pickupDist*pickupForceM;
 		
 		pickedUp.RB.velocity = Vector3.ClampMagnitude(pickedUp.RB.velocity, maxPickupForce*weightM)
 			+ (RB != null 
 			? RB.velocity*weightM
-			: base.transform.root.GetComponent<Rigidbody>() != null ? base.transform.root.GetComponent<Rigidbody>().velocity : Vector3.zero);
+			: transform.root.GetComponent<Rigidbody>() != null ? transform.root.GetComponent<Rigidbody>().velocity : Vector3.zero);
 		
 		if(Input.GetButton("MMB")) {
 			BProtating = true;
 			if(!Input.GetButton("RMB")) {
-				t.RotateAround(t.position, Th.up, -dt*10f*LOOKX*M.Settings.FMouseRot * weightM2);
+				anchor.RotateAround(anchor.position, Th.up, -dt*10f*LOOKX*M.Settings.FMouseRot * weightM2);
 			}else {
-				t.RotateAround(t.position, -Th.forward, dt*10f*LOOKX*M.Settings.FMouseRot * weightM2);
+				anchor.RotateAround(anchor.position, -Th.forward, dt*10f*LOOKX*M.Settings.FMouseRot * weightM2);
 			}
-			t.RotateAround(t.position, Th.right, dt*10f*LOOKY*M.Settings.FMouseRot * weightM2);
+			anchor.RotateAround(anchor.position, Th.right, dt*10f*LOOKY*M.Settings.FMouseRot * weightM2);
 		}else if(Input.GetButton("RMB")) {
 			BProtating = true;
 			TpickedUpParent.position += Th.right*LOOKX*dt*0.25f*M.Settings.FMouseMove + Th.up*LOOKY*dt*0.25f*M.Settings.FMouseMove;
@@ -2075,17 +2074,17 @@ public class fpscontroller : MonoBehaviour {
 				if(!sat) {
 					canRotate = true;
 					if(rotatings.rotateAble) {
-						float rr;
-						float rr2;
-						CalcUsableAxis(rotatings, LOOKX, LOOKY, out rr, out rr2);
-						rotatings.Rot(rr, rr2);
+						float rotX;
+						float rotY;
+						CalcUsableAxis(rotatings, LOOKX, LOOKY, out rotX, out rotY);
+						rotatings.Rot(rotX, rotY);
 						Mouse = true;
 					}
 					if(rotatings.slideAble) {
-						float ss;
-						float ss2;
-						CalcUsableAxis(rotatings, LOOKX, LOOKY, out ss, out ss2);
-						rotatings.Slide(ss,ss2, Input.GetAxis("Mouse ScrollWheel")*M.Settings.FMouseSensZ);
+						float slideX;
+						float slideY;
+						CalcUsableAxis(rotatings, LOOKX, LOOKY, out slideX, out slideY);
+						rotatings.Slide(slideX,slideY, Input.GetAxis("Mouse ScrollWheel")*M.Settings.FMouseSensZ);
 						Mouse = true;
 					}
 					rotating = true;
@@ -2134,7 +2133,7 @@ public class fpscontroller : MonoBehaviour {
 				BcanUse = true;
 				E = "Make Snow Wall";
 				if(Input.GetButtonDown("use")) {
-					pickupable p = Instantiate<GameObject>(snowwallprefab, (Cam.transform.position + h.point) * 0.5f, base.transform.rotation).GetComponent<pickupable>();
+					pickupable p = Instantiate<GameObject>(snowwallprefab, (Cam.transform.position + h.point) * 0.5f, transform.rotation).GetComponent<pickupable>();
 					p.FStart();
 					Pickup(p);
 					return;
@@ -2310,7 +2309,7 @@ public class fpscontroller : MonoBehaviour {
 							Bduck = false;
 							seat.GetIn();
 							if(seat.Car != null) {
-								Car = this.lastCar = seat.Car;
+								Car = lastCar = seat.Car;
 								
 								M.currentCar = Car.carID;
 
@@ -2322,10 +2321,10 @@ public class fpscontroller : MonoBehaviour {
 								i.gameObject.layer = 10;
 							}
 							
-							Vector3 v;
+							Vector3 headPos;
 							
 							
-							v = Th.position;
+							headPos = Th.position;
 							
 							Tb.position = seat.sitPos.position;
 							
@@ -2345,9 +2344,9 @@ public class fpscontroller : MonoBehaviour {
 							
 							FxRot = Vector3.SignedAngle(seat.transform.forward, Vector3.ProjectOnPlane(Th.forward, seat.transform.up), seat.transform.up);
 							
-							Th.position = v;
+							Th.position = headPos;
 							
-							Cam.transform.position = v;
+							Cam.transform.position = headPos;
 							
 							Tb.parent = seat.sitPos.transform;
 							
@@ -2507,23 +2506,23 @@ public class fpscontroller : MonoBehaviour {
 				if(!Bdriving) {
 					canDrive = true;
 					if(Input.GetButtonDown("use")) {
-						Car = this.lastCar = D.Car;
+						Car = lastCar = D.Car;
 				
 					}
 				}
 			}
 			
-			bool s = false;
+			bool slotHandled = false;
 			if(h.collider.GetComponent<partslotscript>() != null) {
 				if(!BAttach) {
-					partslotscript a = h.collider.GetComponent<partslotscript>();
+					partslotscript slot = h.collider.GetComponent<partslotscript>();
 					
-					if(a.part == null && !a.cantCraft && (a.pick == null || (a.pick != null && !a.pick.pickedUp))) {
+					if(slot.part == null && !slot.cantCraft && (slot.pick == null || (slot.pick != null && !slot.pick.pickedUp))) {
 						
 						if(pickedUp != null) {
 							if(pickedUp.part != null) {
-								if(a.CanCraft(pickedUp.part)) {
-									s = MountFunc(a);
+								if(slot.CanCraft(pickedUp.part)) {
+									slotHandled = MountFunc(slot);
 								}
 								
 								
@@ -2531,20 +2530,20 @@ public class fpscontroller : MonoBehaviour {
 						}
 					}else {
 						if(pickedUp == null) {
-							if(a.part != null && !a.cantUnCraft && CanPickupSit(a.part.p)) {
+							if(slot.part != null && !slot.cantUnCraft && CanPickupSit(slot.part.p)) {
 								F = "Dismount";
 								BcanMount = true;
 								BcanPickup = true;
 								if(Input.GetButtonDown("Pickup")) {
 									
-									partscript ppp = a.part;
-									a.UnCraft();
+									partscript part = slot.part;
+									slot.UnCraft();
 
 									
 									
-									Pickup(ppp.p);
+									Pickup(part.p);
 									
-									s = true;
+									slotHandled = true;
 								}
 							}
 						}
@@ -2554,20 +2553,20 @@ public class fpscontroller : MonoBehaviour {
 			
 			if(h.collider.GetComponent<layerScript>() != null) {
 				if(pickedUp == null) {
-					if(!s) {
+					if(!slotHandled) {
 						if(!BAttach) {
 							if(h.collider.GetComponent<layerScript>().p != null) {
 								if(h.collider.GetComponent<layerScript>().p.part != null) {
-									partscript a0 = h.collider.GetComponent<layerScript>().p.part;
+									partscript part = h.collider.GetComponent<layerScript>().p.part;
 									
-									if(a0.slot != null) {
-										if(!a0.slot.cantUnCraft && CanPickupSit(a0.p)) {
+									if(part.slot != null) {
+										if(!part.slot.cantUnCraft && CanPickupSit(part.p)) {
 											F = "Dismount";
 											BcanMount = true;
 											BcanPickup = true;
 											if(Input.GetButtonDown("Pickup")) {
-												a0.slot.UnCraft();
-												Pickup(a0.p);
+												part.slot.UnCraft();
+												Pickup(part.p);
 											}
 										}
 									}
@@ -2578,23 +2577,23 @@ public class fpscontroller : MonoBehaviour {
 				}
 			}
 			
-			flashlightscript a1 = null;
+			flashlightscript flashlight = null;
 			if(h.transform.GetComponent<flashlightscript>() != null) {
-				a1 = h.transform.GetComponent<flashlightscript>();
+				flashlight = h.transform.GetComponent<flashlightscript>();
 			}else if(h.collider.GetComponent<layerScript>() != null) {
 				if(h.collider.GetComponent<layerScript>().p != null) {
 					if(h.collider.GetComponent<layerScript>().p.GetComponent<flashlightscript>() != null) {
-						a1 = h.collider.GetComponent<layerScript>().p.GetComponent<flashlightscript>();
+						flashlight = h.collider.GetComponent<layerScript>().p.GetComponent<flashlightscript>();
 					}
 				}
 			}else if(h.transform.parent != null) {
 				if(h.transform.parent.GetComponent<flashlightscript>() != null) {
-					a1 = h.transform.parent.GetComponent<flashlightscript>();
+					flashlight = h.transform.parent.GetComponent<flashlightscript>();
 				}
 			} 
 			
-			if(a1 != null) {
-				lookedFlashlight = a1;
+			if(flashlight != null) {
+				lookedFlashlight = flashlight;
 				BcanUse = true;
 				E = "Turn On/Off";
 				if(!noLMBUse) {
@@ -2602,48 +2601,48 @@ public class fpscontroller : MonoBehaviour {
 					LMB = "Turn On/Off";
 				}
 				if(Input.GetButtonDown("use") || (Input.GetButtonDown("LMB") && !noLMBUse)) {
-					a1.TURN();
+					flashlight.TURN();
 				}
 			}
 				
 			if(h.collider.GetComponent<tankcapscript>() != null) {
-				tankcapscript a = h.collider.GetComponent<tankcapscript>();
+				tankcapscript cap = h.collider.GetComponent<tankcapscript>();
 				
-				lookedCap = a;
+				lookedCap = cap;
 				
-				capString = a.GetCapString();
+				capString = cap.GetCapString();
 				
 				if(selectedCap == null) {
 					if(pickedUp == null || (pickedUp != null && pickedUp.tank != null && !pickedUp.tank.noFillFrom)) {
 						canFill = true;
-						pointedCap = a;
+						pointedCap = cap;
 					}
 				}
 				
-				if(a.canToggle) {
+				if(cap.canToggle) {
 					BcanUse = true;
-					E = a.valve > 0f ? "Close" : "Open";
+					E = cap.valve > 0f ? "Close" : "Open";
 					if(Input.GetButtonDown("use") || (Input.GetButtonDown("LMB")&& !noLMBUse)) {
 	
-						a.USE();
+						cap.USE();
 					}
 				}
 				
-				if(a.canTune) {
+				if(cap.canTune) {
 					BcanTune = true;
 					MMB = "Smooth Open/Close";
 	
 
-					a.TUNE(Input.GetAxis("Mouse ScrollWheel")*M.Settings.FMouseSensZ*dt);
+					cap.TUNE(Input.GetAxis("Mouse ScrollWheel")*M.Settings.FMouseSensZ*dt);
 				}
 				if(pickedUp != null) {
 					if(pickedUp.tube != null) {
-						if(!a.canttube && !a.tube && a.valve > 0f) {
+						if(!cap.canttube && !cap.tube && cap.valve > 0f) {
 							canusetube = true;
 							if(Input.GetButton("Pickup")) {
-								pickupable gw = pickedUp;
+								pickupable held = pickedUp;
 								Drop();
-								gw.tube.TryAttach(a);
+								held.tube.TryAttach(cap);
 							}
 						}
 					}
@@ -2652,7 +2651,7 @@ public class fpscontroller : MonoBehaviour {
 		
 			if(h.transform.GetComponent<cheatedStuff>() != null) {
 				if(M.cheatmode && Input.GetButtonDown("Erase")) {
-					if(!(base.transform.root == h.transform.root)) {
+					if(!(transform.root == h.transform.root)) {
 						if(h.transform.GetComponent<tosaveitemscript>() != null) {
 							h.transform.GetComponent<tosaveitemscript>().removeFromMemory = true;
 						}
@@ -2702,18 +2701,18 @@ public class fpscontroller : MonoBehaviour {
 						}
 					}
 					if(p.GetComponent<ammoscript>() != null) {
-						ammoscript o = p.GetComponent<ammoscript>();
-						capString = o.ammo + "";
+						ammoscript ammoBox = p.GetComponent<ammoscript>();
+						capString = ammoBox.ammo + "";
 						if(pickedUp != null) {
 							if(pickedUp.weapon != null) {
 								if(inHandP == null) {
 									if(pickedUp.weapon.canReload) {
-										if(o.tipus == pickedUp.weapon.ammotype) {
-											if(o.ammo > 0) {
+										if(ammoBox.tipus == pickedUp.weapon.ammotype) {
+											if(ammoBox.ammo > 0) {
 												if(pickedUp.weapon.bbgun) {
 													canReload = true;
 													if(Input.GetButtonDown("reload")) {
-														Reload(o, pickedUp.weapon, 1);
+														Reload(ammoBox, pickedUp.weapon, 1);
 													}
 												}
 											}
@@ -2729,12 +2728,12 @@ public class fpscontroller : MonoBehaviour {
 							if(inHandP.weapon != null) {
 								if(inHandP.weapon.canReload) {
 									if(pickedUp == null) {
-										if(o.tipus == inHandP.weapon.ammotype) {
-											if(o.ammo > 0) {
+										if(ammoBox.tipus == inHandP.weapon.ammotype) {
+											if(ammoBox.ammo > 0) {
 												if(inHandP.weapon.bbgun) {
 													canReload = true;
 													if(Input.GetButtonDown("reload")) {
-														Reload(o, inHandP.weapon, 1);
+														Reload(ammoBox, inHandP.weapon, 1);
 													}
 												}
 											}
@@ -2939,7 +2938,7 @@ public class fpscontroller : MonoBehaviour {
 		if(!isDestroyed) {
 			// Parenting to the player and then to null detaches the item in world space from
 			// whatever held it before.
-			pickedUp.transform.parent = base.transform;
+			pickedUp.transform.parent = transform;
 			pickedUp.transform.parent = null;
 		}
 		
@@ -3301,24 +3300,24 @@ public class fpscontroller : MonoBehaviour {
 	public bool canFill2;
 	
 	/// <summary>
-	/// Moves fluid from t1, the held tank, into the cap's tank while LMB is held. The rate is valve
-	/// × deltaTime × 0.25 per second. Example: valve 1 at 60 fps moves about 0.0042 per frame, or
+	/// Moves fluid from source, the held tank, into the cap's tank while LMB is held. The rate is
+	/// valve × deltaTime × 0.25 per second. Example: valve 1 at 60 fps moves about 0.0042 per frame, or
 	/// 0.25 per second. Nothing moves when the target is full or the source is empty.
 	/// </summary>
-	public void DrinkFill(tankscript t1, tankcapscript t2) {
+	public void DrinkFill(tankscript source, tankcapscript cap) {
 		canFill2 = selectedCap != drink;
 		
 		
 		if(Input.GetButton("LMB") && M.crsrLocked) {
-			if(t2.Tank.F.C < t2.Tank.F.maxC) {
-				if(t1.F.C > 0f) {
-					float number = (t2.valve*UnityEngine.Time.deltaTime*0.25f);
-					if(t1.F.oil > 0.5f) {
-						if(t2.Tank.slowOil) {
+			if(cap.Tank.F.C < cap.Tank.F.maxC) {
+				if(source.F.C > 0f) {
+					float amount = cap.valve*Time.deltaTime*0.25f;
+					if(source.F.oil > 0.5f) {
+						if(cap.Tank.slowOil) {
 							// Oily contents going into a slowOil tank start at slowOilModifier
 							// times the normal rate and rise linearly to the full rate as the
 							// target approaches maxC.
-							number *= Mathf.Lerp(M.slowOilModifier, 1f, Mathf.InverseLerp(0f, t2.Tank.F.maxC, t2.Tank.F.C));
+							amount *= Mathf.Lerp(M.slowOilModifier, 1f, Mathf.InverseLerp(0f, cap.Tank.F.maxC, cap.Tank.F.C));
 						}
 					}
 					
@@ -3326,14 +3325,14 @@ public class fpscontroller : MonoBehaviour {
 					
 					// The mix must happen before the source is reduced, so it sees the source's
 					// fluid as it was this frame. The transfer amount is not limited to what is
-					// left in t1 or to the free space in t2.
-					t2.Tank.F.mix(t1.F, number);
-					t1.F.C -= number;
-					t2.Filling();
-					t2.PlayFillSound();
+					// left in source or to the free space in the cap's tank.
+					cap.Tank.F.mix(source.F, amount);
+					source.F.C -= amount;
+					cap.Filling();
+					cap.PlayFillSound();
 					
-					t2.Tank.Upd();
-					t1.Upd();
+					cap.Tank.Upd();
+					source.Upd();
 				}
 			}
 		}
@@ -3349,11 +3348,11 @@ public class fpscontroller : MonoBehaviour {
 	/// </summary>
 	public void CalcUsableAxis(usablescript u, float X, float Y, out float x, out float y) {
 		if(u.relativeRot) {
-			Vector3 v = (u.MouseT.right*u.MouseAxis.x) + (u.MouseT.up*u.MouseAxis.y) + (u.MouseT.forward*u.MouseAxis.z);
-			Vector3 v2 = Th.forward*Y + Th.right*X;
+			Vector3 axis = (u.MouseT.right*u.MouseAxis.x) + (u.MouseT.up*u.MouseAxis.y) + (u.MouseT.forward*u.MouseAxis.z);
+			Vector3 move = Th.forward*Y + Th.right*X;
 			
 		
-			x = y = Vector3.Dot(v2,v);
+			x = y = Vector3.Dot(move,axis);
 			
 		return;
 		}

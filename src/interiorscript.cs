@@ -39,7 +39,7 @@ public class interiorscript : MonoBehaviour
 					if(s.part.p.usable != null){
 						// Each door counts fully closed from half its usable value, e.g. 0.25
 						// gives 0.5; an empty slot or a part without usable counts as closed.
-						v+= Mathf.Clamp((float)s.part.p.usable.GetValue()*2,0,1);
+						v+= Mathf.Clamp(s.part.p.usable.GetValue()*2,0,1);
 					}else{
 						v++;
 					}
@@ -50,30 +50,30 @@ public class interiorscript : MonoBehaviour
 		}else{
 			allDoors = doors.Count;
 			foreach(usablescript d in doors){
-				v+= Mathf.Clamp((float)d.GetValue()*2,0,1);
+				v+= Mathf.Clamp(d.GetValue()*2,0,1);
 			}
 		}
 		if(useParent && parent != null){
-			float v2 = 1;
+			float parentDoorClosed = 1;
 			if(removableDoor){
 				if(parentDoorSlot.part != null){
 					if(parentDoorSlot.part.p.usable != null){
-						v2 = Mathf.Clamp(parentDoorSlot.part.p.usable.GetValue()*2,0,1);
+						parentDoorClosed = Mathf.Clamp(parentDoorSlot.part.p.usable.GetValue()*2,0,1);
 					}else{
-						v2 = 1;
+						parentDoorClosed = 1;
 					}
 				}else{
-					v2 = 1;
+					parentDoorClosed = 1;
 				}
 			}else if(parentDoor != null){
-				v2 = Mathf.Clamp(parentDoor.GetValue()*2,0,1);
+				parentDoorClosed = Mathf.Clamp(parentDoor.GetValue()*2,0,1);
 			}else{
-				v2 = 1;
+				parentDoorClosed = 1;
 			}
 			// The parent is asked with this as caller so it skips its own parent, which stops two
 			// linked interiors recursing into each other; its value is weighted by the connecting
 			// door.
-			v+=parent.GetValue(this)*v2;
+			v+=parent.GetValue(this)*parentDoorClosed;
 		}
 		// Reaching minDoorToMax closed doors counts as fully closed; zero turns that rule off.
 		if(minDoorToMax==0 || v < minDoorToMax){
