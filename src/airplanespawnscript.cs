@@ -58,7 +58,7 @@ public class AirPlaneSpawnScript : MonoBehaviour
             nextSpawnTime = Random.Range(minSpawnTime, maxSpawnTime);
             var randomdir3 = Random.insideUnitCircle * spawnDistance;
             var spawnpos = new Vector3(randomdir3.x, PlaneCustomSpace.position.y, randomdir3.y);
-            var plane =Instantiate(AirPlanePrefab[Random.Range(0,AirPlanePrefab.Length)], spawnpos, Quaternion.LookRotation(Vector3.zero + (Vector3.up * height) - spawnpos), PlaneCustomSpace) as GameObject;
+            var plane =Instantiate(AirPlanePrefab[Random.Range(0,AirPlanePrefab.Length)], spawnpos, Quaternion.LookRotation(Vector3.zero + (Vector3.up * height) - spawnpos), PlaneCustomSpace);
             // A random yaw of up to maxAngle either side keeps planes from all taking the same
             // heading.
             plane.transform.Rotate(0, Random.Range(-maxAngle, maxAngle),0);

@@ -34,7 +34,7 @@ public class attachgripscript : MonoBehaviour
         {
             // Spawns the grip at GripPos and joins it to J. The grip's attachable is added to
             // tosaveitem's attachs so it is kept with the item.
-            Grip = Instantiate(GripPrefab, GripPos.position, GripPos.rotation) as GameObject;
+            Grip = Instantiate(GripPrefab, GripPos.position, GripPos.rotation);
             J.connectedAnchor = Vector3.zero;
             J.anchor = fixGripPos ? VgripPos : J.transform.InverseTransformPoint(GripPos.position);
             J.connectedBody = Grip.GetComponent<Rigidbody>();

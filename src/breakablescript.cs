@@ -77,7 +77,7 @@ public class breakablescript : MonoBehaviour
         destroyed = true;
         if (!noGib)
         {
-            var gib = Instantiate(Gib, transform.position, transform.rotation) as GameObject;
+            var gib = Instantiate(Gib, transform.position, transform.rotation);
             if (scaleapply)
             {
                 gib.transform.localScale = transform.localScale;

@@ -171,7 +171,7 @@ public class weaponscript : MonoBehaviour
                 {
                     // The 0.01 offset along the normal keeps the decal just off the surface.
                     // Parenting makes it move with the collider it hit.
-                    GameObject GG = (GameObject)Instantiate(bulletHole, raycastHit.point + raycastHit.normal * 0.01f, Quaternion.LookRotation(raycastHit.normal));
+                    GameObject GG = Instantiate(bulletHole, raycastHit.point + raycastHit.normal * 0.01f, Quaternion.LookRotation(raycastHit.normal));
                     GG.transform.parent = raycastHit.collider.transform;
                 }
                 if (flash2 != null)
@@ -260,7 +260,7 @@ public class weaponscript : MonoBehaviour
                     {
                         // The hole is a fixed, untunable cap that leaks from the tank it was shot
                         // into.
-                        GameObject hole = (GameObject)Instantiate(mainscript.M.tankcaphole, raycastHit.point + raycastHit.normal * 0.01f, Quaternion.LookRotation(raycastHit.normal));
+                        GameObject hole = Instantiate(mainscript.M.tankcaphole, raycastHit.point + raycastHit.normal * 0.01f, Quaternion.LookRotation(raycastHit.normal));
                         hole.transform.parent = raycastHit.collider.transform;
                         tankcapscript cap = hole.GetComponent<tankcapscript>();
                         cap.canToggle = false;
