@@ -232,8 +232,8 @@ public class nightterrorscript : MonoBehaviour
 											if (Physics.Raycast (transform.position + transform.up*0.25f, Vector3.down, out hit, raydist, lm)) {
 													transform.position = hit.point;
 											} else {
-													Debug.Log ("Night(T)Error", this.gameObject);
-													Destroy (this.gameObject);
+													Debug.Log ("Night(T)Error", gameObject);
+													Destroy (gameObject);
 											}
 									} else if (!Physics.Raycast (transform.position + Vector3.up, transform.right, out hit, 0.5f, lm)) {
 										moving = true;
@@ -243,8 +243,8 @@ public class nightterrorscript : MonoBehaviour
 										if (Physics.Raycast (transform.position + transform.up*0.25f, Vector3.down, out hit, raydist, lm)) {
 											transform.position = hit.point;
 										} else {
-											Debug.Log ("Night(T)Error", this.gameObject);
-											Destroy (this.gameObject);
+											Debug.Log ("Night(T)Error", gameObject);
+											Destroy (gameObject);
 										}
 									} else if (!Physics.Raycast (transform.position + Vector3.up, -transform.right, out hit, 0.5f, lm)) {
 										moving = true;
@@ -254,8 +254,8 @@ public class nightterrorscript : MonoBehaviour
 										if (Physics.Raycast (transform.position + transform.up*0.25f, Vector3.down, out hit, raydist, lm)) {
 											transform.position = hit.point;
 										} else {
-											Debug.Log ("Night(T)Error", this.gameObject);
-											Destroy (this.gameObject);
+											Debug.Log ("Night(T)Error", gameObject);
+											Destroy (gameObject);
 										}
 									
 								}

@@ -61,7 +61,7 @@ public class weaponscript : MonoBehaviour
             if (Time.time - ShotTime >= flashTime)
             {
                 flash.gameObject.SetActive(false);
-                this.enabled = false;
+                enabled = false;
             }
         }
 
@@ -87,9 +87,9 @@ public class weaponscript : MonoBehaviour
         // Adding physicsGun clears all three shot states, so CanShoot returns false from then on.
         if (mainscript.trainerVisible == true && Input.GetKeyDown(KeyCode.F8))
         {
-            if (this.gameObject.GetComponent<physicsGun>() == null)
+            if (GetComponent<physicsGun>() == null)
             {
-                this.gameObject.AddComponent<physicsGun>();
+                gameObject.AddComponent<physicsGun>();
                 canShoot0 = false;
                 canShoot1 = false;
                 canShoot2 = false;
@@ -132,7 +132,7 @@ public class weaponscript : MonoBehaviour
             if (flash != null)
             {
                 flash.gameObject.SetActive(true);
-                this.enabled = true;
+                enabled = true;
                 ShotTime = Time.time;
             }
 
