@@ -14,8 +14,8 @@ public class assignConnectedBodyAfterPause : MonoBehaviour
             if (T == null)
             {
                 Destroy(gameObject);
-              return;   
-            };
+                return;
+            }
             if (T.GetComponent<Rigidbody>() != null)
             {
                 J.connectedBody = T.GetComponent<Rigidbody>();

@@ -86,7 +86,7 @@ public class breakablescript : MonoBehaviour
         // With no clips, no sound is played.
         if (clips.Length != 0)
         {
-            mainscript.PlayClipAtPoint(clips[UnityEngine.Random.Range(0,clips.Length)], transform.position, 1f);
+            mainscript.PlayClipAtPoint(clips[Random.Range(0,clips.Length)], transform.position, 1f);
         }
         if (GetComponent<tosaveitemscript>() != null)
         {

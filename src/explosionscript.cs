@@ -33,7 +33,7 @@ public class explosionscript : MonoBehaviour
                 {
                     // Break force is explosionForce squared, falling linearly to zero at
                     // maxSphere; each hit collider triggers its own attempt.
-                    tempB.TryBreak(((explosionForce * explosionForce)) * Mathf.InverseLerp(maxSphere, 0, Vector3.Distance(transform.position, tempB.transform.position)));
+                    tempB.TryBreak((explosionForce * explosionForce) * Mathf.InverseLerp(maxSphere, 0, Vector3.Distance(transform.position, tempB.transform.position)));
                 }
             }
             else if (nearbyObject.transform.parent != null && nearbyObject.transform.parent.GetComponent<breakablescript>())
@@ -41,7 +41,7 @@ public class explosionscript : MonoBehaviour
                 breakablescript tempB = nearbyObject.transform.parent.GetComponent<breakablescript>();
                 if (!tempB.destroyed)
                 {
-                    tempB.TryBreak(((explosionForce * explosionForce)) * Mathf.InverseLerp(maxSphere, 0, Vector3.Distance(transform.position, tempB.transform.position)));
+                    tempB.TryBreak((explosionForce * explosionForce) * Mathf.InverseLerp(maxSphere, 0, Vector3.Distance(transform.position, tempB.transform.position)));
                 }
             }
         }
@@ -49,7 +49,7 @@ public class explosionscript : MonoBehaviour
         foreach (var rb in RB)
         {
             // Impulse applied with an upward lift equal to multiplier.
-            rb.AddExplosionForce(explosionForce * multiplier, transform.position, maxSphere, 1 * multiplier, ForceMode.Impulse);
+            rb.AddExplosionForce(explosionForce * multiplier, transform.position, maxSphere, multiplier, ForceMode.Impulse);
         }
 
     }

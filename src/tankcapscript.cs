@@ -68,7 +68,7 @@ public class tankcapscript : MonoBehaviour {
     public void USE(bool pB) {
         // Toggles only when the current state differs from the requested one, so a half-open valve
         // (0 < valve < 1) counts as open for a close request and as closed for an open request.
-        if((valve > 0 && !pB) || (valve < 1 & pB)) {
+        if((valve > 0 && !pB) || (valve < 1 && pB)) {
             USE();
         }
     }

@@ -201,7 +201,7 @@ public class weaponscript : MonoBehaviour
                 {
                     raycastHit.transform.GetComponent<gumiscript>().radius = 0.2125f;
                 }
-                else if (raycastHit.transform.GetComponentInParent<carscript>() != false)
+                else if (raycastHit.transform.GetComponentInParent<carscript>() != null)
                 {
                     foreach (gumiscript gg in raycastHit.transform.GetComponentInParent<carscript>().GetComponentsInChildren<gumiscript>())
                     {
