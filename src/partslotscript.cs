@@ -68,7 +68,7 @@ public class partslotscript : MonoBehaviour {
 	public void Craft(partscript p){
 		Craft (p, true);
 	}
-	public void Craft(partscript p,bool a){
+	public void Craft(partscript p,bool placeAtSlot){
 		
 		if (InstalledG != null) {
 			InstalledG.SetActive (!inverse);
@@ -81,7 +81,7 @@ public class partslotscript : MonoBehaviour {
 		}
 
 
-		if (a) {
+		if (placeAtSlot) {
 			// If the part has a separate root T, T is parented to the slot and the part under T,
 			// so the slot places the root.
 			if (p.T != null) {
@@ -104,11 +104,11 @@ public class partslotscript : MonoBehaviour {
         if (tosaveitem != null)
         {
             // Keeps the save record of this slot id pointing at the installed part's save data.
-            foreach (partslotscript.saveclass S in tosaveitem.item.c.partslots)
+            foreach (partslotscript.saveclass slotSave in tosaveitem.item.c.partslots)
             {
-                if (S.id == id)
+                if (slotSave.id == id)
                 {
-                    S.part = p.tosaveitem.item.c.part;
+                    slotSave.part = p.tosaveitem.item.c.part;
                     break;
                 }
             }
@@ -183,10 +183,10 @@ public class partslotscript : MonoBehaviour {
 
 
 		if (tosaveitem != null) {
-			foreach (partslotscript.saveclass S in tosaveitem.item.c.partslots)
+			foreach (partslotscript.saveclass slotSave in tosaveitem.item.c.partslots)
 			{
-				if (S.id == id) {
-					S.part = null;
+				if (slotSave.id == id) {
+					slotSave.part = null;
 					break;
 				}
 			}
