@@ -102,27 +102,27 @@ public class usablescript : MonoBehaviour
         }
         if (rotateAble)
         {
-            float a = 0f;
-            float b = 0f;
+            float xValue = 0f;
+            float yValue = 0f;
             if (invX)
             {
                 // With invX the range is read backwards, so xRot at maxX gives 0 and at minX gives
                 // 1; e.g. min 0, max 90, xRot 30 gives about 0.67.
-                a = Mathf.InverseLerp(maxX, minX, xRot);
+                xValue = Mathf.InverseLerp(maxX, minX, xRot);
             }
             else
             {
-                a = Mathf.InverseLerp(minX, maxX, xRot);
+                xValue = Mathf.InverseLerp(minX, maxX, xRot);
             }
             if (invY)
             {
-                b = Mathf.InverseLerp(maxY, minY, yRot);
+                yValue = Mathf.InverseLerp(maxY, minY, yRot);
             }
             else
             {
-                b = Mathf.InverseLerp(minY, maxY, yRot);
+                yValue = Mathf.InverseLerp(minY, maxY, yRot);
             }
-            return Mathf.Max(a, b);
+            return Mathf.Max(xValue, yValue);
         }
         // A control that is neither slideable nor rotatable always reads 0.
         return 0f;
@@ -407,12 +407,12 @@ public class usablescript : MonoBehaviour
     /// Called every move; the loop is off, so while moving the clip restarts each time it finishes,
     /// and any call with no change stops it.
     /// </summary>
-    public void MoveSound(float a, float b)
+    public void MoveSound(float oldValue, float newValue)
     {
         if (moveSound && SSource != null)
         {
             SSource.volume = audioM;
-            if (a != b)
+            if (oldValue != newValue)
             {
                 if (!SSource.isPlaying)
                 {
