@@ -282,13 +282,13 @@ public class vultureAI : MonoBehaviour
         go = turn = fly = false;
     }
 
-    public void AIScan(bool food)
+    public void AIScan(bool forFood)
     {
         float smallest = float.MaxValue;
         // The sphere is centred at the ground point found last in ApplyPhysics, so this relies on
         // ApplyPhysics having run this frame.
         Collider[] HitColliders = Physics.OverlapSphere(down, scanDistance, scanLayer);
-        if (food)
+        if (forFood)
         {
             foreach (var item in HitColliders)
             {
