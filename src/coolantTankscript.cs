@@ -47,10 +47,10 @@ public class coolantTankscript : MonoBehaviour {
         }
         // 0 while the engine is below minThermostatTemp, 1 at or above maxThermostatTemp.
         ThermostatValue = Mathf.InverseLerp(minThermostatTemp,maxThermostatTemp,engine.temp);
-        float temp = Mathf.Max(coolant.F.h2o, coolant.F.blood);
+        float coolantShare = Mathf.Max(coolant.F.h2o, coolant.F.blood);
         // Coolant counts as full from half the tank up; e.g. maxC 10, C 2.5 gives 0.5. The better
         // of water or blood content, clamped to 0.5..1, scales cooling.
-        value = selectedValue *ThermostatValue * Mathf.InverseLerp(0, coolant.F.maxC*0.5f, coolant.F.C) * Mathf.Clamp(temp,0.5f,1f);
+        value = selectedValue *ThermostatValue * Mathf.InverseLerp(0, coolant.F.maxC*0.5f, coolant.F.C) * Mathf.Clamp(coolantShare,0.5f,1f);
         engine.temp += mainscript.M.calcTempChange(engine.temp,speed, value);
         if (fanOn && Fan!= null) {
             Fan.Rotate(0, 0, selectedFanSpeed*Time.deltaTime);
