@@ -194,9 +194,9 @@ public class partconditionscript : MonoBehaviour {
 			FStart ();
 		}
 		// Palette is lazily loaded first; with an empty palette the colour is left unchanged.
-		int RANDOM = Random.Range (0, colors.Count);
+		int index = Random.Range (0, colors.Count);
 		if (colors.Count > 0) {
-			color = colors [RANDOM];
+			color = colors [index];
 		}
 	}
 
