@@ -129,9 +129,9 @@ public class tubescript : MonoBehaviour {
 		J.breakForce = Mathf.Infinity;
 	}
 	public void ReAttach(){
-		tankcapscript C = cap;
+		tankcapscript lastCap = cap;
 		Detach();
-		Attach(C);
+		Attach(lastCap);
 	}
 	void OnCollisionEnter(Collision collision){
 		// Contacts with objects on layer 11 are turned off for this collider from then on.
