@@ -56,8 +56,8 @@ public class AirPlaneSpawnScript : MonoBehaviour
             // The wait before the next spawn is re-rolled each time, between minSpawnTime and
             // maxSpawnTime.
             nextSpawnTime = Random.Range(minSpawnTime, maxSpawnTime);
-            var randomdir3 = Random.insideUnitCircle * spawnDistance;
-            var spawnpos = new Vector3(randomdir3.x, PlaneCustomSpace.position.y, randomdir3.y);
+            var circlePoint = Random.insideUnitCircle * spawnDistance;
+            var spawnpos = new Vector3(circlePoint.x, PlaneCustomSpace.position.y, circlePoint.y);
             var plane =Instantiate(AirPlanePrefab[Random.Range(0,AirPlanePrefab.Length)], spawnpos, Quaternion.LookRotation(Vector3.zero + (Vector3.up * height) - spawnpos), PlaneCustomSpace);
             // A random yaw of up to maxAngle either side keeps planes from all taking the same
             // heading.
