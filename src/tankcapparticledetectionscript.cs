@@ -30,18 +30,18 @@ public class tankcapparticledetectionscript : MonoBehaviour
 
         foreach (ParticleCollisionEvent item in pc)
         {
-            foreach (tankcapscript T2 in g.GetComponent<tankscript>().TC)
+            foreach (tankcapscript cap in g.GetComponent<tankscript>().TC)
             {
                 // Hitting one of the pouring tank's own caps ends the whole check, so a tank never
                 // fills itself.
-                if(T2 == T)
+                if(cap == T)
                 {
                     return;
                 }
                 // A hit counts only within 5 percent of the cap's radius from its centre.
-                if ((item.intersection - T2.transform.position).magnitude < T2.radius * 0.05f)
+                if ((item.intersection - cap.transform.position).magnitude < cap.radius * 0.05f)
                 {
-                    Tankolas(T2);
+                    Tankolas(cap);
                     break;
                 }
             }
