@@ -171,8 +171,8 @@ public class weaponscript : MonoBehaviour
                 {
                     // The 0.01 offset along the normal keeps the decal just off the surface.
                     // Parenting makes it move with the collider it hit.
-                    GameObject GG = Instantiate(bulletHole, raycastHit.point + raycastHit.normal * 0.01f, Quaternion.LookRotation(raycastHit.normal));
-                    GG.transform.parent = raycastHit.collider.transform;
+                    GameObject decal = Instantiate(bulletHole, raycastHit.point + raycastHit.normal * 0.01f, Quaternion.LookRotation(raycastHit.normal));
+                    decal.transform.parent = raycastHit.collider.transform;
                 }
                 if (flash2 != null)
                 {
