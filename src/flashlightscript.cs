@@ -113,7 +113,7 @@ public class flashlightscript : MonoBehaviour
     }
 
     /// <summary>
-    /// Only the first lamp owning this trigger is marked broken; the break exits just the inner
+    /// Every lamp owning this trigger is marked broken; the break exits just the inner
     /// loop, so a trigger shared by several lamps breaks each of them.
     /// </summary>
     public void Break(breakablescript p)

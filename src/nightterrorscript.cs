@@ -187,8 +187,8 @@ public class nightterrorscript : MonoBehaviour
 	}
 	bool near = false;
 	/// <summary>
-	/// Runs every frame only for evil creatures; returns whether the creature was tracking the
-	/// player this frame.
+	/// Runs every frame for evil creatures, and for the others in turn from mainscript; returns
+	/// whether the creature was tracking the player this frame.
 	/// </summary>
 	public bool upd(){
 		near = false;

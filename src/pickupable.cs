@@ -198,8 +198,8 @@ public class pickupable : MonoBehaviour {
             if (GetComponent<tubescript>() != null) {
                 tube = GetComponent<tubescript>();
             }
-        // Each collider wrapper is started before its owner is set, so its own setup does not
-        // overwrite p.
+        // Each collider wrapper records its default layer and material, then gets this item as
+        // its owner.
         foreach (layerScript c in cols) {
             if (!c.started) {
                 c.FStart();

@@ -230,8 +230,8 @@ public class usablescript : MonoBehaviour
             }
         }
 
-        // Leaving an end plays the start clip and passes endPos=false, as Rot does; both checks
-        // can be true in one call if the value jumps straight from 0 to 1.
+        // Leaving an end plays the start clip and passes endPos=false, as Rot does; a jump
+        // straight from 0 to 1 plays this start clip and the end clip above in one call.
         if (slideValue > 0 && lastSlideValue == 0)
         {
             if (startPosStart != null)
