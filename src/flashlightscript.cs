@@ -232,11 +232,11 @@ public class flashlightscript : MonoBehaviour
                 building.memory.buttons.Add(new buildingclass.button(ON, list));
             }
             building.memory.buttons[ind].value = ON;
-            List<bool> list2 = new List<bool>();
+            List<bool> brokenStates = new List<bool>();
             foreach (Lamp l in Lamps)
-                list2.Add(l.broken);
+                brokenStates.Add(l.broken);
             // Stored as a fresh list so later edits here do not alias the saved data.
-            building.memory.buttons[ind].broken = new List<bool>(list2);
+            building.memory.buttons[ind].broken = new List<bool>(brokenStates);
         }
     }
 }
