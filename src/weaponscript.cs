@@ -203,27 +203,27 @@ public class weaponscript : MonoBehaviour
                 }
                 else if (raycastHit.transform.GetComponentInParent<carscript>() != null)
                 {
-                    foreach (gumiscript gg in raycastHit.transform.GetComponentInParent<carscript>().GetComponentsInChildren<gumiscript>())
+                    foreach (gumiscript tyre in raycastHit.transform.GetComponentInParent<carscript>().GetComponentsInChildren<gumiscript>())
                     {
-                        if (Vector3.Distance(gg.transform.position, raycastHit.point) < 0.35f && Vector3.Distance(gg.transform.position, raycastHit.point) > 0.2f)
+                        if (Vector3.Distance(tyre.transform.position, raycastHit.point) < 0.35f && Vector3.Distance(tyre.transform.position, raycastHit.point) > 0.2f)
                         {
-                            gg.radius = 0.2f;
+                            tyre.radius = 0.2f;
                             // Refresh rewrites radius from the mounted tyre part. The 0.2 is
                             // therefore set afterwards so that it wins.
-                            gg.gameObject.GetComponentInParent<wheelscript>().Refresh();
-                            gg.gameObject.GetComponentInParent<wheelscript>().GetComponent<dataonmountscript>().SetFloat("radius", 0.2f);
-                            foreach (WheelCollider w in gg.gameObject.GetComponentInParent<carscript>().GetComponentsInChildren<WheelCollider>())
+                            tyre.gameObject.GetComponentInParent<wheelscript>().Refresh();
+                            tyre.gameObject.GetComponentInParent<wheelscript>().GetComponent<dataonmountscript>().SetFloat("radius", 0.2f);
+                            foreach (WheelCollider w in tyre.gameObject.GetComponentInParent<carscript>().GetComponentsInChildren<WheelCollider>())
                             {
                                 // Only WheelColliders within 0.1 m of this wheel count as its own.
-                                if (Vector3.Distance(w.transform.position, gg.gameObject.GetComponentInParent<wheelscript>().transform.position) < 0.1f)
+                                if (Vector3.Distance(w.transform.position, tyre.gameObject.GetComponentInParent<wheelscript>().transform.position) < 0.1f)
                                 {
                                     w.radius = 0.2f;
                                 }
                             }
                             // Destroy takes effect at the end of the frame. Moving the tyre 1000
                             // down first takes it out of the way for the rest of this frame.
-                            gg.transform.Translate(0, -1000, 0);
-                            Destroy(gg.gameObject);
+                            tyre.transform.Translate(0, -1000, 0);
+                            Destroy(tyre.gameObject);
                         }
                     }
                 }
@@ -454,7 +454,7 @@ public class weaponscript : MonoBehaviour
     /// </summary>
     public bool CanShoot()
     {
-        if ((ammo > 0 || infinite || (bbgun && bbr)))
+        if (ammo > 0 || infinite || (bbgun && bbr))
         {
             if ((canShoot0 && FRValue == 0) ||
                 (canShoot1 && FRValue == 1) ||
