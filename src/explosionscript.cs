@@ -28,20 +28,20 @@ public class explosionscript : MonoBehaviour
             }
             if (nearbyObject.transform.GetComponent<breakablescript>())
             {
-                breakablescript tempB = nearbyObject.transform.GetComponent<breakablescript>();
-                if (!tempB.destroyed)
+                breakablescript breakable = nearbyObject.transform.GetComponent<breakablescript>();
+                if (!breakable.destroyed)
                 {
                     // Break force is explosionForce squared, falling linearly to zero at
                     // maxSphere; each hit collider triggers its own attempt.
-                    tempB.TryBreak((explosionForce * explosionForce) * Mathf.InverseLerp(maxSphere, 0, Vector3.Distance(transform.position, tempB.transform.position)));
+                    breakable.TryBreak((explosionForce * explosionForce) * Mathf.InverseLerp(maxSphere, 0, Vector3.Distance(transform.position, breakable.transform.position)));
                 }
             }
             else if (nearbyObject.transform.parent != null && nearbyObject.transform.parent.GetComponent<breakablescript>())
             {
-                breakablescript tempB = nearbyObject.transform.parent.GetComponent<breakablescript>();
-                if (!tempB.destroyed)
+                breakablescript breakable = nearbyObject.transform.parent.GetComponent<breakablescript>();
+                if (!breakable.destroyed)
                 {
-                    tempB.TryBreak((explosionForce * explosionForce) * Mathf.InverseLerp(maxSphere, 0, Vector3.Distance(transform.position, tempB.transform.position)));
+                    breakable.TryBreak((explosionForce * explosionForce) * Mathf.InverseLerp(maxSphere, 0, Vector3.Distance(transform.position, breakable.transform.position)));
                 }
             }
         }
