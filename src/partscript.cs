@@ -62,8 +62,7 @@ public class partscript : MonoBehaviour {
 			}
 		}
 
-		partslotscript t;
-		t = null;
+		partslotscript t = null;
 		foreach (Collider c in C) {
 			if (c.GetComponent<partslotscript> () != null) {
 				t = c.GetComponent<partslotscript> ();
