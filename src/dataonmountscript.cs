@@ -21,9 +21,9 @@ public class dataonmountscript : MonoBehaviour {
         if (floats == null) return 0;
         if (floats.ContainsKey(s))
         {
-            float a = 0;
-            floats.TryGetValue(s,out a);
-            return a;
+            float value = 0;
+            floats.TryGetValue(s,out value);
+            return value;
         }
         else
         {
