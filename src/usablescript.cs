@@ -432,33 +432,33 @@ public class usablescript : MonoBehaviour
     {
         // Volume scales with change per second: pvolume / deltaTime, times 0.01. E.g. a 0.5 step
         // at 60 fps with audioM 1 gives 0.5*60*0.01 = 0.3.
-        float v = Mathf.Abs(pvolume * audioM) * (1 / Time.deltaTime) * 0.01f;
-        mainscript.PlayClipAtPoint(clip, transform.position,v, true);
+        float volume = Mathf.Abs(pvolume * audioM) * (1 / Time.deltaTime) * 0.01f;
+        mainscript.PlayClipAtPoint(clip, transform.position,volume, true);
         if (Xforce || Yforce || Zforce)
         {
-            Vector3 vi = Vector3.zero;
+            Vector3 push = Vector3.zero;
             if (Xforce)
             {
-                vi += invForce ? -transform.right : transform.right;
+                push += invForce ? -transform.right : transform.right;
             }
             if (Yforce)
             {
-                vi +=invForce? -transform.up: transform.up;
+                push +=invForce? -transform.up: transform.up;
             }
             if (Zforce)
             {
-                vi +=invForce? -transform.forward: transform.forward;
+                push +=invForce? -transform.forward: transform.forward;
             }
-            vi = vi * force;
+            push = push * force;
             if (!endPos)
             {
-                vi = -vi;
+                push = -push;
             }
             if (transform.root.GetComponent<Rigidbody>() != null)
             {
                 // The force is scaled by the same speed-based volume clamped to 0..1, so faster
                 // slams push harder up to the full force value.
-                transform.root.GetComponent<Rigidbody>().AddForceAtPosition(Mathf.Clamp(v, 0f, 1f) * vi, transform.position);
+                transform.root.GetComponent<Rigidbody>().AddForceAtPosition(Mathf.Clamp(volume, 0f, 1f) * push, transform.position);
             }
         }
     }
