@@ -18,11 +18,11 @@ public class attachTargetscript : MonoBehaviour
         {
             return true;
         }
-        foreach (var s in tipus)
+        foreach (var targetType in tipus)
         {
-            foreach (var s1 in attach.tipus)
+            foreach (var attachType in attach.tipus)
             {
-                if (s == s1)
+                if (targetType == attachType)
                 {
                     return true;
                 }
