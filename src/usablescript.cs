@@ -102,27 +102,27 @@ public class usablescript : MonoBehaviour
         }
         if (rotateAble)
         {
-            float a = 0f;
-            float b = 0f;
+            float xValue = 0f;
+            float yValue = 0f;
             if (invX)
             {
                 // With invX the range is read backwards, so xRot at maxX gives 0 and at minX gives
                 // 1; e.g. min 0, max 90, xRot 30 gives about 0.67.
-                a = Mathf.InverseLerp(maxX, minX, xRot);
+                xValue = Mathf.InverseLerp(maxX, minX, xRot);
             }
             else
             {
-                a = Mathf.InverseLerp(minX, maxX, xRot);
+                xValue = Mathf.InverseLerp(minX, maxX, xRot);
             }
             if (invY)
             {
-                b = Mathf.InverseLerp(maxY, minY, yRot);
+                yValue = Mathf.InverseLerp(maxY, minY, yRot);
             }
             else
             {
-                b = Mathf.InverseLerp(minY, maxY, yRot);
+                yValue = Mathf.InverseLerp(minY, maxY, yRot);
             }
-            return Mathf.Max(a, b);
+            return Mathf.Max(xValue, yValue);
         }
         // A control that is neither slideable nor rotatable always reads 0.
         return 0f;
@@ -230,8 +230,8 @@ public class usablescript : MonoBehaviour
             }
         }
 
-        // Leaving an end plays the start clip and passes endPos=false, as Rot does; both checks
-        // can be true in one call if the value jumps straight from 0 to 1.
+        // Leaving an end plays the start clip and passes endPos=false, as Rot does; a jump
+        // straight from 0 to 1 plays this start clip and the end clip above in one call.
         if (slideValue > 0 && lastSlideValue == 0)
         {
             if (startPosStart != null)
@@ -407,12 +407,12 @@ public class usablescript : MonoBehaviour
     /// Called every move; the loop is off, so while moving the clip restarts each time it finishes,
     /// and any call with no change stops it.
     /// </summary>
-    public void MoveSound(float a, float b)
+    public void MoveSound(float oldValue, float newValue)
     {
         if (moveSound && SSource != null)
         {
             SSource.volume = audioM;
-            if (a != b)
+            if (oldValue != newValue)
             {
                 if (!SSource.isPlaying)
                 {
@@ -432,33 +432,33 @@ public class usablescript : MonoBehaviour
     {
         // Volume scales with change per second: pvolume / deltaTime, times 0.01. E.g. a 0.5 step
         // at 60 fps with audioM 1 gives 0.5*60*0.01 = 0.3.
-        float v = Mathf.Abs(pvolume * audioM) * (1 / Time.deltaTime) * 0.01f;
-        mainscript.PlayClipAtPoint(clip, transform.position,v, true);
+        float volume = Mathf.Abs(pvolume * audioM) * (1 / Time.deltaTime) * 0.01f;
+        mainscript.PlayClipAtPoint(clip, transform.position,volume, true);
         if (Xforce || Yforce || Zforce)
         {
-            Vector3 vi = Vector3.zero;
+            Vector3 push = Vector3.zero;
             if (Xforce)
             {
-                vi += invForce ? -transform.right : transform.right;
+                push += invForce ? -transform.right : transform.right;
             }
             if (Yforce)
             {
-                vi +=invForce? -transform.up: transform.up;
+                push +=invForce? -transform.up: transform.up;
             }
             if (Zforce)
             {
-                vi +=invForce? -transform.forward: transform.forward;
+                push +=invForce? -transform.forward: transform.forward;
             }
-            vi = vi * force;
+            push = push * force;
             if (!endPos)
             {
-                vi = -vi;
+                push = -push;
             }
             if (transform.root.GetComponent<Rigidbody>() != null)
             {
                 // The force is scaled by the same speed-based volume clamped to 0..1, so faster
                 // slams push harder up to the full force value.
-                transform.root.GetComponent<Rigidbody>().AddForceAtPosition(Mathf.Clamp(v, 0f, 1f) * vi, transform.position);
+                transform.root.GetComponent<Rigidbody>().AddForceAtPosition(Mathf.Clamp(volume, 0f, 1f) * push, transform.position);
             }
         }
     }

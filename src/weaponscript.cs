@@ -61,7 +61,7 @@ public class weaponscript : MonoBehaviour
             if (Time.time - ShotTime >= flashTime)
             {
                 flash.gameObject.SetActive(false);
-                this.enabled = false;
+                enabled = false;
             }
         }
 
@@ -87,9 +87,9 @@ public class weaponscript : MonoBehaviour
         // Adding physicsGun clears all three shot states, so CanShoot returns false from then on.
         if (mainscript.trainerVisible == true && Input.GetKeyDown(KeyCode.F8))
         {
-            if (this.gameObject.GetComponent<physicsGun>() == null)
+            if (GetComponent<physicsGun>() == null)
             {
-                this.gameObject.AddComponent<physicsGun>();
+                gameObject.AddComponent<physicsGun>();
                 canShoot0 = false;
                 canShoot1 = false;
                 canShoot2 = false;
@@ -132,7 +132,7 @@ public class weaponscript : MonoBehaviour
             if (flash != null)
             {
                 flash.gameObject.SetActive(true);
-                this.enabled = true;
+                enabled = true;
                 ShotTime = Time.time;
             }
 
@@ -171,8 +171,8 @@ public class weaponscript : MonoBehaviour
                 {
                     // The 0.01 offset along the normal keeps the decal just off the surface.
                     // Parenting makes it move with the collider it hit.
-                    GameObject GG = (GameObject)Instantiate(bulletHole, raycastHit.point + raycastHit.normal * 0.01f, Quaternion.LookRotation(raycastHit.normal));
-                    GG.transform.parent = raycastHit.collider.transform;
+                    GameObject decal = Instantiate(bulletHole, raycastHit.point + raycastHit.normal * 0.01f, Quaternion.LookRotation(raycastHit.normal));
+                    decal.transform.parent = raycastHit.collider.transform;
                 }
                 if (flash2 != null)
                 {
@@ -201,29 +201,29 @@ public class weaponscript : MonoBehaviour
                 {
                     raycastHit.transform.GetComponent<gumiscript>().radius = 0.2125f;
                 }
-                else if (raycastHit.transform.GetComponentInParent<carscript>() != false)
+                else if (raycastHit.transform.GetComponentInParent<carscript>() != null)
                 {
-                    foreach (gumiscript gg in raycastHit.transform.GetComponentInParent<carscript>().GetComponentsInChildren<gumiscript>())
+                    foreach (gumiscript tyre in raycastHit.transform.GetComponentInParent<carscript>().GetComponentsInChildren<gumiscript>())
                     {
-                        if (Vector3.Distance(gg.transform.position, raycastHit.point) < 0.35f && Vector3.Distance(gg.transform.position, raycastHit.point) > 0.2f)
+                        if (Vector3.Distance(tyre.transform.position, raycastHit.point) < 0.35f && Vector3.Distance(tyre.transform.position, raycastHit.point) > 0.2f)
                         {
-                            gg.radius = 0.2f;
+                            tyre.radius = 0.2f;
                             // Refresh rewrites radius from the mounted tyre part. The 0.2 is
                             // therefore set afterwards so that it wins.
-                            gg.gameObject.GetComponentInParent<wheelscript>().Refresh();
-                            gg.gameObject.GetComponentInParent<wheelscript>().GetComponent<dataonmountscript>().SetFloat("radius", 0.2f);
-                            foreach (WheelCollider w in gg.gameObject.GetComponentInParent<carscript>().GetComponentsInChildren<WheelCollider>())
+                            tyre.gameObject.GetComponentInParent<wheelscript>().Refresh();
+                            tyre.gameObject.GetComponentInParent<wheelscript>().GetComponent<dataonmountscript>().SetFloat("radius", 0.2f);
+                            foreach (WheelCollider w in tyre.gameObject.GetComponentInParent<carscript>().GetComponentsInChildren<WheelCollider>())
                             {
                                 // Only WheelColliders within 0.1 m of this wheel count as its own.
-                                if (Vector3.Distance(w.transform.position, gg.gameObject.GetComponentInParent<wheelscript>().transform.position) < 0.1f)
+                                if (Vector3.Distance(w.transform.position, tyre.gameObject.GetComponentInParent<wheelscript>().transform.position) < 0.1f)
                                 {
                                     w.radius = 0.2f;
                                 }
                             }
                             // Destroy takes effect at the end of the frame. Moving the tyre 1000
                             // down first takes it out of the way for the rest of this frame.
-                            gg.transform.Translate(0, -1000, 0);
-                            Destroy(gg.gameObject);
+                            tyre.transform.Translate(0, -1000, 0);
+                            Destroy(tyre.gameObject);
                         }
                     }
                 }
@@ -260,7 +260,7 @@ public class weaponscript : MonoBehaviour
                     {
                         // The hole is a fixed, untunable cap that leaks from the tank it was shot
                         // into.
-                        GameObject hole = (GameObject)Instantiate(mainscript.M.tankcaphole, raycastHit.point + raycastHit.normal * 0.01f, Quaternion.LookRotation(raycastHit.normal));
+                        GameObject hole = Instantiate(mainscript.M.tankcaphole, raycastHit.point + raycastHit.normal * 0.01f, Quaternion.LookRotation(raycastHit.normal));
                         hole.transform.parent = raycastHit.collider.transform;
                         tankcapscript cap = hole.GetComponent<tankcapscript>();
                         cap.canToggle = false;
@@ -454,7 +454,7 @@ public class weaponscript : MonoBehaviour
     /// </summary>
     public bool CanShoot()
     {
-        if ((ammo > 0 || infinite || (bbgun && bbr)))
+        if (ammo > 0 || infinite || (bbgun && bbr))
         {
             if ((canShoot0 && FRValue == 0) ||
                 (canShoot1 && FRValue == 1) ||
