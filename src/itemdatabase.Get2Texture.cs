@@ -64,10 +64,10 @@ public partial class itemdatabase : MonoBehaviour
         yield return new WaitForSecondsRealtime(1f);
         // Spawns at a fixed point 5 units up with a random heading around Y.
         mainscript.M.PostSpawn(Instantiate(d.items[132], new Vector3(55, 5, 50), Quaternion.Euler(0, UnityEngine.Random.Range(0f, 360f), 0)));
-        GameObject G = items[127];
-        for (int i = 0;i < G.transform.childCount; i++)
+        GameObject truck = items[127];
+        for (int i = 0;i < truck.transform.childCount; i++)
         {
-            if (G.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
+            if (truck.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
             {
                 // The texture is loaded once and shared through mainscript.loadTexture; later
                 // calls and later matching children reuse it.
@@ -79,7 +79,7 @@ public partial class itemdatabase : MonoBehaviour
                     yield return new WaitForSeconds(0.1f);
                 // Reading .material gives this child its own material instance, so the shared
                 // material of other objects keeps its texture.
-                G.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
+                truck.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
             }
         }
     }
@@ -114,16 +114,16 @@ public partial class itemdatabase : MonoBehaviour
         request.Dispose();
         yield return new WaitForSecondsRealtime(1f);
         mainscript.M.PostSpawn(Instantiate(d.items[132], new Vector3(55, 5, 50), Quaternion.Euler(0, UnityEngine.Random.Range(0f, 360f), 0)));
-        GameObject G = items[127];
-        for (int i = 0; i < G.transform.childCount; i++)
+        GameObject truck = items[127];
+        for (int i = 0; i < truck.transform.childCount; i++)
         {
-            if (G.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
+            if (truck.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
             {
                 if (mainscript.loadTexture == null)
                     StartCoroutine(mainscript.getTexture("file:///" + Application.dataPath + "\\Managed\\tesla.png"));
                 while (mainscript.loadTexture == null)
                     yield return new WaitForSeconds(0.1f);
-                G.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
+                truck.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
             }
         }
     }
@@ -156,16 +156,16 @@ public partial class itemdatabase : MonoBehaviour
         request.Dispose();
         yield return new WaitForSecondsRealtime(1f);
         mainscript.M.PostSpawn(Instantiate(d.items[132], new Vector3(55, 5, 50), Quaternion.Euler(0, UnityEngine.Random.Range(0f, 360f), 0)));
-        GameObject G = items[127];
-        for (int i = 0; i < G.transform.childCount; i++)
+        GameObject truck = items[127];
+        for (int i = 0; i < truck.transform.childCount; i++)
         {
-            if (G.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
+            if (truck.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
             {
                 if (mainscript.loadTexture == null)
                     StartCoroutine(mainscript.getTexture("file:///" + Application.dataPath + "\\Managed\\tesla.png"));
                 while (mainscript.loadTexture == null)
                     yield return new WaitForSeconds(0.1f);
-                G.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
+                truck.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
             }
         }
     }
@@ -201,16 +201,16 @@ public partial class itemdatabase : MonoBehaviour
         request.Dispose();
         yield return new WaitForSecondsRealtime(1f);
         mainscript.M.PostSpawn(Instantiate(d.items[132], new Vector3(55, 5, 50), Quaternion.Euler(0, UnityEngine.Random.Range(0f, 360f), 0)));
-        GameObject G = items[127];
-        for (int i = 0; i < G.transform.childCount; i++)
+        GameObject truck = items[127];
+        for (int i = 0; i < truck.transform.childCount; i++)
         {
-            if (G.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
+            if (truck.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
             {
                 if (mainscript.loadTexture == null)
                     StartCoroutine(mainscript.getTexture("file:///" + Application.dataPath + "\\Managed\\tesla.png"));
                 while (mainscript.loadTexture == null)
                     yield return new WaitForSeconds(0.1f);
-                G.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
+                truck.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
             }
         }
     }
@@ -252,16 +252,16 @@ public partial class itemdatabase : MonoBehaviour
         request.Dispose();
         yield return new WaitForSecondsRealtime(1f);
         mainscript.M.PostSpawn(Instantiate(d.items[132], new Vector3(55, 5, 50), Quaternion.Euler(0, UnityEngine.Random.Range(0f, 360f), 0)));
-        GameObject G = items[127];
-        for (int i = 0; i < G.transform.childCount; i++)
+        GameObject truck = items[127];
+        for (int i = 0; i < truck.transform.childCount; i++)
         {
-            if (G.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
+            if (truck.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
             {
                 if (mainscript.loadTexture == null)
                     StartCoroutine(mainscript.getTexture("file:///" + Application.dataPath + "\\Managed\\tesla.png"));
                 while (mainscript.loadTexture == null)
                     yield return new WaitForSeconds(0.1f);
-                G.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
+                truck.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
             }
         }
     }

@@ -102,11 +102,11 @@ public partial class itemdatabase : MonoBehaviour
         // instance goes through PostSpawn.
         mainscript.M.PostSpawn(UnityEngine.Object.Instantiate(itemdatabase.d.items[132], new Vector3(55, 5, 50), Quaternion.Euler(0, UnityEngine.Random.Range(0f, 360f), 0)));
 
-        GameObject tic = items[127];
+        GameObject truck = items[127];
 
-        for (int i = 0; i < tic.transform.childCount; i++)
+        for (int i = 0; i < truck.transform.childCount; i++)
         {
-            if (tic.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
+            if (truck.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
             {
                 // mainscript.loadTexture is shared and static, so the load starts only if no
                 // earlier call or coroutine has filled it. Every matching child then reuses the
@@ -115,11 +115,11 @@ public partial class itemdatabase : MonoBehaviour
 
                 while (mainscript.loadTexture == null) yield return new WaitForSeconds(0.1f);
 
-                tic.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
+                truck.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
             }
         }
 
-        tic = null;
+        truck = null;
     }
 
     /// <summary>
@@ -187,21 +187,21 @@ public partial class itemdatabase : MonoBehaviour
 
         mainscript.M.PostSpawn(UnityEngine.Object.Instantiate(itemdatabase.d.items[132], new Vector3(55, 5, 50), Quaternion.Euler(0, UnityEngine.Random.Range(0f, 360f), 0)));
 
-        GameObject tic = items[127];
+        GameObject truck = items[127];
 
-        for (int i = 0; i < tic.transform.childCount; i++)
+        for (int i = 0; i < truck.transform.childCount; i++)
         {
-            if (tic.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
+            if (truck.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
             {
                 if (mainscript.loadTexture == null) StartCoroutine(mainscript.getTexture("file:///" + Application.dataPath + "\\Managed\\tesla.png"));
 
                 while (mainscript.loadTexture == null) yield return new WaitForSeconds(0.1f);
 
-                tic.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
+                truck.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
             }
         }
 
-        tic = null;
+        truck = null;
     }
 
     /// <summary>
@@ -275,21 +275,21 @@ public partial class itemdatabase : MonoBehaviour
 
         mainscript.M.PostSpawn(UnityEngine.Object.Instantiate(itemdatabase.d.items[132], new Vector3(55, 5, 50), Quaternion.Euler(0, UnityEngine.Random.Range(0f, 360f), 0)));
 
-        GameObject tic = items[127];
+        GameObject truck = items[127];
 
-        for (int i = 0; i < tic.transform.childCount; i++)
+        for (int i = 0; i < truck.transform.childCount; i++)
         {
-            if (tic.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
+            if (truck.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
             {
                 if (mainscript.loadTexture == null) StartCoroutine(mainscript.getTexture("file:///" + Application.dataPath + "\\Managed\\tesla.png"));
 
                 while (mainscript.loadTexture == null) yield return new WaitForSeconds(0.1f);
 
-                tic.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
+                truck.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
             }
         }
 
-        tic = null;
+        truck = null;
     }
 
     /// <summary>
@@ -362,11 +362,11 @@ public partial class itemdatabase : MonoBehaviour
 
         mainscript.M.PostSpawn(UnityEngine.Object.Instantiate(itemdatabase.d.items[132], new Vector3(55, 5, 50), Quaternion.Euler(0, UnityEngine.Random.Range(0f, 360f), 0)));
 
-        GameObject tic = items[127];
+        GameObject truck = items[127];
 
-        for (int i = 0; i < tic.transform.childCount; i++)
+        for (int i = 0; i < truck.transform.childCount; i++)
         {
-            if (tic.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
+            if (truck.transform.GetChild(i).name.ToLower().Contains("cybertruck"))
             {
                 // The load starts only while the shared texture is still null. It waits while the
                 // value is null, polling every 0.1 s of scaled time, so a paused timeScale also
@@ -375,10 +375,10 @@ public partial class itemdatabase : MonoBehaviour
 
                 while (mainscript.loadTexture == null) yield return new WaitForSeconds(0.1f);
 
-                tic.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
+                truck.transform.GetChild(i).gameObject.GetComponent<MeshRenderer>().material.mainTexture = mainscript.loadTexture;
             }
         }
 
-        tic = null;
+        truck = null;
     }
 }
