@@ -1950,9 +1950,9 @@ public class mainscript : MonoBehaviour {
                 // Mirrored parts flip their local x. The small added offsets adjust for a model
                 // that is not symmetric about x = 0.
                 car.GetComponent<carscript>().TsteerWheel.parent.localPosition = new Vector3(car.GetComponent<carscript>().TsteerWheel.parent.localPosition.x * -1, car.GetComponent<carscript>().TsteerWheel.parent.localPosition.y, car.GetComponent<carscript>().TsteerWheel.parent.localPosition.z);
-                car.GetComponent<carscript>().PedalClutch.parent.localPosition = new Vector3(car.GetComponent<carscript>().PedalGas.parent.localPosition.x * -1, car.GetComponent<carscript>().PedalClutch.parent.localPosition.y, car.GetComponent<carscript>().PedalClutch.parent.localPosition.z); ;
-                car.GetComponent<carscript>().PedalGas.parent.localPosition = new Vector3(0.5f, car.GetComponent<carscript>().PedalGas.parent.localPosition.y + 0.05f, car.GetComponent<carscript>().PedalGas.parent.localPosition.z); ;
-                car.GetComponent<carscript>().PedalBrake.parent.localPosition = new Vector3(car.GetComponent<carscript>().PedalBrake.parent.localPosition.x * -1, car.GetComponent<carscript>().PedalBrake.parent.localPosition.y, car.GetComponent<carscript>().PedalBrake.parent.localPosition.z); ;
+                car.GetComponent<carscript>().PedalClutch.parent.localPosition = new Vector3(car.GetComponent<carscript>().PedalGas.parent.localPosition.x * -1, car.GetComponent<carscript>().PedalClutch.parent.localPosition.y, car.GetComponent<carscript>().PedalClutch.parent.localPosition.z);
+                car.GetComponent<carscript>().PedalGas.parent.localPosition = new Vector3(0.5f, car.GetComponent<carscript>().PedalGas.parent.localPosition.y + 0.05f, car.GetComponent<carscript>().PedalGas.parent.localPosition.z);
+                car.GetComponent<carscript>().PedalBrake.parent.localPosition = new Vector3(car.GetComponent<carscript>().PedalBrake.parent.localPosition.x * -1, car.GetComponent<carscript>().PedalBrake.parent.localPosition.y, car.GetComponent<carscript>().PedalBrake.parent.localPosition.z);
                 car.GetComponent<carscript>().kmhmeter.T.transform.localPosition = new Vector3(car.GetComponent<carscript>().kmhmeter.T.transform.localPosition.x * -1 + 0.0165f, car.GetComponent<carscript>().kmhmeter.T.transform.localPosition.y, car.GetComponent<carscript>().kmhmeter.T.transform.localPosition.z);
                 car.GetComponent<carscript>().blood1.transform.localPosition = new Vector3(car.GetComponent<carscript>().blood1.transform.localPosition.x * -1, car.GetComponent<carscript>().blood1.transform.localPosition.y, car.GetComponent<carscript>().blood1.transform.localPosition.z);
                 foreach (usablescript u in car.GetComponentsInChildren<usablescript>()) {
@@ -1999,8 +1999,8 @@ public class mainscript : MonoBehaviour {
                 // Adds a seventh transmission position copied from index 2 and mirrored. This
                 // assumes the list had six entries, since index 6 is written next.
                 car.GetComponent<carscript>().TransmissionPos.Add(Instantiate(car.GetComponent<carscript>().TransmissionPos[2], car.transform, false));
-                car.GetComponent<carscript>().TransmissionPos[6].localPosition = new Vector3(car.GetComponent<carscript>().TransmissionPos[2].localPosition.x * -1 + 0.07f, car.GetComponent<carscript>().TransmissionPos[2].localPosition.y, car.GetComponent<carscript>().TransmissionPos[2].localPosition.z); ;
-                car.GetComponent<carscript>().TransmissionPos[6].localEulerAngles = new Vector3(car.GetComponent<carscript>().TransmissionPos[2].localEulerAngles.x, car.GetComponent<carscript>().TransmissionPos[2].localEulerAngles.y * -1, car.GetComponent<carscript>().TransmissionPos[2].localEulerAngles.z * -1); ;
+                car.GetComponent<carscript>().TransmissionPos[6].localPosition = new Vector3(car.GetComponent<carscript>().TransmissionPos[2].localPosition.x * -1 + 0.07f, car.GetComponent<carscript>().TransmissionPos[2].localPosition.y, car.GetComponent<carscript>().TransmissionPos[2].localPosition.z);
+                car.GetComponent<carscript>().TransmissionPos[6].localEulerAngles = new Vector3(car.GetComponent<carscript>().TransmissionPos[2].localEulerAngles.x, car.GetComponent<carscript>().TransmissionPos[2].localEulerAngles.y * -1, car.GetComponent<carscript>().TransmissionPos[2].localEulerAngles.z * -1);
 
                 //Lampak
                 GameObject g = Instantiate(itemdatabase.d.gcar02.GetComponent<carscript>().headlights[0].transform.parent.gameObject, Vector3.zero, new Quaternion(0.3f, -0.2f, 0f, 0.9f), car.GetComponent<carscript>().headlights[0].transform.parent.parent);

@@ -57,7 +57,7 @@ public class radioscript : MonoBehaviour {
             if (v > 0 && !ON) {
                 TurnRadio(true);
             }
-            Bvolume.tuneValue = "volume: " + string.Format("{0:00}", v * 10); ;
+            Bvolume.tuneValue = "volume: " + string.Format("{0:00}", v * 10);
         }
 
         if (Btune.tunedUp) {
