@@ -4,7 +4,6 @@ using System.Collections;
 public partial class itemdatabase : MonoBehaviour
 {
 
-	mainmenuscript ms;
 	/// <summary>
 	/// Runs as a coroutine, so the tropical download finishes before the item spawn and texture
 	/// steps below run.
