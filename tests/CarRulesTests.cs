@@ -5,8 +5,6 @@ using static PlayerKit;
 
 public class CarRulesTests : EngineTest
 {
-    static List<AudioSource> Shots() { return (List<AudioSource>)typeof(mainscript).GetField("OneShotAudios", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null); }
-
     static carscript Ready(mainscript m, out fpscontroller p)
     {
         p = Player(m); var c = Car(m);

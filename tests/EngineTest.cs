@@ -25,14 +25,19 @@ public abstract class EngineTest : IDisposable
     /// <summary>Starts the program as the start does: the menu scene is loaded.</summary>
     protected static void StartGame() { Program.Start(Application.dataPath); }
 
+    static readonly System.Reflection.FieldInfo OneShotAudios = typeof(mainscript).GetField("OneShotAudios", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+
     /// <summary>The one-shot sound pool that mainscript.FStart makes, and the prefab its sounds are copied from.</summary>
     public static void OneShots(mainscript m)
     {
         m.Audio = new GameObject("OneShot");
         m.Audio.AddComponent<AudioSource>();
         m.Audio.AsPrefab();
-        typeof(mainscript).GetField("OneShotAudios", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, new System.Collections.Generic.List<AudioSource>());
+        OneShotAudios.SetValue(null, new System.Collections.Generic.List<AudioSource>());
     }
+
+    /// <summary>The sources of the one-shot pool, the newest last.</summary>
+    protected static System.Collections.Generic.List<AudioSource> Shots() { return (System.Collections.Generic.List<AudioSource>)OneShotAudios.GetValue(null); }
 
     protected static void Run(params string[] lines) { foreach (string l in lines) Program.Command(l); }
 
